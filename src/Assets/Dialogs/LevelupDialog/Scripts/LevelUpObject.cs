@@ -1,0 +1,19 @@
+using Assets.Scripts.Common.Managers;
+using Assets.Scripts.Common.Tools;
+using Assets.Scripts.Helpers;
+using Assets.Scripts.Objects;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Assets.Dialogs.LevelupDialog.Scripts
+{
+    /// <summary>
+    /// Holds the Text fields for the new level and its bonus.
+    /// </summary>
+    public class LevelUpObject : MonoBehaviour
+    {
+        public Text Level;
+        public Text BonusAmount;
+
+    }
+}

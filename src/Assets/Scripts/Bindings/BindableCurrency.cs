@@ -1,0 +1,34 @@
+using Assets.Scripts.Common.Tools;
+using Assets.Scripts.Helpers;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Assets.Scripts.Bindings
+{
+    public class BindableCurrency : Bindable<double>
+    {
+        private Text _text;
+        private TextAnimatorComp _textAnim;
+
+        public float AnimationDuration = 10f;
+
+        protected override void Start()
+        {
+            base.Start();
+
+            _text = GetComponent<Text>();
+            _textAnim = GetComponent<TextAnimatorComp>();
+        }
+
+        /// <summary>
+        /// Requires a TextAnimatorComp on the same object; the label is animated toward the value
+        /// over AnimationDuration.
+        /// </summary>
+        public override void UpdateValue(double value)
+        {
+            var res = StringFormatHelper.FormatMoneyOverThreshold((long) value);
+
+            _textAnim.AnimateTo(value, AnimationDuration);
+        }
+    }
+}

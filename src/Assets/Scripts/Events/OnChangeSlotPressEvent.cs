@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Assets.Scripts.Events
+{
+	/// <summary>
+	/// Delegate to handle the OnChangeSlotPressEvent
+	/// </summary>
+	public delegate void OnChangeSlotPressEvent();
+}

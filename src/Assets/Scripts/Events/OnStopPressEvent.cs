@@ -1,0 +1,7 @@
+namespace Assets.Scripts.Events
+{
+	/// <summary>
+	/// Delegate to handle the OnStopPressEvent
+	/// </summary>
+	public delegate void OnStopPressEvent();
+}

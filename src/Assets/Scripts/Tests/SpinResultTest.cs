@@ -1,0 +1,6 @@
+namespace Assets.Scripts.Tests
+{
+    public class SpinResultTest : UnityEngine.MonoBehaviour
+    {
+    }
+}
