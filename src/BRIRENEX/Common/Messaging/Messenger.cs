@@ -1,0 +1,95 @@
+#region
+
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using BRIRENEX.Common.Core;
+
+#endregion
+
+namespace BRIRENEX.Common.Messaging
+{
+    /// <summary>
+    /// The bus. Handlers run in subscription order; a handler subscribed to a base type also
+    /// receives payloads of derived types. Handlers added or removed during a publish take effect
+    /// from the next publish.
+    /// </summary>
+    public class Messenger : IMessenger
+    {
+        private class Subscription
+        {
+            public Type PayloadType;
+            public Delegate Handler;
+            public Func<object, bool> Accepts;
+            public Action<object> Invoke;
+            public bool Once;
+        }
+
+        private readonly object _locker = new object();
+        private readonly List<Subscription> _subscriptions = new List<Subscription>();
+
+        /// <summary>
+        /// The same instance as Singleton&lt;IMessenger, Messenger&gt;.Default.
+        /// </summary>
+        public static IMessenger Default
+        {
+            get { return Singleton<IMessenger, Messenger>.Default; }
+        }
+
+        public void Subscribe<T>(Action<T> handler, Func<T, bool> filter = null, bool once = false)
+        {
+            if (handler == null) throw new ArgumentNullException("handler");
+            var subscription = new Subscription
+            {
+                PayloadType = typeof(T),
+                Handler = handler,
+                Accepts = p => filter == null || filter((T)p),
+                Invoke = p => handler((T)p),
+                Once = once
+            };
+            lock (_locker)
+            {
+                _subscriptions.Add(subscription);
+            }
+        }
+
+        public void Unsubscribe<T>(Action<T> handler)
+        {
+            lock (_locker)
+            {
+                _subscriptions.RemoveAll(s => s.PayloadType == typeof(T) && Equals(s.Handler, handler));
+            }
+        }
+
+        public void Publish<T>(T payload, bool async = false)
+        {
+            if (payload == null) throw new ArgumentNullException("payload");
+            if (async)
+            {
+                Task.Run(() => Deliver(payload));
+                return;
+            }
+            Deliver(payload);
+        }
+
+        private void Deliver(object payload)
+        {
+            var targets = new List<Subscription>();
+            lock (_locker)
+            {
+                foreach (var s in _subscriptions)
+                {
+                    if (s.PayloadType.IsInstanceOfType(payload) && s.Accepts(payload))
+                    {
+                        targets.Add(s);
+                    }
+                }
+                _subscriptions.RemoveAll(s => s.Once && targets.Contains(s));
+            }
+            foreach (var s in targets)
+            {
+                s.Invoke(payload);
+            }
+        }
+    }
+}
