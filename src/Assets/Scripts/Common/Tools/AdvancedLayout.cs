@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using cyreno.Unity.Infrastructure.Extensions;
+using BRIRENEX.Common.Extensions;
 
 namespace Assets.Scripts.Common.Tools
 {

@@ -1,4 +1,4 @@
-using cyreno.Unity.Infrastructure.Extensions;
+using BRIRENEX.Common.Extensions;
 using cyreno.Unity.Infrastructure.Serialization.Json;
 using System.Collections.Generic;
 using System.Text;
