@@ -4,6 +4,7 @@ using Assets.Scripts.Common.Tools;
 using Assets.Scripts.JsonDataObjects;
 using Assets.Scripts.Managers;
 using BRIRENEX.Common.Core;
+using Core = BRIRENEX.Common.Core;
 using BRIRENEX.Common.Messaging;
 using UnityEngine;
 using UnityEngine.UI;

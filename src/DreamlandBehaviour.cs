@@ -4,6 +4,7 @@ using Assets.Scripts.MessengerPayloads;
 using System;
 using System.Linq;
 using BRIRENEX.Common.Core;
+using Core = BRIRENEX.Common.Core;
 using BRIRENEX.Common.Messaging;
 using UnityEngine;
 

@@ -220,7 +220,7 @@ namespace Assets.Scripts.Managers
         {
             UserDataManager user = GenericSingleton<UserDataManager>.Instance;
             int bet = user.CurrentBet;
-            long currentBalance = user.User.CurrentBalance;
+            long currentBalance = (long)user.User.CurrentBalance;
 
             if (currentBalance < bet)
             {

@@ -94,7 +94,7 @@ namespace Assets.Scripts.Managers
                 };
                 // The reply arrives asynchronously and only a non-null result counts as connected.
                 // A late reply is still picked up by a later poll or loop check.
-                ApiHandler.Get<BrandUserInfoJson>("BestJackpot/Account/GetBrandUserInfo", data, maxTimeout: 10.0f).Then(result =>
+                ApiHandler.Get<BrandUserInfoJson>("BestJackpot/Account/GetBrandUserInfo", data, timeout: 10.0f).Then(result =>
                 {
                     if (result != null)
                     {

@@ -734,7 +734,7 @@ namespace Assets.Scripts.Managers
             {
                 dialogSequenceOrder = 2;
             }
-            else if (_calculatedResult.IsScatterWin && ScaterType == ScaterType.Scatter || (_calculatedResult.IsMegaWin || _calculatedResult.IsBigWin))
+            else if (_calculatedResult.IsScatterWin && ScaterType == ScaterType.Generic || (_calculatedResult.IsMegaWin || _calculatedResult.IsBigWin))
             {
                 dialogSequenceOrder = 3;
             }
@@ -780,7 +780,7 @@ namespace Assets.Scripts.Managers
                 }
                 else if (_calculatedResult.IsScatterWin)
                 {
-                    if (ScaterType == ScaterType.Scatter)
+                    if (ScaterType == ScaterType.Generic)
                     {
                         // This pauses free spins while the dialog is up. With _freeSpiningActive
                         // cleared and _shouldResumeFreeSpining set, finallizeResultDisplay

@@ -346,7 +346,7 @@ namespace Assets.Scripts.Managers
             return true;
         }
 
-        public SoundType PlaySound(SoundType[] soundTypes)
+        public SoundType PlaySound(params SoundType[] soundTypes)
         {
             var soundsExisting = 0;
             foreach (var type in soundTypes)

@@ -161,7 +161,7 @@ namespace Assets.Scripts.Managers
             Game.Messenger.Publish(new GoingToLobbyPayload());
             Answers.LogContentView("Return to lobby from machine", "User Navigation", "Nav-Lobby");
 
-            GameManager.Instance.InitLobby();
+            GameManager.Instance.InitLobby(false);
 
             GameManager.Instance.Sound.PlaySound(SoundManager.SoundType.DefaultButtonPressed);
         }

@@ -10,6 +10,7 @@ namespace Assets.Scripts.Network
     {
         public const string PROD_URL = "http://bjackpot.example";
         public const string DEV_URL = "http://bjdev.example";
+        public const int Brand = 12;
 
         public const string DO_GUEST_ACCOUNT_LOGIN = "BestJackpot/login/DoGuestAccountLogin";
         public const string DO_SOCIAL_NETWORK_LOGIN = "BestJackpot/login/DoSocialNetworkLogin/";

@@ -15,7 +15,7 @@ namespace Assets.Dialogs.LevelupDialog.Scripts
         /// act and strengthData default to null, so code reading action or StrengthData must handle
         /// null.
         /// </summary>
-        public LevelupOpenDialogPayload(List<long> machinesUnlocked , int level, int bonus ,string machineName,int machineId, Action act = null , StrengthTestData strengthData = null)
+        public LevelupOpenDialogPayload(List<long> machinesUnlocked = null, int level = 0, int bonus = 0, string machineName = null, int machineId = 0, Action act = null , StrengthTestData strengthData = null)
             : base("LevelupDialog", DialogPriority.Normal, false, true, true,false,string.Empty,string.Empty)
         {
             Level = level;

@@ -71,7 +71,7 @@ namespace Assets.Dialogs.PurchaseDialog.Scripts
                 // Copied into locals so each listener captures this package's code and amount
                 // rather than the shared loop index.
                 string tempName = packages[index].PaymentCode;
-                long tempAmount = packages[index].TotalCoins;
+                long tempAmount = (long)packages[index].TotalCoins;
                 item.PurchaseButton.onClick.AddListener(() =>
                 {
                     GameManager.Instance.Sound.PlaySound(SoundManager.SoundType.DefaultButtonPressed, 1);
@@ -98,7 +98,7 @@ namespace Assets.Dialogs.PurchaseDialog.Scripts
                 dialogItem.PriceText.text = packages[i].ISOCurrencyCode + " " + packages[i].FinalPrice.ToString("N2");
 
                 string tempName = packages[i].PaymentCode;
-                long tempAmount = packages[i].TotalCoins;
+                long tempAmount = (long)packages[i].TotalCoins;
                 dialogItem.PurchaseButton.onClick.AddListener(() =>
                 {
                     GameManager.Instance.Sound.PlaySound(SoundManager.SoundType.DefaultButtonPressed, 1);

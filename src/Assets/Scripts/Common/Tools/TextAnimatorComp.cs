@@ -33,7 +33,7 @@ namespace Assets.Scripts.Common.Tools
             // If the text doesn't parse, counting starts from 0.
             float.TryParse(_myText.text, out this.current);
             // Decreases always use the per-frame lerp; OverTime applies only to increases.
-            if (AnimationType == TextAnimationType.Natural || current > target)
+            if (AnimationType == TextAnimationType.Basic || current > target)
             {
                 AnimateOn = true;
             }
