@@ -4,7 +4,6 @@ using System.Collections;
 using UnityEngine.UI;
 using Assets.Scripts.Common.Dialogs;
 using System.Collections.Generic;
-using DG.Tweening;
 using Assets.Scripts.Common.Tools;
 using Assets.Scripts.Helpers;
 using Assets.Scripts.Managers;

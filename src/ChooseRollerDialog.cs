@@ -10,9 +10,7 @@ using Assets.Scripts.JsonDataObjects;
 using System;
 using System.Collections;
 using Assets.Scripts.MessengerPayloads;
-using Assets.Scripts.InitMachine.BetSelection;
 using UniLinq;
-using Assets.Scripts.Common.View;
 using Assets.Scripts.Helpers;
 using Assets.Dialogs.PurchaseDialog.Scripts;
 

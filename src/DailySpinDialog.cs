@@ -1,5 +1,4 @@
 using Assets.Scripts.Common.Dialogs;
-using cyreno.Unity.Utils;
 using Assets.Scripts.JsonDataObjects;
 using Assets.Scripts.Managers;
 using UnityEngine;
@@ -15,7 +14,6 @@ using Assets.Dialogs.JackpotGameWinDialog.Scripts;
 
 using BRIRENEX.Common.Messaging;
 
-using Assets.Scripts.WebServices;
 using Assets.Scripts.Models;
 
 /// <summary>

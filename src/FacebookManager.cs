@@ -1,12 +1,9 @@
 using Assets.Dialogs.Base.Scripts;
-using Assets.Dialogs.FBBonusDialog.Scripts;
-using Assets.Dialogs.FBShareDialog.Scripts;
 using Assets.Dialogs.PurchaseDialog.Scripts;
 using Assets.Scripts.Common.Dialogs;
 using Assets.Scripts.Infra;
 using Assets.Scripts.JsonDataObjects;
 using Assets.Scripts.Network;
-using Facebook.MiniJSON;
 using Facebook.Unity;
 using UnityEngine;
 

@@ -1,8 +1,6 @@
 using UnityEngine;
-using Facebook.MiniJSON;
 using Assets.Scripts;
 using UnityEngine.UI;
-using Prirario.NetMessages;
 using Assets.Scripts.Common.Dialogs;
 
 /// <summary>

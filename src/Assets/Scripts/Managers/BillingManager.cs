@@ -4,7 +4,6 @@ using System.Linq;
 using Assets.Dialogs.Base.Scripts;
 using Assets.Dialogs.PurchaseConfirmationDialog.Scripts;
 using Assets.Infrastructure.cyreno.Unity.Infrastructure.Purchasing.DataObjects;
-using Assets.Scripts.Analytics.EventSources;
 using Assets.Scripts.Common.Analytics;
 using Assets.Scripts.Common.Dialogs;
 using Assets.Scripts.Helpers;

@@ -7,7 +7,6 @@ using Assets.Scripts.Common.Dialogs;
 using Assets.Scripts.Events;
 using Assets.Scripts.Infra;
 using Assets.Scripts.MessengerPayloads;
-using Assets.Scripts.Utils;
 using Fabric.Answers;
 using BRIRENEX.Common;
 using BRIRENEX.Common.Core;

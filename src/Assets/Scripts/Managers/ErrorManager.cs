@@ -5,7 +5,6 @@ using Assets.Scripts.Common.Dialogs;
 using Assets.Scripts.Infra;
 using Assets.Scripts.JsonDataObjects;
 using Assets.Scripts.Network;
-using Assets.Scripts.Utils;
 using Fabric.Answers;
 using RSG;
 using BRIRENEX.Common.Core;

@@ -6,7 +6,6 @@ using Assets.Scripts.Common.Dialogs;
 using Assets.Scripts.Helpers;
 using Assets.Scripts.Infra;
 using Assets.Scripts.Network;
-using Assets.Scripts.UiModules.DialogAnimator;
 using ProtocolBuffers.Data;
 using RSG;
 using UnityEngine;

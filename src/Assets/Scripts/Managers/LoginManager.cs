@@ -1,17 +1,11 @@
 using System;
 using System.Collections.Generic;
-using Assets.Scripts.Controllers;
 using Assets.Scripts.Helpers;
 using Assets.Scripts.Infra;
 using Assets.Scripts.JsonDataObjects;
 using Assets.Scripts.Models.UserModel;
 using Assets.Scripts.Network;
-using Assets.Scripts.UI.Managers;
-using Assets.Scripts.UI.Panels;
-using Assets.Scripts.UI.Views;
-using DarkTonic.MasterAudio;
 using Facebook.Unity;
-using GameScene;
 using Fabric.Answers;
 using BRIRENEX.Common.Core;
 using BRIRENEX.Common.Extensions;

@@ -6,7 +6,6 @@ using Assets.Scripts.Common.Dialogs;
 using Assets.Scripts.Helpers;
 using Assets.Scripts.Infra;
 using Assets.Scripts.MessengerPayloads;
-using Assets.Scripts.Util;
 using Fabric.Answers;
 using BRIRENEX.Common.Core;
 using BRIRENEX.Common.Messaging;

@@ -1,10 +1,8 @@
 using Assets.Scripts.Bindings;
-using Assets.Scripts.Classes.JsonDataObjects;
 using Assets.Scripts.Infra;
 using Assets.Scripts.JsonDataObjects;
 using Assets.Scripts.Managers;
 using Assets.Scripts.Network;
-using Assets.Scripts.Network.CommonPayloads;
 using UnityEngine;
 
 namespace Assets.Scripts.Models

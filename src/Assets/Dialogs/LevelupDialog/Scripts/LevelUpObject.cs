@@ -1,7 +1,5 @@
-using Assets.Scripts.Common.Managers;
 using Assets.Scripts.Common.Tools;
 using Assets.Scripts.Helpers;
-using Assets.Scripts.Objects;
 using UnityEngine;
 using UnityEngine.UI;
 

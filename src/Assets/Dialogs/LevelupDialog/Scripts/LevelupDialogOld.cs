@@ -1,6 +1,5 @@
 using System;
 using Assets.Scripts.Common.Dialogs;
-using Assets.Scripts.Common.Managers;
 using Assets.Scripts.Helpers;
 using Assets.Scripts.Managers;
 using BRIRENEX.Common.Core;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Assets.Scripts.Common.Tools;
 using System.Security.Cryptography;
-using Prirario.RestApi;
 
 namespace Assets.Scripts.Common.Dialogs
 {
