@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Assets.Scripts.Helpers;
-using ProtocolBuffers.Data.Enums.Types;
+using static ProtocolBuffers.Data.Enums.Types;
 
 namespace Assets.Scripts
 {

@@ -108,7 +108,7 @@ namespace Assets.Scripts.Managers
             }
             foreach (var offer in data)
             {
-                _data.Add(new SpecialOfferData.Builder(offer));
+                _data.Add(offer.ToBuilder());
             }
 
             // Only an opened, unredeemed offer of an IsFTD user is checked for a reset.

@@ -100,7 +100,7 @@ namespace Assets.Scripts.Managers
         /// </summary>
         public void UpdateUserData(ProtocolBuffers.Data.User userData)
         {
-            UserProto = new ProtocolBuffers.Data.User.Builder(userData);
+            UserProto = userData.ToBuilder();
             UpdateUserProgression(User.Level, CurrentLevelMinExp);
         }
 

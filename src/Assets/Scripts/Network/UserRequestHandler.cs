@@ -2,7 +2,7 @@ using Assets.Scripts.Helpers;
 using Assets.Scripts.Infra;
 using Assets.Scripts.Managers;
 using ProtocolBuffers.Data;
-using ProtocolBuffers.Data.Enums;
+using static ProtocolBuffers.Data.Enums;
 using RSG;
 using System;
 using System.Collections.Generic;
