@@ -27,12 +27,6 @@ namespace ProtocolBuffers.Data
                 IOS = 1,
                 WP8Player = 2
             }
-
-            public enum Store
-            {
-                GOOGLEPLAY = 0,
-                APPSTORE = 1
-            }
         }
     }
 

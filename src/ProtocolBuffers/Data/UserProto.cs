@@ -165,7 +165,7 @@ namespace ProtocolBuffers.Data
     /// </summary>
     public sealed class Purchase : GeneratedMessageLite<Purchase, Purchase.Builder>
     {
-        [Field(1)] public Enums.Types.Store Store { get { return Get<Enums.Types.Store>(); } }
+        [Field(1)] public Types.Store Store { get { return Get<Types.Store>(); } }
         [Field(2)] public int CurrencyType { get { return Get<int>(); } }
         [Field(3)] public int Amount { get { return Get<int>(); } }
         [Field(4)] public int Price { get { return Get<int>(); } }
@@ -175,9 +175,18 @@ namespace ProtocolBuffers.Data
         [Field(8)] public string PackageId { get { return Get<string>(); } }
         [Field(9)] public bool IsSpecialOffer { get { return Get<bool>(); } }
 
+        public static class Types
+        {
+            public enum Store
+            {
+                GOOGLEPLAY = 0,
+                APPSTORE = 1
+            }
+        }
+
         public sealed class Builder : GeneratedBuilderLite<Purchase, Builder>
         {
-            public Builder SetStore(Enums.Types.Store value) { return SetField("Store", value); }
+            public Builder SetStore(Types.Store value) { return SetField("Store", value); }
             public Builder SetCurrencyType(int value) { return SetField("CurrencyType", value); }
             public Builder SetAmount(int value) { return SetField("Amount", value); }
             public Builder SetPrice(int value) { return SetField("Price", value); }
