@@ -55,12 +55,8 @@ namespace Assets.Scripts.JsonDataObjects
         [BRIRENEX.Common.Serialization.Json.JsonDataMember(Name = "FreeSpinsWon")]
         public int FreeSpinsWon { get; set; }
 
-        /// <summary>
-        /// The balance is decimal while win amounts are float, so moving values between them needs
-        /// an explicit cast.
-        /// </summary>
         [BRIRENEX.Common.Serialization.Json.JsonDataMember(Name = "CurrentBalance")]
-        public decimal CurrentBalance { get; set; }
+        public double CurrentBalance { get; set; }
 
         [BRIRENEX.Common.Serialization.Json.JsonDataMember(Name = "CurrentXP")]
         public float CurrentXP { get; set; }

@@ -4,7 +4,7 @@ using Assets.Scripts.Controllers;
 using Assets.Scripts.Helpers;
 using Assets.Scripts.Infra;
 using Assets.Scripts.JsonDataObjects;
-using Assets.Scripts.Models.UserModel;
+using static Assets.Scripts.Models.UserModel;
 using Assets.Scripts.Network;
 using Assets.Scripts.UI.Managers;
 using Assets.Scripts.UI.Panels;

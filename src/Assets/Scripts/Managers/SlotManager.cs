@@ -22,7 +22,7 @@ using Google.ProtocolBuffers;
 using Holoville.HOTween;
 using Holoville.HOTween.Core;
 using Holoville.HOTween.Plugins;
-using StrengthGameWinDialog;
+using static StrengthGameWinDialog;
 using BRIRENEX.Common.Core;
 using BRIRENEX.Common.Messaging;
 using UI;

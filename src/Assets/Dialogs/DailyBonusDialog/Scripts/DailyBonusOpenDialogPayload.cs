@@ -1,5 +1,5 @@
 using Assets.Scripts.Common.Dialogs;
-using Assets.Scripts.Models.UserModel;
+using static Assets.Scripts.Models.UserModel;
 
 namespace Assets.Dialogs.DailyBonusDialog.Scripts
 {
