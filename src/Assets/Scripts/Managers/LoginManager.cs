@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Assets.Scripts.Helpers;
 using Assets.Scripts.Infra;
 using Assets.Scripts.JsonDataObjects;
-using Assets.Scripts.Models.UserModel;
+using static Assets.Scripts.Models.UserModel;
 using Assets.Scripts.Network;
 using Facebook.Unity;
 using Fabric.Answers;
