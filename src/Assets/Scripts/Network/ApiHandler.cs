@@ -50,7 +50,7 @@ namespace Assets.Scripts.Network
                         break;
                 }
 
-                return url;
+                return Managers.LocalSettingsManager.Instance.LocalData.RemoteServerAddress;
             }
         }
 

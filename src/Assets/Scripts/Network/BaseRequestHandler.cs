@@ -26,10 +26,10 @@ namespace Assets.Scripts.Network
                     {
                         return LocalSettingsManager.Instance.LocalData.RemoteServerAddress;
                     }
-                    return "http://10.0.0.231:8080/VegasSlots/";
+                    return LocalSettingsManager.Instance.LocalData.RemoteServerAddress;
                 }
 
-                return "http://sc10.example:8080/VegasSlots/";
+                return LocalSettingsManager.Instance.LocalData.RemoteServerAddress;
             }
         }
 
