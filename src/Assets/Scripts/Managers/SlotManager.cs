@@ -16,7 +16,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Fabric.Answers;
 using Google.ProtocolBuffers;
-using StrengthGameWinDialog;
+using static StrengthGameWinDialog;
 using BRIRENEX.Common.Core;
 using BRIRENEX.Common.Messaging;
 using UI;
