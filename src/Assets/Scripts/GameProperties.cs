@@ -1,5 +1,5 @@
-using System;
 using Assets.Scripts.Infra;
+using Google.ProtocolBuffers.Serialization;
 using ProtocolBuffers.Data;
 using UnityEngine;
 
@@ -11,28 +11,33 @@ namespace Assets.Scripts
     /// </summary>
     public class GameProperties : GenericSingleton<GameProperties>
     {
-        private Game _gameData;
+        private GameData _gameData;
         private GameSettings _settings;
 
         /// <summary>
         /// The last configuration the server sent; before any, the saved one, else the defaults.
         /// </summary>
-        public Game GameData
+        public GameData GameData
         {
             get
             {
                 if (_gameData == null)
                 {
-                    _gameData = PlayerPrefs.HasKey(PlayerPrefsKeys.GamePropertiesKey)
-                        ? Game.ParseFrom(Convert.FromBase64String(PlayerPrefs.GetString(PlayerPrefsKeys.GamePropertiesKey)))
-                        : Game.DefaultInstance;
+                    var builder = ProtocolBuffers.Data.GameData.CreateBuilder();
+                    if (PlayerPrefs.HasKey(PlayerPrefsKeys.GamePropertiesKey))
+                    {
+                        JsonFormatReader.CreateInstance(PlayerPrefs.GetString(PlayerPrefsKeys.GamePropertiesKey)).Merge(builder);
+                    }
+                    _gameData = builder.Build();
                 }
                 return _gameData;
             }
             set
             {
                 _gameData = value;
-                PlayerPrefs.SetString(PlayerPrefsKeys.GamePropertiesKey, Convert.ToBase64String(value.ToByteArray()));
+                var writer = JsonFormatWriter.CreateInstance();
+                writer.WriteMessage(value);
+                PlayerPrefs.SetString(PlayerPrefsKeys.GamePropertiesKey, writer.ToString());
                 PlayerPrefs.Save();
             }
         }
