@@ -1,12 +1,16 @@
 using System;
 using Assets.Scripts.Infra;
+using Assets.Scripts.MessengerPayloads;
+using BRIRENEX.Common.Core;
+using BRIRENEX.Common.Messaging;
 using Facebook.Unity;
 using UnityEngine;
 
 namespace Assets.Scripts.Helpers
 {
     /// <summary>
-    /// Facebook sign-in for the login flow, the settings and the connect dialog.
+    /// Facebook sign-in for the login flow, the settings and the connect dialog, and the signed-in
+    /// user's picture.
     /// </summary>
     public class FacebookHelper : GenericSingleton<FacebookHelper>
     {
@@ -20,12 +24,13 @@ namespace Assets.Scripts.Helpers
 
         public bool IsLoggedIn()
         {
-            return AccessToken.CurrentAccessToken != null;
+            return FB.IsLoggedIn;
         }
 
         /// <summary>
         /// Signs in with read permissions and hands the result to onLogin. With useCurrentToken a
         /// user who is still signed in skips the sign-in, and the current token goes to onToken.
+        /// Once signed in, the user's picture is asked for.
         /// </summary>
         public void Login(Action<ILoginResult> onLogin, Action<AccessToken> onToken, bool useCurrentToken)
         {
@@ -36,10 +41,31 @@ namespace Assets.Scripts.Helpers
             }
             if (useCurrentToken && IsLoggedIn())
             {
+                loadProfilePicture();
                 onToken(AccessToken.CurrentAccessToken);
                 return;
             }
-            FB.LogInWithReadPermissions(ReadPermissions, result => onLogin(result));
+            FB.LogInWithReadPermissions(ReadPermissions, result =>
+            {
+                if (IsLoggedIn())
+                {
+                    loadProfilePicture();
+                }
+                onLogin(result);
+            });
+        }
+
+        private void loadProfilePicture()
+        {
+            FB.API("/me/picture?type=square", HttpMethod.GET, result =>
+            {
+                if (!string.IsNullOrEmpty(result.Error) || result.Texture == null)
+                {
+                    return;
+                }
+                ProfilePicture = Sprite.Create(result.Texture, new Rect(0, 0, result.Texture.width, result.Texture.height), new Vector2(0.5f, 0.5f));
+                Singleton<IMessenger, Messenger>.Default.Publish(new UserPictureUpdatedPayload());
+            });
         }
     }
 }
