@@ -80,26 +80,16 @@ namespace UnityEngine
             get { return Path.Combine(Path.GetTempPath(), identifier); }
         }
 
-        // There is no browser: the address is logged, and kept for the host to read.
+        // There is no browser: the address is logged.
         public static void OpenURL(string url)
         {
-            LastOpenedURL = url;
             Debug.Log("Application.OpenURL: " + url);
         }
-
-        public static string LastOpenedURL { get; private set; }
 
         public static void Quit()
         {
             PlayerPrefs.Save();
             Engine.QuitRequested = true;
-        }
-
-        internal static void ResetLogHandlers()
-        {
-            logMessageReceived = null;
-            s_LegacyHandler = null;
-            LastOpenedURL = null;
         }
 
         [ThreadStatic] private static bool t_InCallback;
@@ -160,12 +150,14 @@ namespace UnityEngine
     public static class Time
     {
         private static float s_TimeScale = 1f;
+        private static double s_Time;
+        private static double s_UnscaledTime;
 
-        public static float time { get; private set; }
+        public static float time { get { return (float)s_Time; } }
         public static float deltaTime { get; private set; }
-        public static float unscaledTime { get; private set; }
+        public static float unscaledTime { get { return (float)s_UnscaledTime; } }
         public static float unscaledDeltaTime { get; private set; }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
+        public static float realtimeSinceStartup { get { return (float)s_UnscaledTime; } }
         public static int frameCount { get; private set; }
 
         public static float timeScale
@@ -178,14 +170,15 @@ namespace UnityEngine
         {
             frameCount++;
             unscaledDeltaTime = frameTime;
-            unscaledTime += frameTime;
+            s_UnscaledTime += frameTime;
             deltaTime = frameTime * s_TimeScale;
-            time += deltaTime;
+            s_Time += deltaTime;
         }
 
         internal static void ResetClock()
         {
-            time = deltaTime = unscaledTime = unscaledDeltaTime = 0f;
+            s_Time = s_UnscaledTime = 0.0;
+            deltaTime = unscaledDeltaTime = 0f;
             frameCount = 0;
             s_TimeScale = 1f;
         }

@@ -102,7 +102,7 @@ namespace UnityEngine
             for (int i = 0; i < frames; i++) Step();
         }
 
-        // Clears every object, the clock, the scheduled work, the log handlers and the preferences in memory.
+        // Clears every object, the clock, the scheduled work and the preferences in memory (the file is read again).
         public static void Reset()
         {
             foreach (var root in s_Roots.ToArray())
@@ -119,7 +119,6 @@ namespace UnityEngine
             InEndOfFrame = false;
             Time.ResetClock();
             PlayerPrefs.ResetMemory();
-            Application.ResetLogHandlers();
         }
 
         // Sends OnApplicationPause(paused) to every active script.
