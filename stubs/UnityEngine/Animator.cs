@@ -1,0 +1,221 @@
+// Stand-in for Unity's animation. Nothing moves: an Animator keeps its parameters and state,
+// and fires the animation events that the game waits for (methods that only a clip would call)
+// from one data file in the game's Resources, "AnimationEvents.txt": one
+//   <controller>/<trigger or state>  <delay in seconds>  <method>
+// a line ('#' starts a comment). The controller is the game class that receives the event: the
+// nearest such component on the animator's object, above it, or below it (active). A trigger
+// or state written "*Name" matches any name ending in "Name". Setting the trigger (SetTrigger)
+// or playing the state (Play) calls the method that many seconds of game time later, through
+// a coroutine of the receiver; Rebind cancels events still waiting.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class Animator : Behaviour
+    {
+        private readonly Dictionary<string, object> _parameters = new Dictionary<string, object>();
+        private readonly List<KeyValuePair<MonoBehaviour, Coroutine>> _pending = new List<KeyValuePair<MonoBehaviour, Coroutine>>();
+        private string _state;
+
+        public void SetTrigger(string name)
+        {
+            _parameters[name] = true;
+            Fire(name);
+        }
+
+        public void SetBool(string name, bool value)
+        {
+            _parameters[name] = value;
+        }
+
+        public void Play(string stateName)
+        {
+            _state = stateName;
+            Fire(stateName);
+        }
+
+        /// <summary>Back to the default state with no parameters set; waiting events are dropped.</summary>
+        public void Rebind()
+        {
+            _parameters.Clear();
+            _state = null;
+            foreach (var pending in _pending)
+            {
+                if (pending.Key != null)
+                {
+                    pending.Key.StopCoroutine(pending.Value);
+                }
+            }
+            _pending.Clear();
+        }
+
+        private void Fire(string triggerOrState)
+        {
+            foreach (var e in AnimationEvents.For(triggerOrState))
+            {
+                var receiver = Receiver(e.Controller);
+                if (receiver == null || !receiver.isActiveAndEnabled)
+                {
+                    continue;
+                }
+                _pending.Add(new KeyValuePair<MonoBehaviour, Coroutine>(receiver, receiver.StartCoroutine(Call(receiver, e.Delay, e.Method))));
+            }
+        }
+
+        private static IEnumerator Call(MonoBehaviour receiver, float delay, string method)
+        {
+            yield return new WaitForSeconds(delay);
+            Messages.Send(receiver, method);
+        }
+
+        private MonoBehaviour Receiver(string controller)
+        {
+            for (var t = transform; t != null; t = t.parent)
+            {
+                var found = On(t, controller);
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+            return Below(transform, controller);
+        }
+
+        private static MonoBehaviour Below(Transform parent, string controller)
+        {
+            foreach (Transform child in parent)
+            {
+                if (!child.gameObject.activeInHierarchy)
+                {
+                    continue;
+                }
+                var found = On(child, controller) ?? Below(child, controller);
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+            return null;
+        }
+
+        private static MonoBehaviour On(Transform t, string controller)
+        {
+            return t.GetComponents<MonoBehaviour>().FirstOrDefault(c =>
+            {
+                for (var type = c.GetType(); type != null; type = type.BaseType)
+                {
+                    if (type.Name == controller)
+                    {
+                        return true;
+                    }
+                }
+                return false;
+            });
+        }
+    }
+
+    internal static class AnimationEvents
+    {
+        private static List<Entry> s_Entries;
+
+        internal class Entry
+        {
+            public string Controller;
+            public string Name;
+            public float Delay;
+            public string Method;
+        }
+
+        public static IEnumerable<Entry> For(string triggerOrState)
+        {
+            if (s_Entries == null)
+            {
+                s_Entries = new List<Entry>();
+                var text = Resources.ReadText("AnimationEvents") ?? "";
+                foreach (var line in text.Split('\n'))
+                {
+                    var words = line.Split('#')[0].Split(new[] { ' ', '\t', '\r' }, StringSplitOptions.RemoveEmptyEntries);
+                    if (words.Length != 3 || !words[0].Contains('/'))
+                    {
+                        continue;
+                    }
+                    var key = words[0].Split('/');
+                    s_Entries.Add(new Entry
+                    {
+                        Controller = key[0],
+                        Name = key[1],
+                        Delay = float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture),
+                        Method = words[2]
+                    });
+                }
+            }
+            return s_Entries.Where(e => e.Name.StartsWith("*")
+                ? triggerOrState.EndsWith(e.Name.Substring(1), StringComparison.Ordinal)
+                : e.Name == triggerOrState).ToList();
+        }
+    }
+
+    /// <summary>A legacy animation: it has no clips here, so it never plays.</summary>
+    public class Animation : Behaviour
+    {
+        public bool isPlaying
+        {
+            get { return false; }
+        }
+    }
+
+    public struct Keyframe
+    {
+        public Keyframe(float time, float value)
+        {
+            this.time = time;
+            this.value = value;
+        }
+
+        public float time { get; set; }
+
+        public float value { get; set; }
+    }
+
+    /// <summary>A curve through its keys, straight between them and flat beyond them (0 with no keys).</summary>
+    [Serializable]
+    public class AnimationCurve
+    {
+        private Keyframe[] _keys;
+
+        public AnimationCurve()
+            : this(new Keyframe[0])
+        {
+        }
+
+        public AnimationCurve(params Keyframe[] keys)
+        {
+            _keys = keys.OrderBy(k => k.time).ToArray();
+        }
+
+        public float Evaluate(float time)
+        {
+            if (_keys.Length == 0)
+            {
+                return 0;
+            }
+            if (time <= _keys[0].time)
+            {
+                return _keys[0].value;
+            }
+            for (int i = 1; i < _keys.Length; i++)
+            {
+                if (time <= _keys[i].time)
+                {
+                    var a = _keys[i - 1];
+                    var b = _keys[i];
+                    return a.value + (b.value - a.value) * (time - a.time) / (b.time - a.time);
+                }
+            }
+            return _keys[_keys.Length - 1].value;
+        }
+    }
+}
