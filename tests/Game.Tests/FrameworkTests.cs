@@ -1,5 +1,12 @@
+using System;
+using System.IO;
 using Assets.Scripts.JsonDataObjects;
+using BRIRENEX.Common.Helpers;
+using BRIRENEX.Common.Logger;
+using BRIRENEX.Common.Logger.Messages;
+using BRIRENEX.Common.Modularity;
 using BRIRENEX.Common.Serialization.Json;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -30,6 +37,47 @@ namespace Game.Tests
             string json = JsonMapper.Default.ToJson(symbol);
             Assert.Contains("\"name\":\"Wild\"", json);
             Assert.Equal("Wild", JsonMapper.Default.ToObject<SymbolJson>(json).SymbolName);
+        }
+
+        private class Folders : ILocalFolders
+        {
+            public string LocalFolder { get; set; }
+        }
+
+        [Collection("Engine")]
+        public class WithEngine
+        {
+            public WithEngine()
+            {
+                Engine.Reset();
+            }
+
+            [Fact]
+            public void ErrorLoggerKeepsOnlyExceptionEntries()
+            {
+                string folder = Path.Combine(Path.GetTempPath(), "errorlogger-" + Guid.NewGuid().ToString("N"));
+                Directory.CreateDirectory(folder);
+                IocManager.Default.Register<ILocalFolders>(new Folders { LocalFolder = folder });
+
+                var logger = new ErrorLogger();
+                Debug.Log("plain line");
+                Debug.LogWarning("a warning");
+                Debug.LogError("an error");
+                Debug.LogException(new InvalidOperationException("boom"));
+                logger.LogMessage(new ErrorMessage("Purchase", "handled failure", true));
+
+                string log = File.ReadAllText(logger.LogFilePath);
+                Assert.StartsWith("[", log);
+                Assert.Contains("\"Message\":\"InvalidOperationException: boom\"", log);
+                Assert.Contains("\"ErrorType\":\"Exception\"", log);
+                Assert.Contains("\"IsErrorHandled\":true", log);
+                Assert.Contains("\"Message\":\"handled failure\"", log);
+                Assert.DoesNotContain("plain line", log);
+                Assert.DoesNotContain("a warning", log);
+                Assert.DoesNotContain("an error", log);
+                Assert.DoesNotContain("OperationType", log);
+                Directory.Delete(folder, true);
+            }
         }
     }
 }

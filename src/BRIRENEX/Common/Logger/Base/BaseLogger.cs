@@ -10,6 +10,7 @@ using BRIRENEX.Common.Logger.Interfaces;
 using BRIRENEX.Common.Logger.Messages;
 using BRIRENEX.Common.Logging;
 using BRIRENEX.Common.Modularity;
+using BRIRENEX.Common.Serialization.Json;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
@@ -300,6 +301,9 @@ namespace BRIRENEX.Common.Logger.Base
                             sw.Flush();
                         }
                     }
+                }
+                using (StreamWriter sw = file.AppendText()) {
+                    sw.WriteLine(JsonMapper.Default.ToJson(logMessage) + ",");
                 }
             }
             catch (Exception ex) {

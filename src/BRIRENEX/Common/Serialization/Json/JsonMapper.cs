@@ -11,9 +11,11 @@ using Newtonsoft.Json.Serialization;
 namespace BRIRENEX.Common.Serialization.Json
 {
     /// <summary>
-    /// Reads and writes objects as JSON through Newtonsoft.Json. Public members use the key of
-    /// their JsonDataMember (or their own name), members marked JsonDataMemberIgnore are skipped,
-    /// and DefaultValue / FallbackValue fill absent or unreadable keys.
+    /// Reads and writes objects as JSON through Newtonsoft.Json. Members use the key of their
+    /// JsonDataMember; in a class marked JsonDataContract only those members are mapped, in other
+    /// classes every public member is, by its own name unless it has a JsonDataMember. Members
+    /// marked JsonDataMemberIgnore are skipped, and DefaultValue / FallbackValue fill absent or
+    /// unreadable keys.
     /// </summary>
     public class JsonMapper
     {
@@ -56,6 +58,8 @@ namespace BRIRENEX.Common.Serialization.Json
                 var dataMember = member.GetCustomAttribute<JsonDataMemberAttribute>(true);
                 if (dataMember == null)
                 {
+                    // A JsonDataContract class maps only its JsonDataMember members.
+                    property.Ignored = member.DeclaringType.GetCustomAttribute<JsonDataContractAttribute>(true) != null;
                     return property;
                 }
                 if (!string.IsNullOrEmpty(dataMember.Name))
