@@ -45,9 +45,12 @@ namespace GameServer
 
     public class MachineDef
     {
-        public int MachineId, UnlockLevel, Rows, WildOrdinal, ScatterOrdinal, JackpotOrdinal, ScatterCount, FreeSpins;
+        // MachineName and MachineId as in the client's RollerInfos; UnlockLevel is their LevelForTier1.
+        public int MachineId, UnlockLevel, Rows, WildOrdinal, ScatterOrdinal, JackpotOrdinal, FreeSpins;
         public string MachineName;
-        // "freeSpins", "pick" (ScatterWinDialog), "wheel" (an 8-slot wheel, 0 = free spins) or "doubleWheel".
+        // ScatterCount scatters or more win the Bonus: "wheel" (8 slots, a 0 slot gives the free spins) or
+        // "doubleWheel" (coins times a multiplier); FreeSpinsScatters or more (when above 0) win the free spins.
+        public int ScatterCount, FreeSpinsScatters;
         public string Bonus;
         public double[] CreditMultipliersList, BonusValues, BonusMultipliers;
         public MachineJackpotDef[] Jackpots;

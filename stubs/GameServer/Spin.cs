@@ -198,37 +198,29 @@ namespace GameServer
             if (o.Scatters.Count >= m.ScatterCount)
             {
                 int index = _random.Next(m.BonusValues.Length);
-                switch (m.Bonus)
+                if (m.FreeSpinsScatters > 0 && o.Scatters.Count >= m.FreeSpinsScatters)
                 {
-                    case "pick":
-                        total += m.BonusValues[index] * bet;
-                        wheelOfFortune = ScatterWin(1, m.BonusValues, index, 1, bet, m.BonusValues[index] * bet);
-                        break;
-                    case "wheel":
-                        // Slots of value 0 give the free spins, the others that many times the bet.
-                        if (m.BonusValues[index] == 0)
-                            freeSpinsWon = m.FreeSpins;
-                        total += m.BonusValues[index] * bet;
-                        wheelOfFortune = new
-                        {
-                            Id = 1,
-                            AvailableValues = m.BonusValues,
-                            SelectedIndex = index,
-                            AvailableTypes = m.BonusValues.Select(v => v > 0 ? 1 : 3).ToArray(),
-                            BetMultiplier = bet,
-                            WheelPrize = m.BonusValues[index] * bet,
-                        };
-                        break;
-                    case "doubleWheel":
-                        // The outer wheel's coins times the inner wheel's multiplier.
-                        var coins = m.BonusValues.Select(v => Math.Round(v * bet)).ToArray();
-                        int inner = _random.Next(m.BonusMultipliers.Length);
-                        total += coins[index] * m.BonusMultipliers[inner];
-                        wheelsOfFortune = new[] { ScatterWin(1, coins, index, 1, 1, coins[index]), ScatterWin(2, m.BonusMultipliers, inner, 6, coins[index], coins[index] * m.BonusMultipliers[inner]) };
-                        break;
-                    default:
+                    freeSpinsWon = m.FreeSpins;
+                }
+                else if (m.Bonus == "wheel")
+                {
+                    // Slots of value 0 give the free spins, the others that many times the bet.
+                    if (m.BonusValues[index] == 0)
                         freeSpinsWon = m.FreeSpins;
-                        break;
+                    total += m.BonusValues[index] * bet;
+                    wheelOfFortune = ScatterWin(1, m.BonusValues, index, m.BonusValues.Select(v => v > 0 ? 1 : 3).ToArray(), bet, m.BonusValues[index] * bet);
+                }
+                else
+                {
+                    // The double wheel: the outer wheel's coins times the inner wheel's multiplier.
+                    var coins = m.BonusValues.Select(v => Math.Round(v * bet)).ToArray();
+                    int inner = _random.Next(m.BonusMultipliers.Length);
+                    total += coins[index] * m.BonusMultipliers[inner];
+                    wheelsOfFortune = new[]
+                    {
+                        ScatterWin(1, coins, index, coins.Select(v => 1).ToArray(), 1, coins[index]),
+                        ScatterWin(2, m.BonusMultipliers, inner, m.BonusMultipliers.Select(v => 6).ToArray(), coins[index], coins[index] * m.BonusMultipliers[inner]),
+                    };
                 }
             }
             if (freeSpinsWon > 0)
@@ -313,9 +305,10 @@ namespace GameServer
             };
         }
 
-        private static object ScatterWin(int id, double[] values, int selected, int type, double betMultiplier, double prize)
+        // A wheel result; type 1 is coins (3 free spins, 6 a multiplier).
+        private static object ScatterWin(int id, double[] values, int selected, int[] types, double betMultiplier, double prize)
         {
-            return new { Id = id, AvailableValues = values, SelectedIndex = selected, AvailableTypes = values.Select(v => type).ToArray(), BetMultiplier = betMultiplier, WheelPrize = prize };
+            return new { Id = id, AvailableValues = values, SelectedIndex = selected, AvailableTypes = types, BetMultiplier = betMultiplier, WheelPrize = prize };
         }
 
         // The jackpot wheel shown for a global jackpot win: coin slices and jackpot slices, landing on the one won.
