@@ -59,7 +59,6 @@ namespace GameServer
         public static readonly byte[] BannerImage = Convert.FromBase64String(
             "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR4nGP4f4bhPwAHZALLB0SopwAAAABJRU5ErkJggg==");
 
-        public Func<DateTime> Now = () => DateTime.UtcNow;
         private readonly ServerData _data;
         private readonly Random _random;
         private readonly List<User> _users = new List<User>();
@@ -72,6 +71,11 @@ namespace GameServer
             _data = data;
             _random = random;
             _jackpots = data.GlobalJackpots.Select(d => new GlobalJackpot { Def = d, Amount = d.Seed, Updated = Now() }).ToList();
+        }
+
+        private static DateTime Now()
+        {
+            return DateTime.UtcNow;
         }
 
         public object Handle(string path, Dictionary<string, string> p)
