@@ -9,6 +9,7 @@ using Assets.Scripts.Helpers;
 using Assets.Scripts.Infra;
 using Assets.Scripts.JsonDataObjects;
 using Assets.Scripts.MessengerPayloads;
+using Assets.Scripts.Network;
 using ProtocolBuffers.Data;
 using System;
 using System.Collections;
@@ -409,7 +410,7 @@ namespace Assets.Scripts.Managers
                 
                 var betToUse = userData.CurrentBet;
 
-                _totalWon = info.TotalWinAmount;
+                _totalWon = (long)info.TotalWinAmount;
 
                 if (info.LevelUpPrizeResponse != null)
                 {
