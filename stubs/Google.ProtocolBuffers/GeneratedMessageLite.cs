@@ -54,13 +54,6 @@ namespace Google.ProtocolBuffers
             return new TBuilder();
         }
 
-        public static TMessage ParseFrom(byte[] data)
-        {
-            var builder = new TBuilder();
-            builder.WeakMergeFrom(CodedInputStream.CreateInstance(data));
-            return builder.Build();
-        }
-
         public TBuilder ToBuilder()
         {
             var builder = new TBuilder();
