@@ -15,7 +15,8 @@ namespace Assets.Scripts
         private GameSettings _settings;
 
         /// <summary>
-        /// The last configuration the server sent; before any, the saved one, else the defaults.
+        /// The last configuration the server sent; before any, the saved one, else the defaults in
+        /// Resources/GameData.
         /// </summary>
         public GameData GameData
         {
@@ -24,10 +25,9 @@ namespace Assets.Scripts
                 if (_gameData == null)
                 {
                     var builder = ProtocolBuffers.Data.GameData.CreateBuilder();
-                    if (PlayerPrefs.HasKey(PlayerPrefsKeys.GamePropertiesKey))
-                    {
-                        JsonFormatReader.CreateInstance(PlayerPrefs.GetString(PlayerPrefsKeys.GamePropertiesKey)).Merge(builder);
-                    }
+                    JsonFormatReader.CreateInstance(PlayerPrefs.HasKey(PlayerPrefsKeys.GamePropertiesKey)
+                        ? PlayerPrefs.GetString(PlayerPrefsKeys.GamePropertiesKey)
+                        : Resources.Load<TextAsset>("GameData").text).Merge(builder);
                     _gameData = builder.Build();
                 }
                 return _gameData;
