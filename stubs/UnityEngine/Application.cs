@@ -46,11 +46,7 @@ namespace UnityEngine
 
         public static string version { get; set; } = "1.0";
         public static string identifier { get; set; } = "com.standin.slots";
-        public static string productName { get; set; } = "Slots";
         public static string unityVersion { get { return "5.6.0f3"; } }
-        public static bool isEditor { get { return false; } }
-        public static bool isPlaying { get { return true; } }
-        public static bool isMobilePlatform { get { return false; } }
 
         public static RuntimePlatform platform
         {
@@ -73,11 +69,6 @@ namespace UnityEngine
                 return s_PersistentDataPath;
             }
             set { s_PersistentDataPath = value; }
-        }
-
-        public static string temporaryCachePath
-        {
-            get { return Path.Combine(Path.GetTempPath(), identifier); }
         }
 
         // There is no browser: the address is logged.
@@ -122,23 +113,14 @@ namespace UnityEngine
         public static bool isDebugBuild { get; set; } = true;
 
         public static void Log(object message) { Write(message, LogType.Log); }
-        public static void Log(object message, Object context) { Write(message, LogType.Log); }
-        public static void LogFormat(string format, params object[] args) { Write(string.Format(format, args), LogType.Log); }
         public static void LogWarning(object message) { Write(message, LogType.Warning); }
         public static void LogWarning(object message, Object context) { Write(message, LogType.Warning); }
-        public static void LogWarningFormat(string format, params object[] args) { Write(string.Format(format, args), LogType.Warning); }
         public static void LogError(object message) { Write(message, LogType.Error); }
-        public static void LogError(object message, Object context) { Write(message, LogType.Error); }
         public static void LogErrorFormat(string format, params object[] args) { Write(string.Format(format, args), LogType.Error); }
 
         public static void LogException(Exception exception)
         {
             Application.CallLogCallback(exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "", LogType.Exception);
-        }
-
-        public static void LogException(Exception exception, Object context)
-        {
-            LogException(exception);
         }
 
         private static void Write(object message, LogType type)
@@ -155,8 +137,6 @@ namespace UnityEngine
 
         public static float time { get { return (float)s_Time; } }
         public static float deltaTime { get; private set; }
-        public static float unscaledTime { get { return (float)s_UnscaledTime; } }
-        public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get { return (float)s_UnscaledTime; } }
         public static int frameCount { get; private set; }
 
@@ -169,7 +149,6 @@ namespace UnityEngine
         internal static void Advance(float frameTime)
         {
             frameCount++;
-            unscaledDeltaTime = frameTime;
             s_UnscaledTime += frameTime;
             deltaTime = frameTime * s_TimeScale;
             s_Time += deltaTime;
@@ -178,7 +157,7 @@ namespace UnityEngine
         internal static void ResetClock()
         {
             s_Time = s_UnscaledTime = 0.0;
-            deltaTime = unscaledDeltaTime = 0f;
+            deltaTime = 0f;
             frameCount = 0;
             s_TimeScale = 1f;
         }
@@ -220,7 +199,5 @@ namespace UnityEngine
         }
 
         public static string deviceName { get; set; } = Environment.MachineName;
-        public static string deviceModel { get; set; } = "Stand-in";
-        public static string operatingSystem { get { return RuntimeInformation.OSDescription; } }
     }
 }

@@ -18,7 +18,7 @@ namespace UnityEngine
         private static readonly List<Behaviour> s_Behaviours = new List<Behaviour>();
         private static readonly List<Behaviour> s_PendingStart = new List<Behaviour>();
         private static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
-        private static readonly List<KeyValuePair<Object, float>> s_Destroys = new List<KeyValuePair<Object, float>>();
+        private static readonly List<Object> s_Destroys = new List<Object>();
         private static readonly List<Invocation> s_Invokes = new List<Invocation>();
         private static int? s_PendingScene;
 
@@ -34,9 +34,6 @@ namespace UnityEngine
 
         // Called at the start of each frame, before Start and Update (e.g. to feed input for the frame).
         public static event Action FrameStarted;
-
-        // Called after the frame's Updates and coroutines, before the end-of-frame yields.
-        public static event Action FrameUpdated;
 
         // Called when the frame is complete.
         public static event Action FrameEnded;
@@ -70,8 +67,6 @@ namespace UnityEngine
                 if (c.IsReady(false)) c.Resume();
             foreach (var b in s_Behaviours.ToArray())
                 if (b.isActiveAndEnabled) Messages.Send(b, "OnGUI");
-            var updated = FrameUpdated;
-            if (updated != null) updated();
 
             InEndOfFrame = true;
             foreach (var c in s_Coroutines.ToArray())
@@ -81,9 +76,8 @@ namespace UnityEngine
 
             foreach (var d in s_Destroys.ToArray())
             {
-                if (d.Value > Time.time) continue;
                 s_Destroys.Remove(d);
-                Object.DestroyImmediate(d.Key);
+                Object.DestroyImmediate(d);
             }
             if (s_PendingScene.HasValue)
             {
@@ -98,7 +92,7 @@ namespace UnityEngine
         // Runs the frames of that much simulated time.
         public static void Run(float seconds)
         {
-            int frames = Mathf.Max(1, (int)Math.Ceiling(seconds / FrameTime - 0.0001));
+            int frames = Math.Max(1, (int)Math.Ceiling(seconds / FrameTime - 0.0001));
             for (int i = 0; i < frames; i++) Step();
         }
 
@@ -191,9 +185,9 @@ namespace UnityEngine
             if (!s_PendingStart.Contains(b)) s_PendingStart.Add(b);
         }
 
-        internal static void ScheduleDestroy(Object obj, float delay)
+        internal static void ScheduleDestroy(Object obj)
         {
-            s_Destroys.Add(new KeyValuePair<Object, float>(obj, Time.time + Math.Max(0f, delay)));
+            if (!s_Destroys.Contains(obj)) s_Destroys.Add(obj);
         }
 
         internal static void ScheduleInvoke(MonoBehaviour target, string method, float delay)

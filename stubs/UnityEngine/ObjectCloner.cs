@@ -32,7 +32,6 @@ namespace UnityEngine
             var go = new GameObject(original.name, original.transform is RectTransform, true);
             go.m_ActiveSelf = original.m_ActiveSelf;
             go.tag = original.tag;
-            go.layer = original.layer;
             map[original] = go;
             var t = go.transform;
             t.CopyLocalState(original.transform);

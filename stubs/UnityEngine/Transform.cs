@@ -103,11 +103,6 @@ namespace UnityEngine
             get { return m_Parent != null ? m_Parent.m_Children : Engine.Roots; }
         }
 
-        public int GetSiblingIndex()
-        {
-            return Siblings.IndexOf(this);
-        }
-
         public void SetSiblingIndex(int index)
         {
             var siblings = Siblings;
@@ -118,11 +113,6 @@ namespace UnityEngine
         public void SetAsFirstSibling()
         {
             SetSiblingIndex(0);
-        }
-
-        public void SetAsLastSibling()
-        {
-            SetSiblingIndex(Siblings.Count);
         }
 
         // A direct child's name, or a path of names "a/b/c" below this transform.
@@ -140,13 +130,6 @@ namespace UnityEngine
             return t;
         }
 
-        public bool IsChildOf(Transform parent)
-        {
-            for (var t = this; t != null; t = t.m_Parent)
-                if (t == parent) return true;
-            return false;
-        }
-
         public IEnumerator GetEnumerator()
         {
             for (int i = 0; i < m_Children.Count; i++)
@@ -159,12 +142,6 @@ namespace UnityEngine
         {
             get { return m_LocalPosition; }
             set { m_LocalPosition = value; }
-        }
-
-        public Quaternion localRotation
-        {
-            get { return m_LocalRotation; }
-            set { m_LocalRotation = value; }
         }
 
         public Vector3 localScale
@@ -197,42 +174,21 @@ namespace UnityEngine
             set { rotation = Quaternion.Euler(value); }
         }
 
-        public Vector3 lossyScale
+        private Vector3 lossyScale
         {
             get { return m_Parent != null ? Vector3.Scale(m_Parent.lossyScale, m_LocalScale) : m_LocalScale; }
         }
 
-        public Vector3 TransformPoint(Vector3 point)
+        private Vector3 TransformPoint(Vector3 point)
         {
-            var world = rotation * Vector3.Scale(lossyScale, point) + LocalOrigin();
-            return world;
+            return rotation * Vector3.Scale(lossyScale, point) + position;
         }
 
-        public Vector3 InverseTransformPoint(Vector3 point)
+        private Vector3 InverseTransformPoint(Vector3 point)
         {
-            var local = Quaternion.Inverse(rotation) * (point - LocalOrigin());
+            var local = Quaternion.Inverse(rotation) * (point - position);
             var s = lossyScale;
             return new Vector3(Div(local.x, s.x), Div(local.y, s.y), Div(local.z, s.z));
-        }
-
-        private Vector3 LocalOrigin()
-        {
-            return position;
-        }
-
-        public void Translate(Vector3 translation)
-        {
-            position += rotation * translation;
-        }
-
-        public void Rotate(Vector3 eulerAngles)
-        {
-            m_LocalRotation = m_LocalRotation * Quaternion.Euler(eulerAngles);
-        }
-
-        public void Rotate(float xAngle, float yAngle, float zAngle)
-        {
-            Rotate(new Vector3(xAngle, yAngle, zAngle));
         }
     }
 
@@ -312,16 +268,6 @@ namespace UnityEngine
                 var reference = AnchorReference;
                 localPosition = new Vector3(reference.x + value.x, reference.y + value.y, localPosition.z);
             }
-        }
-
-        public Vector2 offsetMin
-        {
-            get { return anchoredPosition - Vector2.Scale(m_SizeDelta, m_Pivot); }
-        }
-
-        public Vector2 offsetMax
-        {
-            get { return anchoredPosition + Vector2.Scale(m_SizeDelta, Vector2.one - m_Pivot); }
         }
     }
 }
