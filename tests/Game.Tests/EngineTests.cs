@@ -5,7 +5,12 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // The engine's state is static: every test that drives the frame loop belongs to this collection.
+    // The engine's state is static: every test class that drives it joins this collection, which runs alone.
+    [CollectionDefinition("Engine", DisableParallelization = true)]
+    public class EngineCollection
+    {
+    }
+
     [Collection("Engine")]
     public class EngineTests
     {
