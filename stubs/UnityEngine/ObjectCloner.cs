@@ -80,6 +80,14 @@ namespace UnityEngine
                 object mapped;
                 return map != null && map.TryGetValue(obj, out mapped) ? mapped : obj;
             }
+            var call = value as Delegate;
+            if (call != null)
+            {
+                // A listener on an object of the original calls the same method on its clone.
+                object target;
+                if (map == null || call.Target == null || !map.TryGetValue(call.Target, out target)) return call;
+                return Delegate.CreateDelegate(call.GetType(), target, call.Method);
+            }
             var type = value.GetType();
             if (type.IsArray)
             {
@@ -93,6 +101,12 @@ namespace UnityEngine
                 var list = (IList)Activator.CreateInstance(type);
                 foreach (var item in (IList)value) list.Add(CopyValue(item, map));
                 return list;
+            }
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Dictionary<,>))
+            {
+                var dictionary = (IDictionary)Activator.CreateInstance(type);
+                foreach (DictionaryEntry entry in (IDictionary)value) dictionary[CopyValue(entry.Key, map)] = CopyValue(entry.Value, map);
+                return dictionary;
             }
             if (type.IsClass && type != typeof(string) && type.IsSerializable && type.Assembly != typeof(object).Assembly
                 && !typeof(Delegate).IsAssignableFrom(type))
