@@ -212,7 +212,7 @@ namespace Asset.Scripts
                 {
                     Id = "bot" + i,
                     Name = "Player " + (i + 1),
-                    SpinInterval = UnityEngine.Random.Range(2f, 8f),
+                    SpinInterval = UnityEngine.Random.Range(2, 9),
                     Picture = _avatars.Length > 0 ? _avatars[i % _avatars.Length] : null
                 };
             }

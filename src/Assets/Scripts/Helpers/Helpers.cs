@@ -12,12 +12,12 @@ namespace Assets.Scripts.Helpers
     public static class Helpers
     {
         /// <summary>
-        /// Admin tools (the admin panel, its web server, the server-address override) are for
-        /// development builds only.
+        /// Admin tools (the admin panel, its web server, the legacy server override) are for a
+        /// development build on a device set up with its own server address.
         /// </summary>
         public static bool IsAdmin()
         {
-            return Debug.isDebugBuild;
+            return Debug.isDebugBuild && !string.IsNullOrEmpty(LocalSettingsManager.Instance.LocalData.RemoteServerAddress);
         }
 
         /// <summary>
@@ -30,19 +30,20 @@ namespace Assets.Scripts.Helpers
         }
 
         /// <summary>
-        /// The text form of a time as the protobuf messages carry it (round-trip format).
+        /// The text form of a time as the messages carry it: DateTime.ToString(), as the callers
+        /// that write times themselves do.
         /// </summary>
         public static string ConvertDateTime(DateTime time)
         {
-            return time.ToString("o", CultureInfo.InvariantCulture);
+            return time.ToString(CultureInfo.CurrentCulture);
         }
 
         /// <summary>
-        /// Reads a time written by ConvertDateTime, or by DateTime.ToString() on this device.
+        /// Reads a time written by ConvertDateTime or DateTime.ToString() on this device.
         /// </summary>
         public static DateTime ConvertDateTime(this string time)
         {
-            return DateTime.Parse(time, CultureInfo.CurrentCulture, DateTimeStyles.RoundtripKind);
+            return DateTime.Parse(time, CultureInfo.CurrentCulture);
         }
 
         /// <summary>
