@@ -54,6 +54,7 @@ namespace UnityEngine
 
         private void Fire(string triggerOrState)
         {
+            _pending.RemoveAll(p => p.Value.m_Done);
             foreach (var e in AnimationEvents.For(triggerOrState))
             {
                 var receiver = Receiver(e.Controller);
