@@ -43,7 +43,6 @@ namespace UnityEngine.UI
         public Image image
         {
             get { return targetGraphic as Image; }
-            set { targetGraphic = value; }
         }
     }
 
@@ -60,10 +59,6 @@ namespace UnityEngine.UI
 
     public struct SpriteState
     {
-        public Sprite highlightedSprite { get; set; }
-
-        public Sprite pressedSprite { get; set; }
-
         public Sprite disabledSprite { get; set; }
     }
 
