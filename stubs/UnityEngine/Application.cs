@@ -46,11 +46,7 @@ namespace UnityEngine
 
         public static string version { get; set; } = "1.0";
         public static string identifier { get; set; } = "com.standin.slots";
-        public static string productName { get; set; } = "Slots";
         public static string unityVersion { get { return "5.6.0f3"; } }
-        public static bool isEditor { get { return false; } }
-        public static bool isPlaying { get { return true; } }
-        public static bool isMobilePlatform { get { return false; } }
 
         public static RuntimePlatform platform
         {
@@ -75,31 +71,16 @@ namespace UnityEngine
             set { s_PersistentDataPath = value; }
         }
 
-        public static string temporaryCachePath
-        {
-            get { return Path.Combine(Path.GetTempPath(), identifier); }
-        }
-
-        // There is no browser: the address is logged, and kept for the host to read.
+        // There is no browser: the address is logged.
         public static void OpenURL(string url)
         {
-            LastOpenedURL = url;
             Debug.Log("Application.OpenURL: " + url);
         }
-
-        public static string LastOpenedURL { get; private set; }
 
         public static void Quit()
         {
             PlayerPrefs.Save();
             Engine.QuitRequested = true;
-        }
-
-        internal static void ResetLogHandlers()
-        {
-            logMessageReceived = null;
-            s_LegacyHandler = null;
-            LastOpenedURL = null;
         }
 
         [ThreadStatic] private static bool t_InCallback;
@@ -132,23 +113,14 @@ namespace UnityEngine
         public static bool isDebugBuild { get; set; } = true;
 
         public static void Log(object message) { Write(message, LogType.Log); }
-        public static void Log(object message, Object context) { Write(message, LogType.Log); }
-        public static void LogFormat(string format, params object[] args) { Write(string.Format(format, args), LogType.Log); }
         public static void LogWarning(object message) { Write(message, LogType.Warning); }
         public static void LogWarning(object message, Object context) { Write(message, LogType.Warning); }
-        public static void LogWarningFormat(string format, params object[] args) { Write(string.Format(format, args), LogType.Warning); }
         public static void LogError(object message) { Write(message, LogType.Error); }
-        public static void LogError(object message, Object context) { Write(message, LogType.Error); }
         public static void LogErrorFormat(string format, params object[] args) { Write(string.Format(format, args), LogType.Error); }
 
         public static void LogException(Exception exception)
         {
             Application.CallLogCallback(exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "", LogType.Exception);
-        }
-
-        public static void LogException(Exception exception, Object context)
-        {
-            LogException(exception);
         }
 
         private static void Write(object message, LogType type)
@@ -160,12 +132,12 @@ namespace UnityEngine
     public static class Time
     {
         private static float s_TimeScale = 1f;
+        private static double s_Time;
+        private static double s_UnscaledTime;
 
-        public static float time { get; private set; }
+        public static float time { get { return (float)s_Time; } }
         public static float deltaTime { get; private set; }
-        public static float unscaledTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
+        public static float realtimeSinceStartup { get { return (float)s_UnscaledTime; } }
         public static int frameCount { get; private set; }
 
         public static float timeScale
@@ -177,15 +149,15 @@ namespace UnityEngine
         internal static void Advance(float frameTime)
         {
             frameCount++;
-            unscaledDeltaTime = frameTime;
-            unscaledTime += frameTime;
+            s_UnscaledTime += frameTime;
             deltaTime = frameTime * s_TimeScale;
-            time += deltaTime;
+            s_Time += deltaTime;
         }
 
         internal static void ResetClock()
         {
-            time = deltaTime = unscaledTime = unscaledDeltaTime = 0f;
+            s_Time = s_UnscaledTime = 0.0;
+            deltaTime = 0f;
             frameCount = 0;
             s_TimeScale = 1f;
         }
@@ -227,7 +199,5 @@ namespace UnityEngine
         }
 
         public static string deviceName { get; set; } = Environment.MachineName;
-        public static string deviceModel { get; set; } = "Stand-in";
-        public static string operatingSystem { get { return RuntimeInformation.OSDescription; } }
     }
 }
