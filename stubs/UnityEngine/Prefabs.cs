@@ -33,12 +33,12 @@ namespace UnityEngine
         {
             if (s_Holder == null)
             {
-                // Prefabs live under an inactive object kept across scene loads: they get no
-                // messages and no lookup finds them; Instantiate makes live copies.
+                // Prefabs live under an inactive object of the scene: they get no messages and no
+                // lookup finds them; Instantiate makes live copies. A scene load drops them with
+                // the scene objects they point at, and they are made again when asked for.
                 s_Prefabs.Clear();
                 s_Holder = new GameObject("Prefabs");
                 s_Holder.SetActive(false);
-                Object.DontDestroyOnLoad(s_Holder);
             }
             var name = path.Substring(path.LastIndexOf('/') + 1);
             GameObject prefab;
