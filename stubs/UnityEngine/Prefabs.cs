@@ -11,8 +11,9 @@
 // GameObject, Transform or a component type) is filled: a field of a game class that already
 // exists (on the object, above it, or active in the scene) points at it; any other gets a new
 // child object named after the field, carrying that component (a Selectable with the Image it
-// shows, as Unity's UI menu makes one). Empty arrays, lists and serializable values (events,
-// curves) are created as Unity's serializer does. Awake runs after the filling, as in Unity.
+// shows, a Button also with its Text label, as Unity's UI menu makes them). Empty arrays, lists
+// and serializable values (events, curves) are created as Unity's serializer does. Awake runs
+// after the filling, as in Unity.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -70,7 +71,7 @@ namespace UnityEngine
             Component component;
             try
             {
-                component = AddWithGraphic(go, type);
+                component = AddWithGraphic(go, type, created);
                 Fill(component, created);
             }
             finally
@@ -88,13 +89,18 @@ namespace UnityEngine
             return component;
         }
 
-        private static Component AddWithGraphic(GameObject go, Type type)
+        private static Component AddWithGraphic(GameObject go, Type type, List<GameObject> created)
         {
             if (typeof(Selectable).IsAssignableFrom(type) && go.GetComponent<Graphic>() == null)
             {
                 go.AddComponent<Image>();
             }
-            return go.AddComponent(type);
+            var component = go.AddComponent(type);
+            if (component is Button && go.GetComponentInChildren<Text>() == null)
+            {
+                NewChild(component, "Text", created).AddComponent<Text>();
+            }
+            return component;
         }
 
         private static void Fill(Component component, List<GameObject> created)
@@ -155,7 +161,7 @@ namespace UnityEngine
                         return existing;
                     }
                 }
-                var component = AddWithGraphic(NewChild(owner, f.Name, created), type);
+                var component = AddWithGraphic(NewChild(owner, f.Name, created), type, created);
                 Fill(component, created);
                 return component;
             }
