@@ -148,7 +148,7 @@ namespace UnityEngine
             {
                 asset = ReadScriptableObject(File.ReadAllText(file), type);
             }
-            else
+            if (asset == null)
             {
                 return null;
             }
