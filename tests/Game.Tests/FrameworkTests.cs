@@ -76,6 +76,7 @@ namespace Game.Tests
                 Assert.DoesNotContain("a warning", log);
                 Assert.DoesNotContain("an error", log);
                 Assert.DoesNotContain("OperationType", log);
+                Application.RegisterLogCallback(null);
                 Directory.Delete(folder, true);
             }
         }
