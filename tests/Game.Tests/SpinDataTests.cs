@@ -2,6 +2,7 @@ using System.Linq;
 using Assets.Scripts;
 using Assets.Scripts.JsonDataObjects;
 using BRIRENEX.Common.Serialization.Json;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -78,6 +79,27 @@ namespace Game.Tests
             Assert.Null(spin.JackpotWinName);
             Assert.False(spin.isLevelUp);
             Assert.Equal(99900d, spin.TrueBalance);
+        }
+    }
+
+    // The machines' RollerInfos data files, read by MachineTiersController as the lobby reads them.
+    [Collection("Engine")]
+    public class RollerInfoTests
+    {
+        [Fact]
+        public void RollerInfosGiveEachMachineTheLevelsThatOpenItsTiers()
+        {
+            Engine.Reset();
+            new GameObject("MachineTiersController").AddComponent<MachineTiersController>();
+            MachineTiersController.AddMachineTierInfo(1, "Dreamland");
+            MachineTiersController.AddMachineTierInfo(2, "Disco");
+
+            var atFive = Assert.Single(MachineTiersController.GetOpenMachineTiersByLevel(5));
+            Assert.Equal(1L, atFive.MachineId);
+            Assert.Equal(MachineTierInfo.MachineTiers.High, atFive.Tier);
+            var atTwelve = Assert.Single(MachineTiersController.GetOpenMachineTiersByLevel(12));
+            Assert.Equal(2L, atTwelve.MachineId);
+            Assert.Equal(MachineTierInfo.MachineTiers.Best, atTwelve.Tier);
         }
     }
 }
