@@ -3,7 +3,11 @@ using cyreno.Unity.Infrastructure.Serialization.Json;
 namespace Assets.Infrastructure.cyreno.Unity.Infrastructure.Purchasing.DataObjects
 {
     /// <summary>
+<<<<<<< HEAD
     /// The store's package file: the regular placement and the special offers.
+=======
+    /// The store's packages file: the regular placement and the special offers.
+>>>>>>> own
     /// </summary>
     [JsonDataContract]
     public class PurchasePackagesObj
