@@ -1,6 +1,7 @@
 // Stand-in for the game's prefabs and scene wiring, whose files are missing (stand-in API, not
 // Unity's). A prefab asked for by name is a GameObject carrying the game's class of that name,
-// found by reflection over the loaded assemblies; the names that differ are mapped by one table
+// found by reflection over the loaded assemblies (the game's prefabs are animated UI, so such a
+// prefab has a RectTransform and an Animator); the names that differ are mapped by one table
 // in the game's Resources, "PrefabClasses.txt": one "<prefab name> <class name>" a line, where a
 // leading or trailing * in the prefab name stands for any text ("*ScatterDialog
 // DreamlandScatterDialog"); '#' starts a comment. Exact names in the table come first, then the
@@ -11,9 +12,10 @@
 // GameObject, Transform or a component type) is filled: a field of a game class that already
 // exists (on the object, above it, or active in the scene) points at it; any other gets a new
 // child object named after the field, carrying that component (a Selectable with the Image it
-// shows, a Button also with its Text label, as Unity's UI menu makes them). Empty arrays, lists
-// and serializable values (events, curves) are created as Unity's serializer does. Awake runs
-// after the filling, as in Unity.
+// shows, a Button also with its Text label, as Unity's UI menu makes them). Art (a sprite, clip,
+// font, material or the mixer) is missing, so such a field gets a blank placeholder named after
+// it. Empty arrays, lists and serializable values (events, curves) are created as Unity's
+// serializer does. Awake runs after the filling, as in Unity.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -52,9 +54,13 @@ namespace UnityEngine
             {
                 return null;
             }
-            prefab = new GameObject(name);
+            prefab = new GameObject(name, typeof(RectTransform));
             prefab.transform.SetParent(s_Holder.transform, false);
             AddComponent(prefab, type);
+            if (type.Assembly != EngineAssembly && prefab.GetComponent<Animator>() == null)
+            {
+                prefab.AddComponent<Animator>();
+            }
             s_Prefabs[name] = prefab;
             return prefab;
         }
@@ -155,7 +161,7 @@ namespace UnityEngine
                 }
                 if (type.Assembly != EngineAssembly)
                 {
-                    var existing = Existing(owner, type);
+                    var existing = Existing(owner, type, created);
                     if (existing != null)
                     {
                         return existing;
@@ -165,18 +171,31 @@ namespace UnityEngine
                 Fill(component, created);
                 return component;
             }
+            if (typeof(Object).IsAssignableFrom(type))
+            {
+                return Resources.Placeholder(f.Name, type);
+            }
             bool serializable = type.IsClass && !type.IsAbstract && type.IsSerializable && !typeof(Object).IsAssignableFrom(type)
                 && !typeof(Delegate).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null
                 && (type.Assembly == EngineAssembly || IsGameAssembly(type.Assembly));
             return serializable ? Activator.CreateInstance(type) : null;
         }
 
-        // The component of that class on the object or above it, else one active in the scene.
-        private static Component Existing(Component owner, Type type)
+        // The component of that class on the object or above it, or made in this filling, else
+        // one active in the scene.
+        private static Component Existing(Component owner, Type type, List<GameObject> created)
         {
             for (var t = owner.transform; t != null; t = t.parent)
             {
                 var c = t.GetComponent(type);
+                if (c != null)
+                {
+                    return c;
+                }
+            }
+            foreach (var go in created)
+            {
+                var c = go.GetComponent(type);
                 if (c != null)
                 {
                     return c;

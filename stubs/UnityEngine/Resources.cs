@@ -172,7 +172,7 @@ namespace UnityEngine
             return so;
         }
 
-        private static Object Placeholder(string path, Type type)
+        internal static Object Placeholder(string path, Type type)
         {
             var name = path.Substring(path.LastIndexOf('/') + 1);
             if (name.Contains('.'))

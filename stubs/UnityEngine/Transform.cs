@@ -87,6 +87,7 @@ namespace UnityEngine
 
         internal void AttachTo(Transform parent)
         {
+            if (m_Parent == null) Engine.Roots.Remove(this);
             m_Parent = parent;
             parent.m_Children.Add(this);
         }

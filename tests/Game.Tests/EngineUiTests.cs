@@ -1,7 +1,12 @@
+using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
+using Assets.Dialogs.ErrorDialog.Scripts;
+using Assets.Dialogs.QuitGameDialog.Scripts;
+using Assets.Dialogs.SettingsDialog.Scripts;
+using Assets.Scripts.Managers;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -44,6 +49,75 @@ namespace Game.Tests
                 Engine.Step();
                 Thread.Sleep(10);
             }
+        }
+
+        // The first scene's managers, built as the engine builds a scene: GameManager with its
+        // references filled, in the lobby (loader and machine hidden), and the input manager.
+        private static GameManager Lobby()
+        {
+            var scene = new GameObject("Scene", typeof(RectTransform));
+            scene.SetActive(false);
+            var game = (GameManager)Prefabs.AddComponent(scene, typeof(GameManager));
+            game.ManagerCanvas.tag = "ManagerCanvas";
+            game.LoaderCanvas.SetActive(false);
+            game.MainSceneObjectsHolder.SetActive(false);
+            scene.AddComponent<HardwareInputManager>();
+            scene.AddComponent<ErrorManager>();
+            scene.SetActive(true);
+            Engine.Step();
+            return game;
+        }
+
+        [Fact]
+        public void EscapeInTheLobbyOpensTheQuitDialogWhoseYesQuits()
+        {
+            Lobby();
+            Engine.Run(0.5f);
+            Assert.Null(Object.FindObjectOfType<QuitGameDialog>());
+
+            Input.PressKey(KeyCode.Escape);
+            Engine.Run(0.2f);
+            var dialog = Object.FindObjectOfType<QuitGameDialog>();
+            Assert.Equal("ExitDialog(Clone)", dialog.name);
+
+            Assert.False(Engine.QuitRequested);
+            dialog.OnYesButton();
+            Assert.True(Engine.QuitRequested);
+        }
+
+        [Fact]
+        public void WarningOpensTheErrorDialogShowingItsMessageAndButtonTexts()
+        {
+            Lobby();
+            ErrorManager.DisplayWarning("A newer version is out", positiveButtonText: "UPDATE", negativeButtonText: "Later");
+            Engine.Run(0.2f);
+
+            var dialog = Object.FindObjectOfType<ErrorDialog>();
+            Assert.Equal("A newer version is out", dialog.Content.text);
+            Assert.Equal("UPDATE", dialog.PositiveButton.GetComponentInChildren<Text>().text);
+            Assert.Equal("Later", dialog.NegativeButton.GetComponentInChildren<Text>().text);
+            Assert.Equal("WarningPrefab(Clone)", dialog.TitlePlaceholder.GetChild(0).name);
+        }
+
+        [Fact]
+        public void SettingsRateUsOpensTheStorePageWhenItsAnimationEnds()
+        {
+            var game = Lobby();
+            var urls = new List<string>();
+            Application.logMessageReceived += (message, stack, type) =>
+            {
+                if (message.StartsWith("Application.OpenURL: ")) urls.Add(message);
+            };
+            game.TopBar.OnSettingsPress();
+            Engine.Run(0.2f);
+            var dialog = Object.FindObjectOfType<SettingsDialog>();
+            Assert.Equal("Version: " + Application.version, dialog.VersionText.text);
+
+            dialog.OnRateUsPress();
+            Engine.Run(0.5f);
+            Assert.Empty(urls);
+            Engine.Run(1f);
+            Assert.Equal(new[] { "Application.OpenURL: market://details?id=" + Application.identifier }, urls);
         }
 
         [Fact]
