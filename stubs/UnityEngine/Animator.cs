@@ -168,55 +168,16 @@ namespace UnityEngine
         }
     }
 
-    public struct Keyframe
-    {
-        public Keyframe(float time, float value)
-        {
-            this.time = time;
-            this.value = value;
-        }
-
-        public float time { get; set; }
-
-        public float value { get; set; }
-    }
-
-    /// <summary>A curve through its keys, straight between them and flat beyond them (0 with no keys).</summary>
+    /// <summary>
+    /// A curve is authored data, which is missing: a curve has no keys, and a curve with no keys
+    /// is 0 everywhere.
+    /// </summary>
     [Serializable]
     public class AnimationCurve
     {
-        private Keyframe[] _keys;
-
-        public AnimationCurve()
-            : this(new Keyframe[0])
-        {
-        }
-
-        public AnimationCurve(params Keyframe[] keys)
-        {
-            _keys = keys.OrderBy(k => k.time).ToArray();
-        }
-
         public float Evaluate(float time)
         {
-            if (_keys.Length == 0)
-            {
-                return 0;
-            }
-            if (time <= _keys[0].time)
-            {
-                return _keys[0].value;
-            }
-            for (int i = 1; i < _keys.Length; i++)
-            {
-                if (time <= _keys[i].time)
-                {
-                    var a = _keys[i - 1];
-                    var b = _keys[i];
-                    return a.value + (b.value - a.value) * (time - a.time) / (b.time - a.time);
-                }
-            }
-            return _keys[_keys.Length - 1].value;
+            return 0;
         }
     }
 }

@@ -238,18 +238,9 @@ namespace UnityEngine
             return new AssetBundle { _folder = path.Trim('/'), name = path.Substring(path.LastIndexOf('/') + 1) };
         }
 
-        public Object LoadAsset(string name)
-        {
-            return Resources.Load(_folder + "/" + name);
-        }
-
         public T LoadAsset<T>(string name) where T : Object
         {
             return Resources.Load<T>(_folder + "/" + name);
-        }
-
-        public void Unload(bool unloadAllLoadedObjects)
-        {
         }
     }
 }
