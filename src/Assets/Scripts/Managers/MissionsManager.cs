@@ -16,7 +16,7 @@ namespace Assets.Scripts.Managers
         /// <summary>
         /// The machine the current event item boosts; none until one is given.
         /// </summary>
-        public string CurrentEventItemId { get; set; }
+        public string CurrentEventItemId { get; private set; }
 
         public bool IsCurrentEventItemMatchingChosenMachine
         {
