@@ -161,6 +161,23 @@ namespace Game.Tests
             }
         }
 
+        [Fact]
+        public void MissionsFromTheServerAreShownAndClearedByTheMissionsBar()
+        {
+            Engine.Reset();
+            new GameObject("Missions").AddComponent<MissionsDisplayController>();
+            Engine.Step();
+
+            var missions = GenericSingleton<MissionsManager>.Instance;
+            missions.UpdateMissions(new[] { new MissionDataJson { TextTitle = "Win {x} coins", GoalValue = 5000, Value = 1200 } }, 0);
+            var shown = Object.FindObjectOfType<MissionDIsplay>();
+            Assert.Equal(new[] { "Win 5,000 coins", "1,200/5,000" }, shown.GetComponentsInChildren<Text>().Select(t => t.text));
+
+            missions.UpdateMissions(new MissionDataJson[0], 0);
+            Engine.Step();
+            Assert.Null(Object.FindObjectOfType<MissionDIsplay>());
+        }
+
         static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
