@@ -1,5 +1,7 @@
 // Stand-in for the protobuf-csharp-port runtime (Google.ProtocolBuffers.Serialization): reads the
 // JSON that JsonFormatWriter writes into a builder.
+using System.IO;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace Google.ProtocolBuffers.Serialization
@@ -19,11 +21,13 @@ namespace Google.ProtocolBuffers.Serialization
         }
 
         /// <summary>
-        /// Fields in the JSON are set on the builder; the others keep their values.
+        /// Fields in the JSON are set on the builder; the others keep their values. Strings stay as
+        /// written, dates included.
         /// </summary>
         public void Merge(IBuilderLite builder)
         {
-            ((AbstractBuilderLite)builder).Fields.MergeJson(JObject.Parse(_json));
+            var reader = new JsonTextReader(new StringReader(_json)) { DateParseHandling = DateParseHandling.None };
+            ((AbstractBuilderLite)builder).Fields.MergeJson(JObject.Load(reader));
         }
     }
 }
