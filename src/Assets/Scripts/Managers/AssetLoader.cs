@@ -10,7 +10,8 @@ namespace Assets.Scripts.Managers
 {
     /// <summary>
     /// Opens the asset bundles: at start one per machine (the machines of Resources/RollerInfos),
-    /// reporting progress to the loading bar; any other bundle when first asked for.
+    /// reporting progress to the loading bar; any other bundle when first asked for. Open bundles
+    /// are kept for the whole run.
     /// </summary>
     public class AssetLoader : MonoBehaviour
     {
@@ -27,9 +28,9 @@ namespace Assets.Scripts.Managers
                 }
                 if (_instance == null)
                 {
-                    var holder = new GameObject("AssetLoader");
-                    DontDestroyOnLoad(holder);
-                    _instance = holder.AddComponent<AssetLoader>();
+                    // A scene object like the others: a reload of the scene makes a new one,
+                    // whose Init reports the (already open) bundles to the new login flow.
+                    _instance = new GameObject("AssetLoader").AddComponent<AssetLoader>();
                 }
                 return _instance;
             }
