@@ -1,47 +1,25 @@
 using System;
-using System.Collections;
-using UnityEngine;
+using Assets.Scripts.Infra;
+using BRIRENEX.Common.Tasks.Timeout;
 using Timer = Assets.Scripts.ZG.Timer.Timer;
 
 namespace Assets.Scripts.Managers
 {
     /// <summary>
-    /// Runs timed callbacks on game time. Created on first use on its own object, which survives
-    /// scene loads.
+    /// Hands out timed callbacks on game time, each run by a UnityTimer.
     /// </summary>
-    public class TimerManager : MonoBehaviour
+    public class TimerManager : GenericSingleton<TimerManager>
     {
-        private static TimerManager _instance;
-
-        public static TimerManager Instance
-        {
-            get
-            {
-                if (_instance == null)
-                {
-                    var holder = new GameObject("TimerManager");
-                    DontDestroyOnLoad(holder);
-                    _instance = holder.AddComponent<TimerManager>();
-                }
-                return _instance;
-            }
-        }
-
+        /// <summary>
+        /// Calls back after the given seconds, and again every as many seconds when repeating.
+        /// </summary>
         public Timer FireTimeTimer(float seconds, Action<Timer> callback, bool isRepeating)
         {
-            var timer = new Timer(seconds, isRepeating);
-            StartCoroutine(run(timer, callback));
+            Timer timer = null;
+            var unityTimer = UnityTimer.CreateTimer(() => callback(timer), TimeSpan.FromSeconds(seconds), isRepeating);
+            timer = new Timer(unityTimer);
+            unityTimer.StartTimer();
             return timer;
-        }
-
-        private IEnumerator run(Timer timer, Action<Timer> callback)
-        {
-            do
-            {
-                yield return new WaitForSeconds(timer.Seconds);
-                callback(timer);
-            }
-            while (timer.IsRepeating);
         }
     }
 }

@@ -1,18 +1,17 @@
+using BRIRENEX.Common.Tasks.Timeout;
+
 namespace Assets.Scripts.ZG.Timer
 {
     /// <summary>
-    /// One timer handed out by TimerManager: fires after Seconds, and again every Seconds if
-    /// repeating.
+    /// One timer handed out by TimerManager, running on a UnityTimer.
     /// </summary>
     public class Timer
     {
-        public Timer(float seconds, bool isRepeating)
-        {
-            Seconds = seconds;
-            IsRepeating = isRepeating;
-        }
+        private readonly UnityTimer _unityTimer;
 
-        public float Seconds { get; private set; }
-        public bool IsRepeating { get; private set; }
+        public Timer(UnityTimer unityTimer)
+        {
+            _unityTimer = unityTimer;
+        }
     }
 }
