@@ -3,7 +3,7 @@ using cyreno.Unity.Infrastructure.Serialization.Json;
 namespace Assets.Infrastructure.cyreno.Unity.Infrastructure.Purchasing.DataObjects
 {
     /// <summary>
-    /// The store's packages file: the regular placement and the special offers.
+    /// The store's package file: the regular placement and the special offers.
     /// </summary>
     [JsonDataContract]
     public class PurchasePackagesObj
