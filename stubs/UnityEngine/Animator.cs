@@ -5,8 +5,9 @@
 // a line ('#' starts a comment). The controller is the game class that receives the event: the
 // nearest such component on the animator's object, above it, or below it (active). A trigger
 // or state written "*Name" matches any name ending in "Name". Setting the trigger (SetTrigger)
-// or playing the state (Play) calls the method that many seconds of game time later, through
-// a coroutine of the receiver; Rebind cancels events still waiting.
+// or playing the state (Play; "Entry" when the animator starts) calls the method that many
+// seconds of game time later, through a coroutine of the receiver; Rebind cancels events still
+// waiting.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -19,6 +20,12 @@ namespace UnityEngine
         private readonly Dictionary<string, object> _parameters = new Dictionary<string, object>();
         private readonly List<KeyValuePair<MonoBehaviour, Coroutine>> _pending = new List<KeyValuePair<MonoBehaviour, Coroutine>>();
         private string _state;
+
+        // Starting, the animator plays its default state, "Entry".
+        private void OnEnable()
+        {
+            Fire("Entry");
+        }
 
         public void SetTrigger(string name)
         {
