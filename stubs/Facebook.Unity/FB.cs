@@ -67,11 +67,6 @@ namespace Facebook.Unity
             }
         }
 
-        public static void LogOut()
-        {
-            AccessToken.CurrentAccessToken = null;
-        }
-
         /// <summary>
         /// A graph request. The local test user has no profile or picture to give, so it answers with an error.
         /// </summary>

@@ -12,7 +12,6 @@ namespace Prime31
 
     public class GooglePurchase
     {
-        public string productId;
         public string purchaseToken;
         public string originalJson;
     }
@@ -60,7 +59,6 @@ namespace Prime31
             var token = Guid.NewGuid().ToString("N");
             completionHandler(new GooglePurchase
             {
-                productId = productId,
                 purchaseToken = token,
                 originalJson = string.Format("{{\"productId\":\"{0}\",\"purchaseToken\":\"{1}\"}}", productId, token)
             }, true, null);

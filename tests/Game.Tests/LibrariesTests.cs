@@ -1,22 +1,26 @@
 using System;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using Assets.Scripts.Managers;
 using Assets.Scripts.Network;
+using Prime31;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
     // ApiHandler's requests as the game makes them: a WWW download turned into a promise (RSG), its reply handled in
-    // the chain and handed to the caller's Then, a failure handed to the caller's Catch.
+    // the chain and handed to the caller's Then, a failure handed to the caller's Catch. And the store's purchases
+    // (Prime31) as BillingXpinatorManager makes them: only a paid one is reported to the server.
     [Collection("Engine")]
     public class LibrariesTests : IDisposable
     {
         private readonly HttpListener _server = new HttpListener();
         private string _query;
+        private string _report;
 
         public LibrariesTests()
         {
@@ -49,7 +53,11 @@ namespace Game.Tests
                     {
                         continue;
                     }
-                    if (path == "/" + ApiHandler.PROCESS_DAILY_BONUS)
+                    if (path == "/" + ApiHandler.MOBILE_PAYMENT)
+                    {
+                        _report = context.Request.Url.Query;
+                    }
+                    else if (path == "/" + ApiHandler.PROCESS_DAILY_BONUS)
                     {
                         _query = context.Request.Url.Query;
                         byte[] reply = Encoding.UTF8.GetBytes("{\"ResultCode\":0,\"AmountWon\":250.5,\"Balance\":1250}");
@@ -75,9 +83,9 @@ namespace Game.Tests
             _server.Close();
         }
 
-        private static void RunUntil(Func<bool> done)
+        private static void RunUntil(Func<bool> done, int frames = 300)
         {
-            for (int i = 0; i < 300 && !done(); i++)
+            for (int i = 0; i < frames && !done(); i++)
             {
                 Engine.Step();
                 Thread.Sleep(10);
@@ -114,6 +122,27 @@ namespace Game.Tests
             Engine.Run(0.2f);
             Assert.IsType<TimeoutException>(failure);
             Assert.False(handled);
+        }
+
+        [Fact]
+        public void PurchaseEndsUnpaidAndUnreportedUnlessTheTestLetsItThrough()
+        {
+            var billing = new GameObject("BillingXpinatorManager").AddComponent<BillingXpinatorManager>();
+            billing.InitBilling();
+            UserDataManager.Instance.SessionId = "s1";
+            // The method the store dialog's buy buttons call.
+            MethodInfo buy = typeof(BillingXpinatorManager).GetMethod("ClickedBuyPackage", BindingFlags.NonPublic | BindingFlags.Instance);
+
+            buy.Invoke(billing, new object[] { "coins_1", 1000L });
+            RunUntil(() => _report != null, 50);
+            Assert.Null(_report);
+
+            IAP.SucceedNextPurchase();
+            buy.Invoke(billing, new object[] { "coins_1", 1000L });
+            RunUntil(() => _report != null);
+            Assert.Contains("paymentCode=coins_1", _report);
+            Assert.Contains("sessionid=s1", _report);
+            Assert.Matches("mobilePaymentId=[0-9a-f]{32}", _report);
         }
     }
 }
