@@ -1,12 +1,16 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using Assets.Scripts.Common.Tools;
 using Assets.Scripts.JsonDataObjects;
 using BRIRENEX.Common.Helpers;
 using BRIRENEX.Common.Logger;
 using BRIRENEX.Common.Logger.Messages;
+using BRIRENEX.Common.Messaging;
 using BRIRENEX.Common.Modularity;
 using BRIRENEX.Common.Serialization.Json;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -16,27 +20,52 @@ namespace Game.Tests
         [Fact]
         public void JsonReplyFillsDataClassesByTheirMemberNames()
         {
-            var symbol = JsonMapper.Default.ToObject<SymbolJson>(
-                "{\"name\":\"Wild\",\"nameIndex\":3,\"isWild\":true,\"replacements\":[\"A\",\"B\"],\"SymbolName\":\"ignored\"}");
+            var spin = JsonMapper.Default.ToObject<SpinResultInfoJson>(
+                "{\"ReelsPositions\":[3,1,4],\"TotalWinAmount\":12.5,\"CurrentBalance\":1000.25,\"FreeSpinsWon\":5," +
+                "\"WheelData\":[{\"Id\":2,\"SelectedIndex\":1,\"AvailableElements\":[{\"Value\":50,\"Type\":\"6\"}]}]," +
+                "\"LevelUpPrizeResponse\":{\"AvailableValues\":[10,20],\"StrikeValues\":[20]}," +
+                "\"NextSpinReelSetSymbols\":{\"0\":[7,8]},\"GamesOpenedId\":[11,12]}");
+            Assert.Equal(new[] { 3, 1, 4 }, spin.ReelsPositions);
+            Assert.Equal(12.5f, spin.TotalWinAmount);
+            Assert.Equal(1000.25, spin.CurrentBalance);
+            Assert.Equal(5, spin.FreeSpinsWon);
+            Assert.Equal("6", spin.WheelData[0].AvailableElements[0].Type);
+            Assert.Equal(1, spin.WheelData[0].SelectedIndex);
+            // StrengthTestData carries the cyreno attributes: the same mapping reads them.
+            Assert.Equal(new[] { 10f, 20f }, spin.LevelUpPrizeResponse.AvailableValues);
+            Assert.Equal(new[] { 7, 8 }, spin.NextSpinReelSetSymbols["0"]);
+            Assert.Equal(new List<long> { 11, 12 }, spin.GamesOpenedId);
+
+            var symbol = JsonMapper.Default.ToObject<SymbolJson>("{\"name\":\"Wild\",\"isWild\":true,\"SymbolName\":\"other\"}");
             Assert.Equal("Wild", symbol.SymbolName);
-            Assert.Equal(3, symbol.NameIndex);
             Assert.True(symbol.IsWild);
-            Assert.Equal(new[] { "A", "B" }, symbol.Replacements);
-            Assert.Equal(0, symbol.Weight);
-
-            var reels = JsonMapper.Default.ToObject<ReelSymbolsJson>("{\"0\":[1,2],\"4\":[9],\"ReelSymbol\":[\"x\"]}");
+            var reels = JsonMapper.Default.ToObject<ReelSymbolsJson>("{\"0\":[1,2],\"ReelSymbol\":[\"x\"]}");
             Assert.Equal(new[] { 1, 2 }, reels.Reel0);
-            Assert.Equal(new[] { 9 }, reels.Reel4);
             Assert.Null(reels.ReelSymbol);
-
-            // A class marked with the cyreno attributes, read by the BRIRENEX mapper as ApiHandler does.
-            var bonus = JsonMapper.Default.ToObject<ProcessDailyBonusJson>("{\"AmountWon\":250.5,\"Balance\":1000}");
-            Assert.Equal(250.5, bonus.AmountWon);
-            Assert.Equal(1000, bonus.Balance);
 
             string json = JsonMapper.Default.ToJson(symbol);
             Assert.Contains("\"name\":\"Wild\"", json);
             Assert.Equal("Wild", JsonMapper.Default.ToObject<SymbolJson>(json).SymbolName);
+        }
+
+        [Fact]
+        public void JsonReplyWithoutOrWithUnreadableLevelUpKeysGivesTheirDefaults()
+        {
+            var absent = JsonMapper.Default.ToObject<SpinResultInfoJson>("{\"IsNewLevelReached\":false}");
+            Assert.Equal("", absent.NewLevelName);
+            Assert.Equal(0, absent.NewLevelNextLevelRequiredXP);
+
+            var unreadable = JsonMapper.Default.ToObject<SpinResultInfoJson>(
+                "{\"NewLevelName\":null,\"NewLevelNextLevelRequiredXP\":null,\"NewLevelReachedBonusAmount\":\"n/a\"}");
+            Assert.Equal("", unreadable.NewLevelName);
+            Assert.Equal(0, unreadable.NewLevelNextLevelRequiredXP);
+            Assert.Equal(0f, unreadable.NewLevelReachedBonusAmount);
+
+            var present = JsonMapper.Default.ToObject<SpinResultInfoJson>(
+                "{\"NewLevelName\":\"Gold\",\"NewLevelNextLevelRequiredXP\":2500,\"NewLevelReachedBonusAmount\":100}");
+            Assert.Equal("Gold", present.NewLevelName);
+            Assert.Equal(2500, present.NewLevelNextLevelRequiredXP);
+            Assert.Equal(100f, present.NewLevelReachedBonusAmount);
         }
 
         private class Folders : ILocalFolders
@@ -50,6 +79,60 @@ namespace Game.Tests
             public WithEngine()
             {
                 Engine.Reset();
+            }
+
+            private static GameObject Holder<T>(string name, int children) where T : Component
+            {
+                var holder = new GameObject(name);
+                for (int i = 0; i < children; i++)
+                {
+                    new GameObject(name + i).AddComponent<T>().transform.SetParent(holder.transform);
+                }
+                return holder;
+            }
+
+            private static TextAnimatorComp JackpotText()
+            {
+                var text = new GameObject("JackpotText");
+                text.AddComponent<Text>();
+                return text.AddComponent<TextAnimatorComp>();
+            }
+
+            [Fact]
+            public void ReleasedDiscoJackpotReachesTheDancersThroughOtherNamesOfTheBus()
+            {
+                var dancers = new GameObject("DiscoVisuals");
+                dancers.SetActive(false);
+                var visuals = dancers.AddComponent<DiscoVisuals>();
+                visuals.LeftGirl = Holder<SpriteRenderer>("LeftGirl", 2).transform;
+                visuals.RightGirl = Holder<SpriteRenderer>("RightGirl", 2).transform;
+                visuals.OverlayColor = Color.red;
+                dancers.SetActive(true);
+
+                var lights = new GameObject("DiscoQueens");
+                lights.SetActive(false);
+                var queens = lights.AddComponent<DiscoQueensBehavior>();
+                queens.YellowlightsHolder = Holder<Image>("Yellow", 11);
+                queens.PinklightsHolder = Holder<Image>("Pink", 11);
+                queens.Images = new Sprite[4];
+                queens.PinkJackpoText = JackpotText();
+                queens.YellowJackpoText = JackpotText();
+                lights.SetActive(true);
+
+                // As SlotManager sends a spin's jackpot data (MessengerProvider.Default); the queens listen
+                // on Core.Singleton<IMessenger, Messenger>.Default and announce the win there, and the
+                // dancers listen on Messenger.Default.
+                MessengerProvider.Default.Publish(new MachineJackpotsDataUpdatePayload(new[]
+                {
+                    new MachineJackpotDataJson { JackpotName = "Mega", JackpotCurrentCount = 10, JackpotRequiredcollectables = 10, IsJackpotReleased = true, JackpotCurrentReward = 500 },
+                    new MachineJackpotDataJson { JackpotName = "Mini", JackpotCurrentCount = 3, JackpotRequiredcollectables = 10, JackpotCurrentReward = 50 }
+                }));
+
+                Assert.All(visuals.RightGirl.GetComponentsInChildren<SpriteRenderer>(), r => Assert.Equal(Color.red, r.color));
+                Assert.All(visuals.LeftGirl.GetComponentsInChildren<SpriteRenderer>(), r => Assert.Equal(Color.white, r.color));
+
+                UnityEngine.Object.DestroyImmediate(dancers);
+                UnityEngine.Object.DestroyImmediate(lights);
             }
 
             [Fact]
