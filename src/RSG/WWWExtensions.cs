@@ -11,7 +11,7 @@ namespace RSG
     {
         /// <summary>
         /// Resolves with the WWW once its download is done; rejects when the WWW reports an error, or when it is not done
-        /// after timeout seconds (real time, as the request is).
+        /// after timeout seconds (unscaled time, Time.realtimeSinceStartup).
         /// </summary>
         public static IPromise<WWW> AsPromise(this WWW www, float timeout)
         {

@@ -104,10 +104,11 @@ namespace Game.Tests
         {
             var game = Lobby();
             var urls = new List<string>();
-            Application.logMessageReceived += (message, stack, type) =>
+            Application.LogCallback opened = (message, stack, type) =>
             {
                 if (message.StartsWith("Application.OpenURL: ")) urls.Add(message);
             };
+            Application.logMessageReceived += opened;
             game.TopBar.OnSettingsPress();
             Engine.Run(0.2f);
             var dialog = Object.FindObjectOfType<SettingsDialog>();
@@ -117,6 +118,7 @@ namespace Game.Tests
             Engine.Run(0.5f);
             Assert.Empty(urls);
             Engine.Run(1f);
+            Application.logMessageReceived -= opened;
             Assert.Equal(new[] { "Application.OpenURL: market://details?id=" + Application.identifier }, urls);
         }
 

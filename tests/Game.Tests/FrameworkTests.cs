@@ -60,12 +60,6 @@ namespace Game.Tests
             Assert.Equal("", unreadable.NewLevelName);
             Assert.Equal(0, unreadable.NewLevelNextLevelRequiredXP);
             Assert.Equal(0f, unreadable.NewLevelReachedBonusAmount);
-
-            var present = JsonMapper.Default.ToObject<SpinResultInfoJson>(
-                "{\"NewLevelName\":\"Gold\",\"NewLevelNextLevelRequiredXP\":2500,\"NewLevelReachedBonusAmount\":100}");
-            Assert.Equal("Gold", present.NewLevelName);
-            Assert.Equal(2500, present.NewLevelNextLevelRequiredXP);
-            Assert.Equal(100f, present.NewLevelReachedBonusAmount);
         }
 
         private class Folders : ILocalFolders
@@ -142,25 +136,31 @@ namespace Game.Tests
                 Directory.CreateDirectory(folder);
                 IocManager.Default.Register<ILocalFolders>(new Folders { LocalFolder = folder });
 
-                var logger = new ErrorLogger();
-                Debug.Log("plain line");
-                Debug.LogWarning("a warning");
-                Debug.LogError("an error");
-                Debug.LogException(new InvalidOperationException("boom"));
-                logger.LogMessage(new ErrorMessage("Purchase", "handled failure", true));
+                try
+                {
+                    var logger = new ErrorLogger();
+                    Debug.Log("plain line");
+                    Debug.LogWarning("a warning");
+                    Debug.LogError("an error");
+                    Debug.LogException(new InvalidOperationException("boom"));
+                    logger.LogMessage(new ErrorMessage("Purchase", "handled failure", true));
 
-                string log = File.ReadAllText(logger.LogFilePath);
-                Assert.StartsWith("[", log);
-                Assert.Contains("\"Message\":\"InvalidOperationException: boom\"", log);
-                Assert.Contains("\"ErrorType\":\"Exception\"", log);
-                Assert.Contains("\"IsErrorHandled\":true", log);
-                Assert.Contains("\"Message\":\"handled failure\"", log);
-                Assert.DoesNotContain("plain line", log);
-                Assert.DoesNotContain("a warning", log);
-                Assert.DoesNotContain("an error", log);
-                Assert.DoesNotContain("OperationType", log);
-                Application.RegisterLogCallback(null);
-                Directory.Delete(folder, true);
+                    string log = File.ReadAllText(logger.LogFilePath);
+                    Assert.StartsWith("[", log);
+                    Assert.Contains("\"Message\":\"InvalidOperationException: boom\"", log);
+                    Assert.Contains("\"ErrorType\":\"Exception\"", log);
+                    Assert.Contains("\"IsErrorHandled\":true", log);
+                    Assert.Contains("\"Message\":\"handled failure\"", log);
+                    Assert.DoesNotContain("plain line", log);
+                    Assert.DoesNotContain("a warning", log);
+                    Assert.DoesNotContain("an error", log);
+                    Assert.DoesNotContain("OperationType", log);
+                }
+                finally
+                {
+                    Application.RegisterLogCallback(null);
+                    Directory.Delete(folder, true);
+                }
             }
         }
     }

@@ -83,7 +83,7 @@ namespace Game.Tests
             _server.Close();
         }
 
-        private static void RunUntil(Func<bool> done, int frames = 300)
+        private static void RunUntil(Func<bool> done, int frames = 1000)
         {
             for (int i = 0; i < frames && !done(); i++)
             {

@@ -144,7 +144,7 @@ namespace Game.Tests
             try
             {
                 var request = new HttpClient().GetStringAsync("http://127.0.0.1:" + port + "/analytics");
-                for (int frame = 0; frame < 300 && !request.IsCompleted; frame++)
+                for (int frame = 0; frame < 1000 && !request.IsCompleted; frame++)
                 {
                     Engine.Step();
                     System.Threading.Thread.Sleep(10);

@@ -7,6 +7,7 @@ namespace Game.Tests
 {
     // The saved protobuf user, through the first commit's UserDataManager: written on one start,
     // read back on the next from the PlayerPrefs file.
+    [Collection("Engine")]
     public class UserDataTests
     {
         static UserDataManager Start()
@@ -21,27 +22,35 @@ namespace Game.Tests
         [Fact]
         public void FirstStartMakesAGuestThatTheNextStartReadsBackWithItsUnsyncedChanges()
         {
+            string shared = PlayerPrefs.FilePath;
             PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            try
+            {
+                var first = Start();
+                var user = first.UserProto;
+                Assert.False(string.IsNullOrEmpty(user.Uid));
+                Assert.Equal(user.Uid, user.GuestId);
+                Assert.False(first.IsDirty);
 
-            var first = Start();
-            var user = first.UserProto;
-            Assert.False(string.IsNullOrEmpty(user.Uid));
-            Assert.Equal(user.Uid, user.GuestId);
-            Assert.False(first.IsDirty);
+                first.Clean();
+                user.Xp = 1500;
+                var statistics = user.Statistics.ToBuilder();
+                statistics.LifeTimePurchaseCount += 1;
+                user.Statistics = statistics.Build();
+                first.Save();
+                PlayerPrefs.Save();
 
-            first.Clean();
-            user.Xp = 1500;
-            var statistics = user.Statistics.ToBuilder();
-            statistics.LifeTimePurchaseCount += 1;
-            user.Statistics = statistics.Build();
-            first.Save();
-            PlayerPrefs.Save();
-
-            var next = Start();
-            Assert.Equal(first.UserProto.Build(), next.UserProto.Build());
-            Assert.Equal(1500, next.UserProto.Xp);
-            Assert.Equal(1, next.UserProto.Statistics.LifeTimePurchaseCount);
-            Assert.True(next.IsDirty);
+                var next = Start();
+                Assert.Equal(first.UserProto.Build(), next.UserProto.Build());
+                Assert.Equal(1500, next.UserProto.Xp);
+                Assert.Equal(1, next.UserProto.Statistics.LifeTimePurchaseCount);
+                Assert.True(next.IsDirty);
+            }
+            finally
+            {
+                File.Delete(PlayerPrefs.FilePath);
+                PlayerPrefs.FilePath = shared;
+            }
         }
     }
 }

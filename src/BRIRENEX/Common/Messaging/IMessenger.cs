@@ -7,13 +7,13 @@ namespace BRIRENEX.Common.Messaging
     /// </summary>
     public interface IMessenger
     {
-        /// <param name="filter">When given, only payloads it accepts reach the handler.</param>
-        /// <param name="once">When true, the handler is removed after its first delivery.</param>
+        /// <param name="filter">Every caller passes null: every payload of the type reaches the handler.</param>
+        /// <param name="once">Every caller passes false: the handler stays until it unsubscribes.</param>
         void Subscribe<T>(Action<T> handler, Func<T, bool> filter = null, bool once = false);
 
         void Unsubscribe<T>(Action<T> handler);
 
-        /// <param name="async">When true, the handlers run on a worker thread instead of the caller's.</param>
+        /// <param name="async">Every caller passes false: the handlers run on the caller's thread.</param>
         void Publish<T>(T payload, bool async = false);
     }
 }

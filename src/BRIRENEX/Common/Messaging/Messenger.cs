@@ -2,7 +2,6 @@
 
 using System;
 using System.Collections.Generic;
-using System.Threading.Tasks;
 using BRIRENEX.Common.Core;
 
 #endregion
@@ -20,9 +19,7 @@ namespace BRIRENEX.Common.Messaging
         {
             public Type PayloadType;
             public Delegate Handler;
-            public Func<object, bool> Accepts;
             public Action<object> Invoke;
-            public bool Once;
         }
 
         private readonly object _locker = new object();
@@ -43,9 +40,7 @@ namespace BRIRENEX.Common.Messaging
             {
                 PayloadType = typeof(T),
                 Handler = handler,
-                Accepts = p => filter == null || filter((T)p),
-                Invoke = p => handler((T)p),
-                Once = once
+                Invoke = p => handler((T)p)
             };
             lock (_locker)
             {
@@ -64,27 +59,16 @@ namespace BRIRENEX.Common.Messaging
         public void Publish<T>(T payload, bool async = false)
         {
             if (payload == null) throw new ArgumentNullException("payload");
-            if (async)
-            {
-                Task.Run(() => Deliver(payload));
-                return;
-            }
-            Deliver(payload);
-        }
-
-        private void Deliver(object payload)
-        {
             var targets = new List<Subscription>();
             lock (_locker)
             {
                 foreach (var s in _subscriptions)
                 {
-                    if (s.PayloadType.IsInstanceOfType(payload) && s.Accepts(payload))
+                    if (s.PayloadType.IsInstanceOfType(payload))
                     {
                         targets.Add(s);
                     }
                 }
-                _subscriptions.RemoveAll(s => s.Once && targets.Contains(s));
             }
             foreach (var s in targets)
             {
