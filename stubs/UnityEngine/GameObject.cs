@@ -139,6 +139,8 @@ namespace UnityEngine
             foreach (var child in rt.m_Children) child.m_Parent = rt;
             if (old.m_Parent != null)
                 old.m_Parent.m_Children[old.m_Parent.m_Children.IndexOf(old)] = rt;
+            else
+                Engine.Roots[Engine.Roots.IndexOf(old)] = rt;
             m_Components[m_Components.IndexOf(old)] = rt;
             m_Transform = rt;
             old.m_Destroyed = true;

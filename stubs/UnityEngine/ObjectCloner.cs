@@ -36,7 +36,7 @@ namespace UnityEngine
             var t = go.transform;
             t.CopyLocalState(original.transform);
             map[original.transform] = t;
-            if (parent != null) t.AttachTo(parent);
+            if (parent != null) { Engine.Roots.Remove(t); t.AttachTo(parent); }
             foreach (var c in original.m_Components.ToArray())
             {
                 if (c is Transform || !Object.IsAlive(c)) continue;

@@ -1,0 +1,128 @@
+namespace Assets.Scripts
+{
+    using System;
+    using System.Linq;
+
+    using Assets.Scripts.Bindings;
+    using Assets.Scripts.Common.Tools;
+    using Assets.Scripts.Events;
+    using Assets.Scripts.Managers;
+
+    using UnityEngine;
+    using UnityEngine.Audio;
+    using UnityEngine.UI;
+
+    /// <summary>
+    /// The first scene, whose scene file is not here: the objects that the code finds by name, tag
+    /// or type, and the references it reads. The engine fills every other reference of a component
+    /// with a child named after the field, as for any scene.
+    /// </summary>
+    public static class Scene0
+    {
+        public static void Build()
+        {
+            var roots = new[]
+            {
+                Root("CoroutineHelper", false), Root("Managers", false), Root("SoundManager", false),
+                Root("LoaderCanvas", true), Root("LobbyCanvas", true), Root("MainSceneObjectsHolder", true),
+                Root("TopBarObject", true), Root("JackpotsBar", true), Root("ManagerCanvas", true), Root("AdminSettings", false)
+            };
+            Add<CoroutineHelper>(roots[0]);
+            roots[8].tag = "ManagerCanvas";
+
+            // SoundManager registers its children by name, one AudioSource a SoundType.
+            var sound = Add<SoundManager>(roots[2]);
+            sound.AudioMixer = Resources.Load<AudioMixer>("Sounds/MasterMixer");
+            foreach (var type in Enum.GetNames(typeof(SoundManager.SoundType)))
+            {
+                Child(roots[2], type, false).AddComponent<AudioSource>();
+            }
+
+            Add<CanvasGroup>(roots[3]);
+            Add<MaskLoader>(roots[3]);
+
+            // One lobby tile for each machine of the RollerInfos; a tile is a Button with a LockedMachine child.
+            var lobby = Add<LobbyManager>(roots[4]);
+            foreach (var roller in Resources.LoadAll<MachineRollerInfo>("RollerInfos"))
+            {
+                var tile = Child(lobby.MachinesHolder, roller.Name, true);
+                Add<Button>(tile);
+                var machine = tile.AddComponent<LobbyMachine>();
+                machine.MachineName = roller.Name;
+                machine.MachineId = roller.Id.ToString();
+                machine.PressedImage = Child(tile, "PressedImage", false);
+                Add<LockedMachine>(Child(tile, "LockedMachine", true));
+            }
+
+            // The machine's Animator is on its parent, MainCanvas.
+            var mainCanvas = Child(roots[5], "MainCanvas", true);
+            mainCanvas.AddComponent<Animator>();
+            var bottomBar = Add<BottomBarManager>(Child(roots[5], "BottomBar", true));
+
+            var topBar = Add<TopBarManager>(roots[6]);
+            Label(roots[6], "CurrentBalance").AddComponent<BindableCurrency>().BindTo = "CurrentBalance";
+            Label(roots[6], "Level").AddComponent<BindableText>().BindTo = "Level";
+            var progress = Label(roots[6], "LevelProgressPercentage");
+            progress.AddComponent<Slider>();
+            progress.AddComponent<BindableSlider>().BindTo = "LevelProgressPercentage";
+            foreach (var jackpot in new[] { "Mini", "Minor", "Major", "Best" })
+            {
+                Label(roots[7], jackpot).AddComponent<BindableCurrency>().BindTo = "Jackpot/" + jackpot;
+            }
+
+            var game = roots[1].AddComponent<GameManager>();
+            game.MainSceneObjectsHolder = roots[5];
+            game.MainCanvas = mainCanvas;
+            game.LobbyCanvas = roots[4];
+            game.LoaderCanvas = roots[3];
+            game.ManagerCanvas = roots[8];
+            game.JackpotsBar = roots[7];
+            game.TopBarObject = roots[6];
+            game.AdminSettings = Add<AdminSettingsManager>(roots[9]);
+            game.Events = roots[1].AddComponent<UnityEventDispatcher>();
+            game.Sound = sound;
+            game.TopBar = topBar;
+            game.BottomBar = bottomBar;
+            game.AnimListener = roots[1].AddComponent<AnimationListener>();
+            foreach (var type in new[] { typeof(ErrorManager), typeof(HardwareInputManager), typeof(JackpotManager), typeof(MachineTiersController),
+                typeof(BillingXpinatorManager), typeof(FacebookManager), typeof(CoinShower), typeof(MissionsDisplayController), typeof(LoginManager) })
+            {
+                Prefabs.AddComponent(roots[1], type);
+            }
+
+            // Every object awakes once the scene is complete; the admin settings wait for the first machine.
+            foreach (var root in roots.Take(9))
+            {
+                root.SetActive(true);
+            }
+        }
+
+        private static GameObject Root(string name, bool ui)
+        {
+            var go = ui ? new GameObject(name, typeof(RectTransform)) : new GameObject(name);
+            go.SetActive(false);
+            return go;
+        }
+
+        private static GameObject Child(GameObject parent, string name, bool ui)
+        {
+            var go = ui ? new GameObject(name, typeof(RectTransform)) : new GameObject(name);
+            go.transform.SetParent(parent.transform, false);
+            return go;
+        }
+
+        private static T Add<T>(GameObject go) where T : Component
+        {
+            return (T)Prefabs.AddComponent(go, typeof(T));
+        }
+
+        // A label that shows a model value: its Text, counted up by a TextAnimatorComp.
+        private static GameObject Label(GameObject parent, string name)
+        {
+            var label = Child(parent, name, true);
+            label.AddComponent<Text>();
+            label.AddComponent<TextAnimatorComp>();
+            return label;
+        }
+    }
+}
