@@ -31,6 +31,12 @@ namespace UnityEngine
         private static List<KeyValuePair<string, string>> s_Table;
         private static GameObject s_Holder;
 
+        /// <summary>
+        /// The game's prefab code: adds to a new prefab what its class does not give (a length, a
+        /// name the code finds, a button's OnClick).
+        /// </summary>
+        public static Action<GameObject> Builder { get; set; }
+
         /// <summary>The prefab of that name (the last part of the path), or null when no class carries it.</summary>
         public static GameObject Load(string path)
         {
@@ -60,6 +66,10 @@ namespace UnityEngine
             if (type.Assembly != EngineAssembly && prefab.GetComponent<Animator>() == null)
             {
                 prefab.AddComponent<Animator>();
+            }
+            if (Builder != null)
+            {
+                Builder(prefab);
             }
             s_Prefabs[name] = prefab;
             return prefab;

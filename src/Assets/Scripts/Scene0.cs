@@ -21,6 +21,7 @@ namespace Assets.Scripts
     {
         public static void Build()
         {
+            Prefabs.Builder = Prefab;
             var roots = new[]
             {
                 Root("CoroutineHelper", false), Root("Managers", false), Root("SoundManager", false),
@@ -54,12 +55,23 @@ namespace Assets.Scripts
                 Add<LockedMachine>(Child(tile, "LockedMachine", true));
             }
 
+            lobby.CollectHourlyBonusButton.onClick.AddListener(lobby.OnHourlyBonusClicked);
+            Add<Button>(Child(roots[4], "GiftsButton", true)).onClick.AddListener(lobby.OnGiftsClicked);
+
             // The machine's Animator is on its parent, MainCanvas.
             var mainCanvas = Child(roots[5], "MainCanvas", true);
             mainCanvas.AddComponent<Animator>();
             var bottomBar = Add<BottomBarManager>(Child(roots[5], "BottomBar", true));
 
+            bottomBar.SpinButton.onClick.AddListener(bottomBar.OnSpinButtonClick);
+            bottomBar.StopButton.onClick.AddListener(bottomBar.OnStopButtonPress);
+            bottomBar.MaxBetButton.onClick.AddListener(bottomBar.OnMaxBetClick);
+            bottomBar.PaytableButton.onClick.AddListener(bottomBar.OnPaytabelButtonPressed);
+            bottomBar.BetSelector.ButtonPlus.onClick.AddListener(bottomBar.BetSelector.IncrementBet);
+            bottomBar.BetSelector.ButtonMinus.onClick.AddListener(bottomBar.BetSelector.DecrementBet);
+
             var topBar = Add<TopBarManager>(roots[6]);
+            Add<Button>(topBar.BackButton).onClick.AddListener(topBar.OnGotoLobby);
             Label(roots[6], "CurrentBalance").AddComponent<BindableCurrency>().BindTo = "CurrentBalance";
             Label(roots[6], "Level").AddComponent<BindableText>().BindTo = "Level";
             var progress = Label(roots[6], "LevelProgressPercentage");
@@ -94,6 +106,26 @@ namespace Assets.Scripts
             foreach (var root in roots.Take(9))
             {
                 root.SetActive(true);
+            }
+        }
+
+        // What prefabs need beyond their class's references: the names the code finds, a machine's
+        // reels, and the buttons' OnClicks.
+        private static void Prefab(GameObject prefab)
+        {
+            var chooser = prefab.GetComponent<ChooseRollerDialog>();
+            if (chooser != null)
+            {
+                Child(chooser.HighLevelReqBar, "LevelReqText", true).AddComponent<Text>();
+                Child(chooser.BestLevelReqBar, "LevelReqText", true).AddComponent<Text>();
+                chooser.ImageBeginners.gameObject.AddComponent<Button>().onClick.AddListener(chooser.PressedBegginer);
+                chooser.HighButton.onClick.AddListener(chooser.PressedHigh);
+                chooser.BestButton.onClick.AddListener(chooser.PressedBest);
+            }
+            var slot = prefab.GetComponent<SlotManager>();
+            if (slot != null)
+            {
+                slot.Reels = Enumerable.Range(1, 5).Select(i => Child(prefab, "Reel" + i, true).AddComponent<SlotReel>()).ToArray();
             }
         }
 
