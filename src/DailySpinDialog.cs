@@ -174,9 +174,6 @@ public class DailySpinDialog : BaseDialog
         {
             GameManager.Instance.Sound.StopSound(SoundManager.SoundType.DailyBonusBack);
             GameManager.Instance.Sound.PlaySound(SoundManager.SoundType.DailyBonusWin);
-            // The balance is raised locally here and is also sent to MoneySyncManager.AddBalance
-            // below.
-            GenericSingleton<UserDataManager>.Instance.User.CurrentBalance += totalWin;
             // This runs when the win dialog closes. It restores the lobby music, runs the caller's
             // callback, then destroys this dialog. If the callback throws, the error is logged and
             // DestroyDialog is skipped.

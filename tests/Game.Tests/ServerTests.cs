@@ -10,15 +10,29 @@ using Assets.Scripts.Infra;
 using Assets.Scripts.Managers;
 using BRIRENEX.Common.Messaging;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
     // The game against the server stand-in, started on a free loopback port; scene 0 as the player builds it.
     [Collection("Engine")]
-    public class ServerTests
+    public class ServerTests : IDisposable
     {
         private static readonly string Server = StartServer();
+        private static readonly System.Collections.IList Handlers = (System.Collections.IList)typeof(Messenger)
+            .GetField("_subscriptions", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Messenger.Default);
+        private readonly int _handlers = Handlers.Count;
+
+        // The scene's objects go with the next test's Engine.Reset; their handlers on the message bus go here.
+        public void Dispose()
+        {
+            while (Handlers.Count > _handlers)
+            {
+                Handlers.RemoveAt(_handlers);
+            }
+        }
 
         public ServerTests()
         {
@@ -66,29 +80,62 @@ namespace Game.Tests
             Assert.True(done());
         }
 
+        // The reply of the next request to that endpoint, as the client logs it.
+        private static Func<JsonElement?> Reply(string endpoint)
+        {
+            string reply = null;
+            Application.logMessageReceived += (text, stack, type) =>
+            {
+                if (reply == null && text.StartsWith("URL: ") && text.Contains(endpoint)) reply = text.Substring(text.IndexOf("Request result: ") + 16);
+            };
+            return () => reply == null ? (JsonElement?)null : JsonDocument.Parse(reply).RootElement;
+        }
+
+        private static void Click(string name)
+        {
+            RunUntil(() => GameObject.Find(name) != null && GameObject.Find(name).GetComponent<Button>().interactable);
+            GameObject.Find(name).GetComponent<Button>().onClick.Invoke();
+        }
+
+        // Scene 0 is built once a process (the message bus keeps the handlers of a scene's objects), so one test
+        // follows the player: the guest login, the lobby, a machine, a spin.
         [Fact]
-        public void GuestLoginReachesItsEndWithTheServersBalanceAndLevel()
+        public void GuestLoginThenAWinningSpinAgreeWithTheServersReplies()
         {
             bool finished = false;
-            string reply = null;
             Messenger.Default.Subscribe<LoginManager.LoginFinishedPayload>(p => finished = true);
-            Application.LogCallback replies = (text, stack, type) =>
-            {
-                if (text.Contains("GetBrandUserInfo")) reply = text.Substring(text.IndexOf("Request result: ") + 16);
-            };
-            Application.logMessageReceived += replies;
+            var reply = Reply("GetBrandUserInfo");
             Scene0.Build();
             RunUntil(() => finished);
-            Application.logMessageReceived -= replies;
 
             var users = GenericSingleton<UserDataManager>.Instance;
-            var info = JsonDocument.Parse(reply).RootElement;
+            var info = reply().Value;
             Assert.Equal(info.GetProperty("CurrentBalance").GetDouble(), users.User.CurrentBalance);
             Assert.Equal(int.Parse(info.GetProperty("CurrentLevelName").GetString()), users.User.Level);
 
-            // The lobby opens: the loader goes, the tiles of the machines open at this level are interactable.
+            // A new user's lobby opens with the daily wheel: its spin and collect leave the machines.
             RunUntil(() => !GameManager.Instance.LoaderCanvas.activeSelf);
-            Assert.True(GameObject.Find("Dreamland").GetComponent<UnityEngine.UI.Button>().interactable);
+            Click("DailySpinDialog(Clone)/SpinButton");
+            Click("CollectButton");
+            Object.FindObjectOfType<LobbyManager>().OnNextSpinWin(1);
+            Click("Dreamland");
+            Click("ImageBeginners");
+            RunUntil(() => GameManager.Instance.Slot != null);
+
+            double before = users.User.CurrentBalance;
+            int bet = users.CurrentBet;
+            var spinReply = Reply("SpinSlot");
+            Click("SpinButton");
+            RunUntil(() => spinReply() != null && GameManager.Instance.BottomBar.TotalWonText.text.StartsWith("Line "));
+
+            var spin = spinReply().Value;
+            double won = spin.GetProperty("TotalWinAmount").GetDouble();
+            var line = spin.GetProperty("LineWins")[0];
+            Assert.True(won > 0);
+            Assert.Equal(before - bet + won, spin.GetProperty("CurrentBalance").GetDouble());
+            Assert.Equal("Line " + line.GetProperty("LineID").GetInt32() + " Wins " + line.GetProperty("WinAmount").GetDouble().ToString("N0"),
+                GameManager.Instance.BottomBar.TotalWonText.text);
+            RunUntil(() => users.User.CurrentBalance == spin.GetProperty("CurrentBalance").GetDouble());
         }
     }
 }

@@ -1,7 +1,14 @@
 namespace Assets.Scripts
 {
     using System;
+    using System.Collections.Generic;
     using System.Linq;
+    using System.Reflection;
+
+    using Assets.Dialogs.DailyBonusDialog.Scripts;
+    using Assets.Dialogs.FBLoginDialog.Scripts;
+    using Assets.Dialogs.HourlyBonusDialog.Scripts;
+    using Assets.Dialogs.QuitGameDialog.Scripts;
 
     using Assets.Scripts.Bindings;
     using Assets.Scripts.Common.Tools;
@@ -122,11 +129,78 @@ namespace Assets.Scripts
                 chooser.HighButton.onClick.AddListener(chooser.PressedHigh);
                 chooser.BestButton.onClick.AddListener(chooser.PressedBest);
             }
+            foreach (var wheel in prefab.GetComponentsInChildren<WheelBehavior>(true))
+            {
+                wheel.slice.AddComponent<Image>();
+                Add<JackpotWheelSlice>(wheel.slice);
+                wheel.sliceColors = new[] { Color.white };
+                wheel.animationCurves = new[] { Curve(), Curve(), Curve() };
+            }
+            var dailySpin = prefab.GetComponent<DailySpinDialog>();
+            if (dailySpin != null)
+            {
+                dailySpin.TotalWinText.gameObject.AddComponent<TextAnimatorComp>();
+                dailySpin.SpinButton.onClick.AddListener(dailySpin.PressedSpin);
+            }
+            var wheelWin = prefab.GetComponent<JackpotGameWinDialog>();
+            if (wheelWin != null)
+            {
+                wheelWin.coinsAmountText.gameObject.AddComponent<TextAnimatorComp>();
+            }
+            var quit = prefab.GetComponent<QuitGameDialog>();
+            if (quit != null)
+            {
+                Add<Button>(Child(prefab, "YesButton", true)).onClick.AddListener(quit.OnYesButton);
+                Add<Button>(Child(prefab, "NoButton", true)).onClick.AddListener(quit.OnNoButton);
+            }
+            var facebook = prefab.GetComponent<FBLoginDialog>();
+            if (facebook != null)
+            {
+                facebook.SignInButton.onClick.AddListener(facebook.OnSignInPress);
+                facebook.SkipButton.onClick.AddListener(facebook.OnSkipPress);
+            }
+            var hourly = prefab.GetComponent<HourlyBonusDialog>();
+            if (hourly != null)
+            {
+                Add<Button>(Child(prefab, "CollectButton", true)).onClick.AddListener(hourly.OnClosePressed);
+            }
+            var collect = prefab.GetComponent<BestCasinoCollectDialog>();
+            if (collect != null)
+            {
+                Add<Button>(Child(prefab, "CollectButton", true)).onClick.AddListener(collect.DismissDialog);
+            }
+            var daily = prefab.GetComponent<DailyBonusDialog>();
+            if (daily != null)
+            {
+                Add<Button>(Child(prefab, "ButtonClose", true)).onClick.AddListener(daily.OnClosePress);
+                var infos = new List<DailyBonusElementInfo>();
+                foreach (DailyBonusElementInfo.State state in Enum.GetValues(typeof(DailyBonusElementInfo.State)))
+                {
+                    infos.Add(new DailyBonusElementInfo { ElementState = state, HasRewardNumText = true, HasCheckIcon = state == DailyBonusElementInfo.State.Taken });
+                }
+                typeof(DailyBonusDialog).GetField("dailyInfos", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(daily, infos);
+                typeof(DailyBonusDialog).GetField("backInfos", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(daily,
+                    Enum.GetValues(typeof(DailyBonusElementInfo.BackColorType)).Cast<DailyBonusElementInfo.BackColorType>().Select(t => new BackSpriteInfo { BackType = t }).ToList());
+            }
+            var element = prefab.GetComponent<DailyBonusElement>();
+            if (element != null)
+            {
+                foreach (var name in new[] { "textDay", "textDayNum", "textRewardName" })
+                {
+                    prefab.transform.Find(name).gameObject.AddComponent<Shadow>();
+                }
+                prefab.transform.Find("buttonCollect").GetComponent<Button>().onClick.AddListener(element.ButtonPressedCollect);
+            }
             var slot = prefab.GetComponent<SlotManager>();
             if (slot != null)
             {
                 slot.Reels = Enumerable.Range(1, 5).Select(i => Child(prefab, "Reel" + i, true).AddComponent<SlotReel>()).ToArray();
             }
+        }
+
+        private static AnimationCurve Curve()
+        {
+            return new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 1));
         }
 
         private static GameObject Root(string name, bool ui)
