@@ -181,6 +181,8 @@ namespace Assets.Scripts
                 typeof(DailyBonusDialog).GetField("dailyInfos", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(daily, infos);
                 typeof(DailyBonusDialog).GetField("backInfos", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(daily,
                     Enum.GetValues(typeof(DailyBonusElementInfo.BackColorType)).Cast<DailyBonusElementInfo.BackColorType>().Select(t => new BackSpriteInfo { BackType = t }).ToList());
+                typeof(DailyBonusDialog).GetField("rewardIconInfos", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(daily,
+                    Enumerable.Range(1, 9).Select(i => new RewardIconInfo { RewardName = "Coins", RewardSprite = Resources.Load<Sprite>("Coins") }).ToList());
             }
             var element = prefab.GetComponent<DailyBonusElement>();
             if (element != null)
