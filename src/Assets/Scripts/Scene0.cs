@@ -63,6 +63,7 @@ namespace Assets.Scripts
             }
 
             lobby.CollectHourlyBonusButton.onClick.AddListener(lobby.OnHourlyBonusClicked);
+            lobby.TimerBonuSliders = Enumerable.Range(1, 5).Select(i => Child(roots[4], "TimerBonusSlider" + i, true)).ToArray();
             Add<Button>(Child(roots[4], "GiftsButton", true)).onClick.AddListener(lobby.OnGiftsClicked);
 
             // The machine's Animator is on its parent, MainCanvas.
