@@ -5,8 +5,9 @@
 // a line ('#' starts a comment). The controller is the game class that receives the event: the
 // nearest such component on the animator's object, above it, or below it (active). A trigger
 // or state written "*Name" matches any name ending in "Name". Setting the trigger (SetTrigger)
-// or playing the state (Play) calls the method that many seconds of game time later, through
-// a coroutine of the receiver; Rebind cancels events still waiting.
+// or playing the state (Play; "Entry" when the animator starts) calls the method that many
+// seconds of game time later, through a coroutine of the receiver; Rebind cancels events still
+// waiting.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -19,6 +20,12 @@ namespace UnityEngine
         private readonly Dictionary<string, object> _parameters = new Dictionary<string, object>();
         private readonly List<KeyValuePair<MonoBehaviour, Coroutine>> _pending = new List<KeyValuePair<MonoBehaviour, Coroutine>>();
         private string _state;
+
+        // Starting, the animator plays its default state, "Entry".
+        private void OnEnable()
+        {
+            Fire("Entry");
+        }
 
         public void SetTrigger(string name)
         {
@@ -168,55 +175,16 @@ namespace UnityEngine
         }
     }
 
-    public struct Keyframe
-    {
-        public Keyframe(float time, float value)
-        {
-            this.time = time;
-            this.value = value;
-        }
-
-        public float time { get; set; }
-
-        public float value { get; set; }
-    }
-
-    /// <summary>A curve through its keys, straight between them and flat beyond them (0 with no keys).</summary>
+    /// <summary>
+    /// A curve is authored data, which is missing: a curve has no keys, and a curve with no keys
+    /// is 0 everywhere.
+    /// </summary>
     [Serializable]
     public class AnimationCurve
     {
-        private Keyframe[] _keys;
-
-        public AnimationCurve()
-            : this(new Keyframe[0])
-        {
-        }
-
-        public AnimationCurve(params Keyframe[] keys)
-        {
-            _keys = keys.OrderBy(k => k.time).ToArray();
-        }
-
         public float Evaluate(float time)
         {
-            if (_keys.Length == 0)
-            {
-                return 0;
-            }
-            if (time <= _keys[0].time)
-            {
-                return _keys[0].value;
-            }
-            for (int i = 1; i < _keys.Length; i++)
-            {
-                if (time <= _keys[i].time)
-                {
-                    var a = _keys[i - 1];
-                    var b = _keys[i];
-                    return a.value + (b.value - a.value) * (time - a.time) / (b.time - a.time);
-                }
-            }
-            return _keys[_keys.Length - 1].value;
+            return 0;
         }
     }
 }
