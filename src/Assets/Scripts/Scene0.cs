@@ -135,7 +135,7 @@ namespace Assets.Scripts
                 wheel.slice.AddComponent<Image>();
                 Add<JackpotWheelSlice>(wheel.slice);
                 wheel.sliceColors = new[] { Color.white };
-                wheel.animationCurves = new[] { Curve(), Curve(), Curve() };
+                wheel.animationCurves = new[] { new AnimationCurve(), new AnimationCurve(), new AnimationCurve() };
             }
             var dailySpin = prefab.GetComponent<DailySpinDialog>();
             if (dailySpin != null)
@@ -199,11 +199,6 @@ namespace Assets.Scripts
             {
                 slot.Reels = Enumerable.Range(1, 5).Select(i => Child(prefab, "Reel" + i, true).AddComponent<SlotReel>()).ToArray();
             }
-        }
-
-        private static AnimationCurve Curve()
-        {
-            return new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 1));
         }
 
         private static GameObject Root(string name, bool ui)
