@@ -24,10 +24,12 @@ namespace Game.Tests
         private static readonly System.Collections.IList Handlers = (System.Collections.IList)typeof(Messenger)
             .GetField("_subscriptions", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Messenger.Default);
         private readonly int _handlers = Handlers.Count;
+        private Application.LogCallback _replies;
 
         // The scene's objects go with the next test's Engine.Reset; their handlers on the message bus go here.
         public void Dispose()
         {
+            Application.logMessageReceived -= _replies;
             while (Handlers.Count > _handlers)
             {
                 Handlers.RemoveAt(_handlers);
@@ -69,25 +71,27 @@ namespace Game.Tests
             return url;
         }
 
-        // Runs frames (each a few real milliseconds, for the replies to come in) until the condition holds.
+        // Runs frames (5 real milliseconds each, so a request times out after 3 s: 600 frames) until the condition holds.
         private static void RunUntil(Func<bool> done)
         {
             for (int i = 0; i < 1000 && !done(); i++)
             {
                 Engine.Step();
-                Thread.Sleep(2);
+                Thread.Sleep(5);
             }
             Assert.True(done());
         }
 
         // The reply of the next request to that endpoint, as the client logs it.
-        private static Func<JsonElement?> Reply(string endpoint)
+        private Func<JsonElement?> Reply(string endpoint)
         {
             string reply = null;
-            Application.logMessageReceived += (text, stack, type) =>
+            Application.logMessageReceived -= _replies;
+            _replies = (text, stack, type) =>
             {
                 if (reply == null && text.StartsWith("URL: ") && text.Contains(endpoint)) reply = text.Substring(text.IndexOf("Request result: ") + 16);
             };
+            Application.logMessageReceived += _replies;
             return () => reply == null ? (JsonElement?)null : JsonDocument.Parse(reply).RootElement;
         }
 
