@@ -24,12 +24,15 @@ namespace Game.Tests
         private static readonly System.Collections.IList Handlers = (System.Collections.IList)typeof(Messenger)
             .GetField("_subscriptions", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Messenger.Default);
         private readonly int _handlers = Handlers.Count;
+        private readonly string _sharedPrefs = PlayerPrefs.FilePath;
         private Application.LogCallback _replies;
 
         // The scene's objects go with the next test's Engine.Reset; their handlers on the message bus go here.
         public void Dispose()
         {
             Application.logMessageReceived -= _replies;
+            File.Delete(PlayerPrefs.FilePath);
+            PlayerPrefs.FilePath = _sharedPrefs;
             while (Handlers.Count > _handlers)
             {
                 Handlers.RemoveAt(_handlers);
