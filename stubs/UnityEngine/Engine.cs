@@ -115,12 +115,6 @@ namespace UnityEngine
             PlayerPrefs.ResetMemory();
         }
 
-        // Sends OnApplicationPause(paused) to every active script.
-        public static void SendApplicationPause(bool paused)
-        {
-            Broadcast("OnApplicationPause", paused);
-        }
-
         // Sends OnApplicationFocus(focused) to every active script.
         public static void SendApplicationFocus(bool focused)
         {

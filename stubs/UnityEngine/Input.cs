@@ -69,24 +69,6 @@ namespace UnityEngine
             s_Next.KeysUp.Add(key);
         }
 
-        /// <summary>The mouse moves to the point (screen pixels) and stays there.</summary>
-        public static void MoveMouse(Vector3 position)
-        {
-            mousePosition = position;
-        }
-
-        /// <summary>The mouse button goes down (or up) during the next frame.</summary>
-        public static void PressMouseButton(int button, bool down)
-        {
-            (down ? s_Next.ButtonsDown : s_Next.ButtonsUp).Add(button);
-        }
-
-        /// <summary>These touches are on the screen during the next frame.</summary>
-        public static void SetTouches(params Touch[] touches)
-        {
-            s_Next.Touches = touches;
-        }
-
         // ---- read by the game ----
 
         public static bool GetKeyDown(KeyCode key)
