@@ -8,7 +8,9 @@ namespace Assets.Scripts
     using Assets.Dialogs.DailyBonusDialog.Scripts;
     using Assets.Dialogs.FBLoginDialog.Scripts;
     using Assets.Dialogs.HourlyBonusDialog.Scripts;
+    using Assets.Dialogs.PurchaseDialog.Scripts;
     using Assets.Dialogs.QuitGameDialog.Scripts;
+    using Assets.Dialogs.SettingsDialog.Scripts;
 
     using Assets.Scripts.Bindings;
     using Assets.Scripts.Common.Tools;
@@ -80,6 +82,8 @@ namespace Assets.Scripts
 
             var topBar = Add<TopBarManager>(roots[6]);
             Add<Button>(topBar.BackButton).onClick.AddListener(topBar.OnGotoLobby);
+            Add<Button>(topBar.CoinsButton).onClick.AddListener(topBar.OnBuyPress);
+            Add<Button>(Child(roots[6], "SettingsButton", true)).onClick.AddListener(topBar.OnSettingsPress);
             Label(roots[6], "CurrentBalance").AddComponent<BindableCurrency>().BindTo = "CurrentBalance";
             Label(roots[6], "Level").AddComponent<BindableText>().BindTo = "Level";
             var progress = Label(roots[6], "LevelProgressPercentage");
@@ -193,6 +197,32 @@ namespace Assets.Scripts
                     prefab.transform.Find(name).gameObject.AddComponent<Shadow>();
                 }
                 prefab.transform.Find("buttonCollect").GetComponent<Button>().onClick.AddListener(element.ButtonPressedCollect);
+            }
+            var settings = prefab.GetComponent<SettingsDialog>();
+            if (settings != null)
+            {
+                settings.SoundVolume.onValueChanged.AddListener(settings.OnSoundChange);
+                settings.MusicVolume.onValueChanged.AddListener(settings.OnMusicChange);
+                settings.LoginFacebookButton.onClick.AddListener(settings.OnFacebookLoginPress);
+                settings.TermsButton.onClick.AddListener(settings.OnTermsPress);
+                settings.PrivacyButton.onClick.AddListener(settings.OnPrivacyPress);
+                Add<Button>(Child(prefab, "CloseButton", true)).onClick.AddListener(settings.DismissDialog);
+            }
+            var store = prefab.GetComponent<PurchaseDialog>();
+            if (store != null)
+            {
+                // The store's items are its children, one a package; the first is the item template.
+                Add<Button>(Child(prefab, "CloseButton", true)).onClick.AddListener(store.DismissDialog);
+                store.PurchaseItemPrefab.name = "Item1";
+                store.PurchaseItemPrefab.transform.SetParent(store.ContentHolder.transform, false);
+                for (int i = 2; i <= 6; i++)
+                {
+                    Add<PurchaseDialogItem>(Child(store.ContentHolder, "Item" + i, true));
+                }
+                foreach (var item in store.ContentHolder.GetComponentsInChildren<PurchaseDialogItem>(true))
+                {
+                    item.CoinsImages = Enumerable.Range(1, 6).Select(n => Resources.Load<Sprite>("Coins" + n)).ToArray();
+                }
             }
             var slot = prefab.GetComponent<SlotManager>();
             if (slot != null)
