@@ -89,6 +89,11 @@ namespace UnityEngine
 
         public ReturnType CallStatic<ReturnType>(string methodName, params object[] args)
         {
+            if (m_ClassName == "com.connectioncheck.ConnectionCheckClass" && methodName == "isConnectedToNetwork")
+            {
+                // The device's connectivity check plugin: answered from this machine's network state.
+                return (ReturnType)(object)System.Net.NetworkInformation.NetworkInterface.GetIsNetworkAvailable();
+            }
             Debug.LogWarning("No Java VM: " + m_ClassName + "." + methodName + " is not called.");
             return default(ReturnType);
         }

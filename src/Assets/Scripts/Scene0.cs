@@ -16,6 +16,7 @@ namespace Assets.Scripts
     using Assets.Scripts.Common.Tools;
     using Assets.Scripts.Events;
     using Assets.Scripts.Managers;
+    using Assets.Scripts.WebServer;
 
     using UnityEngine;
     using UnityEngine.Audio;
@@ -67,6 +68,14 @@ namespace Assets.Scripts
             lobby.CollectHourlyBonusButton.onClick.AddListener(lobby.OnHourlyBonusClicked);
             lobby.TimerBonuSliders = Enumerable.Range(1, 5).Select(i => Child(roots[4], "TimerBonusSlider" + i, true)).ToArray();
             Add<Button>(Child(roots[4], "GiftsButton", true)).onClick.AddListener(lobby.OnGiftsClicked);
+            var cheats = Child(roots[4], "Cheats", true);
+            Add<CheatsControllerBase>(cheats);
+            Add<Button>(Child(cheats, "DailySpin", true)).onClick.AddListener(lobby.OnDailySpin);
+            Add<Button>(Child(cheats, "LevelUp", true)).onClick.AddListener(lobby.OnLevelUpClick);
+            Add<Button>(Child(cheats, "WinJackpot", true)).onClick.AddListener(() => lobby.OnWinJackpot(1));
+            Add<Button>(Child(cheats, "NextSpinWin", true)).onClick.AddListener(() => lobby.OnNextSpinWin(1));
+            Add<Button>(Child(cheats, "StrengthGame", true)).onClick.AddListener(lobby.OnTestStrengthGame);
+            Add<Button>(Child(cheats, "JackpotGame", true)).onClick.AddListener(lobby.OnJackpotGame);
 
             // The machine's Animator is on its parent, MainCanvas.
             var mainCanvas = Child(roots[5], "MainCanvas", true);
@@ -103,6 +112,8 @@ namespace Assets.Scripts
             game.JackpotsBar = roots[7];
             game.TopBarObject = roots[6];
             game.AdminSettings = Add<AdminSettingsManager>(roots[9]);
+            Add<HttpRequestHandlerBehaviour>(game.AdminSettings.WebServerPrefab);
+            Add<ServerBehaviour>(game.AdminSettings.WebServerPrefab);
             game.Events = roots[1].AddComponent<UnityEventDispatcher>();
             game.Sound = sound;
             game.TopBar = topBar;
