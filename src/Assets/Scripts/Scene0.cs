@@ -6,6 +6,7 @@ namespace Assets.Scripts
     using System.Reflection;
 
     using Assets.Dialogs.DailyBonusDialog.Scripts;
+    using Assets.Dialogs.ErrorDialog.Scripts;
     using Assets.Dialogs.FBLoginDialog.Scripts;
     using Assets.Dialogs.HourlyBonusDialog.Scripts;
     using Assets.Dialogs.PurchaseDialog.Scripts;
@@ -234,6 +235,13 @@ namespace Assets.Scripts
                 {
                     item.CoinsImages = Enumerable.Range(1, 6).Select(n => Resources.Load<Sprite>("Coins" + n)).ToArray();
                 }
+            }
+            var error = prefab.GetComponent<ErrorDialog>();
+            if (error != null)
+            {
+                error.PositiveSingleButton.onClick.AddListener(error.OnRetryPressed);
+                error.PositiveButton.onClick.AddListener(error.OnRetryPressed);
+                error.NegativeButton.onClick.AddListener(error.OnCancelPressed);
             }
             var slot = prefab.GetComponent<SlotManager>();
             if (slot != null)
