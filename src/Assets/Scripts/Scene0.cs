@@ -6,6 +6,7 @@ namespace Assets.Scripts
     using System.Reflection;
 
     using Assets.Dialogs.DailyBonusDialog.Scripts;
+    using Assets.Dialogs.DynamicDialog.Scripts;
     using Assets.Dialogs.ErrorDialog.Scripts;
     using Assets.Dialogs.FBLoginDialog.Scripts;
     using Assets.Dialogs.HourlyBonusDialog.Scripts;
@@ -242,6 +243,11 @@ namespace Assets.Scripts
                 error.PositiveSingleButton.onClick.AddListener(error.OnRetryPressed);
                 error.PositiveButton.onClick.AddListener(error.OnRetryPressed);
                 error.NegativeButton.onClick.AddListener(error.OnCancelPressed);
+            }
+            var banner = prefab.GetComponent<DynamicDialog>();
+            if (banner != null)
+            {
+                prefab.transform.Find("closeButton").GetComponent<Button>().onClick.AddListener(banner.DismissDialog);
             }
             var slot = prefab.GetComponent<SlotManager>();
             if (slot != null)
