@@ -7,7 +7,9 @@ namespace Assets.Scripts
 
     using Assets.Dialogs.DailyBonusDialog.Scripts;
     using Assets.Dialogs.FBLoginDialog.Scripts;
+    using Assets.Dialogs.FreeSpinsDialog.Scripts;
     using Assets.Dialogs.HourlyBonusDialog.Scripts;
+    using Assets.Dialogs.JackpotPreGameDialog.Scripts;
     using Assets.Dialogs.QuitGameDialog.Scripts;
 
     using Assets.Scripts.Bindings;
@@ -147,6 +149,25 @@ namespace Assets.Scripts
             if (wheelWin != null)
             {
                 wheelWin.coinsAmountText.gameObject.AddComponent<TextAnimatorComp>();
+            }
+            var bigWin = prefab.GetComponent<BigWinDialog>();
+            if (bigWin != null)
+            {
+                bigWin.AmounText.gameObject.AddComponent<TextAnimatorComp>();
+            }
+            var freeSpins = prefab.GetComponent<FreeSpinsDialog>();
+            if (freeSpins != null)
+            {
+                Add<Button>(Child(prefab, "StartButton", true)).onClick.AddListener(freeSpins.OnStartPressed);
+            }
+            var preGame = prefab.GetComponent<JackpotPreGameDialog>();
+            if (preGame != null)
+            {
+                Add<Button>(Child(prefab, "StartButton", true)).onClick.AddListener(preGame.OnStartPressed);
+            }
+            if (prefab.GetComponent<DreamlandScatterDialog>() != null)
+            {
+                prefab.AddComponent<AudioSource>();
             }
             var quit = prefab.GetComponent<QuitGameDialog>();
             if (quit != null)
