@@ -165,6 +165,18 @@ namespace Assets.Scripts
             {
                 Add<Button>(Child(prefab, "StartButton", true)).onClick.AddListener(preGame.OnStartPressed);
             }
+            var scatter = prefab.GetComponent<ScatterWinDialog>();
+            if (scatter != null)
+            {
+                // Three lamps to pick (PickLamp_1..3), each calling the dialog on screen; the count-up amount.
+                scatter.ImageButtons = Enumerable.Range(0, 3).Select(i =>
+                {
+                    var lamp = Add<Button>(Child(prefab, "Lamp" + (i + 1), true));
+                    lamp.onClick.AddListener(() => UnityEngine.Object.FindObjectOfType<ScatterWinDialog>().pickBonus(i));
+                    return lamp.GetComponent<Image>();
+                }).ToArray();
+                scatter.AmounText.gameObject.AddComponent<TextAnimatorComp>();
+            }
             if (prefab.GetComponent<DreamlandScatterDialog>() != null)
             {
                 prefab.AddComponent<AudioSource>();
