@@ -10,6 +10,7 @@ namespace Assets.Scripts
     using Assets.Dialogs.FreeSpinsDialog.Scripts;
     using Assets.Dialogs.HourlyBonusDialog.Scripts;
     using Assets.Dialogs.JackpotPreGameDialog.Scripts;
+    using Assets.Dialogs.JackpotWinDialog.Scripts;
     using Assets.Dialogs.QuitGameDialog.Scripts;
 
     using Assets.Scripts.Bindings;
@@ -154,6 +155,10 @@ namespace Assets.Scripts
             if (bigWin != null)
             {
                 bigWin.AmounText.gameObject.AddComponent<TextAnimatorComp>();
+            }
+            if (prefab.GetComponent<JackpotWinDialog>() != null)
+            {
+                Add<ColorTinter>(Child(prefab, "Tint", true));
             }
             var freeSpins = prefab.GetComponent<FreeSpinsDialog>();
             if (freeSpins != null)
