@@ -160,6 +160,12 @@ namespace Assets.Scripts
             {
                 Add<ColorTinter>(Child(prefab, "Tint", true));
             }
+            var strengthWin = prefab.GetComponent<StrengthGameWinDialog>();
+            if (strengthWin != null)
+            {
+                strengthWin.WinText.gameObject.AddComponent<TextAnimatorComp>();
+                Add<Button>(Child(prefab, "CloseButton", true)).onClick.AddListener(strengthWin.OnCloseClicked);
+            }
             var freeSpins = prefab.GetComponent<FreeSpinsDialog>();
             if (freeSpins != null)
             {
