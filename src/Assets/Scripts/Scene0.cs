@@ -11,6 +11,7 @@ namespace Assets.Scripts
     using Assets.Dialogs.HourlyBonusDialog.Scripts;
     using Assets.Dialogs.JackpotPreGameDialog.Scripts;
     using Assets.Dialogs.JackpotWinDialog.Scripts;
+    using Assets.Dialogs.PaytableDialog.Scripts;
     using Assets.Dialogs.QuitGameDialog.Scripts;
 
     using Assets.Scripts.Bindings;
@@ -165,6 +166,19 @@ namespace Assets.Scripts
             {
                 strengthWin.WinText.gameObject.AddComponent<TextAnimatorComp>();
                 Add<Button>(Child(prefab, "CloseButton", true)).onClick.AddListener(strengthWin.OnCloseClicked);
+            }
+            var paytable = prefab.GetComponent<PaytableDialog>();
+            if (paytable != null)
+            {
+                // Two pages, Background_0 and Background_1; the close button goes by "Background".
+                paytable.TotalPageCount = 2;
+                Child(prefab, "Background", true);
+                for (int i = 0; i < paytable.TotalPageCount; i++)
+                {
+                    Child(prefab, "Background_" + i, true).AddComponent<Image>();
+                }
+                paytable.ButtonFwd.onClick.AddListener(paytable.GoFwd);
+                paytable.ButtonBack.onClick.AddListener(paytable.GoBack);
             }
             var freeSpins = prefab.GetComponent<FreeSpinsDialog>();
             if (freeSpins != null)
