@@ -256,6 +256,13 @@ namespace Assets.Scripts
             if (slot != null)
             {
                 slot.Reels = Enumerable.Range(1, 5).Select(i => Child(prefab, "Reel" + i, true).AddComponent<SlotReel>()).ToArray();
+                // Dreamland's scatter is its own wheel, and its jackpot a row of cups under a bar.
+                if (prefab.name.StartsWith("Dreamland"))
+                {
+                    slot.ScaterType = ScaterType.Custom;
+                    Child(prefab, "Bar", true);
+                    Add<DreamlandBehaviour>(prefab).Cups = Enumerable.Range(1, 5).Select(i => Child(prefab, "Cup" + i, true)).ToArray();
+                }
             }
         }
 
