@@ -9,7 +9,11 @@ namespace Assets.Scripts
     using Assets.Dialogs.DynamicDialog.Scripts;
     using Assets.Dialogs.ErrorDialog.Scripts;
     using Assets.Dialogs.FBLoginDialog.Scripts;
+    using Assets.Dialogs.FreeSpinsDialog.Scripts;
     using Assets.Dialogs.HourlyBonusDialog.Scripts;
+    using Assets.Dialogs.JackpotPreGameDialog.Scripts;
+    using Assets.Dialogs.JackpotWinDialog.Scripts;
+    using Assets.Dialogs.PaytableDialog.Scripts;
     using Assets.Dialogs.PurchaseDialog.Scripts;
     using Assets.Dialogs.QuitGameDialog.Scripts;
     using Assets.Dialogs.SettingsDialog.Scripts;
@@ -165,6 +169,60 @@ namespace Assets.Scripts
             {
                 wheelWin.coinsAmountText.gameObject.AddComponent<TextAnimatorComp>();
             }
+            var bigWin = prefab.GetComponent<BigWinDialog>();
+            if (bigWin != null)
+            {
+                bigWin.AmounText.gameObject.AddComponent<TextAnimatorComp>();
+            }
+            if (prefab.GetComponent<JackpotWinDialog>() != null)
+            {
+                Add<ColorTinter>(Child(prefab, "Tint", true));
+            }
+            var strengthWin = prefab.GetComponent<StrengthGameWinDialog>();
+            if (strengthWin != null)
+            {
+                strengthWin.WinText.gameObject.AddComponent<TextAnimatorComp>();
+                Add<Button>(Child(prefab, "CloseButton", true)).onClick.AddListener(strengthWin.OnCloseClicked);
+            }
+            var paytable = prefab.GetComponent<PaytableDialog>();
+            if (paytable != null)
+            {
+                // Two pages, Background_0 and Background_1; the close button goes by "Background".
+                paytable.TotalPageCount = 2;
+                Child(prefab, "Background", true);
+                for (int i = 0; i < paytable.TotalPageCount; i++)
+                {
+                    Child(prefab, "Background_" + i, true).AddComponent<Image>();
+                }
+                paytable.ButtonFwd.onClick.AddListener(paytable.GoFwd);
+                paytable.ButtonBack.onClick.AddListener(paytable.GoBack);
+            }
+            var freeSpins = prefab.GetComponent<FreeSpinsDialog>();
+            if (freeSpins != null)
+            {
+                Add<Button>(Child(prefab, "StartButton", true)).onClick.AddListener(freeSpins.OnStartPressed);
+            }
+            var preGame = prefab.GetComponent<JackpotPreGameDialog>();
+            if (preGame != null)
+            {
+                Add<Button>(Child(prefab, "StartButton", true)).onClick.AddListener(preGame.OnStartPressed);
+            }
+            var scatter = prefab.GetComponent<ScatterWinDialog>();
+            if (scatter != null)
+            {
+                // Three lamps to pick (PickLamp_1..3), each calling the dialog on screen; the count-up amount.
+                scatter.ImageButtons = Enumerable.Range(0, 3).Select(i =>
+                {
+                    var lamp = Add<Button>(Child(prefab, "Lamp" + (i + 1), true));
+                    lamp.onClick.AddListener(() => UnityEngine.Object.FindObjectOfType<ScatterWinDialog>().pickBonus(i));
+                    return lamp.GetComponent<Image>();
+                }).ToArray();
+                scatter.AmounText.gameObject.AddComponent<TextAnimatorComp>();
+            }
+            if (prefab.GetComponent<DreamlandScatterDialog>() != null)
+            {
+                prefab.AddComponent<AudioSource>();
+            }
             var quit = prefab.GetComponent<QuitGameDialog>();
             if (quit != null)
             {
@@ -253,6 +311,13 @@ namespace Assets.Scripts
             if (slot != null)
             {
                 slot.Reels = Enumerable.Range(1, 5).Select(i => Child(prefab, "Reel" + i, true).AddComponent<SlotReel>()).ToArray();
+                // Dreamland's scatter is its own wheel, and its jackpot a row of cups under a bar.
+                if (prefab.name.StartsWith("Dreamland"))
+                {
+                    slot.ScaterType = ScaterType.Custom;
+                    Child(prefab, "Bar", true);
+                    Add<DreamlandBehaviour>(prefab).Cups = Enumerable.Range(1, 5).Select(i => Child(prefab, "Cup" + i, true)).ToArray();
+                }
             }
         }
 
