@@ -78,7 +78,15 @@ namespace Player
                             Console.WriteLine("no active button " + arg);
                             break;
                         }
-                        button.onClick.Invoke();
+                        try
+                        {
+                            button.onClick.Invoke();
+                        }
+                        catch (Exception e)
+                        {
+                            // As in Unity, an exception in a click handler is logged and the game goes on.
+                            UnityEngine.Debug.LogException(e);
+                        }
                         Run(Engine.FrameTime);
                         break;
                     case "key":
