@@ -1,0 +1,131 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Text.Json;
+using System.Threading;
+using Assets.Scripts;
+using Assets.Scripts.Managers;
+using BRIRENEX.Common.Messaging;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    // The base of the tests that play the game: scene 0 as the player builds it, against the server stand-in started
+    // once on a free loopback port, with a PlayerPrefs file (so a new user) of each test's own.
+    [Collection("Engine")]
+    public abstract class SceneTests : IDisposable
+    {
+        protected static readonly string Server = StartServer();
+        private static readonly System.Collections.IList Handlers = (System.Collections.IList)typeof(Messenger)
+            .GetField("_subscriptions", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Messenger.Default);
+        private readonly int _handlers = Handlers.Count;
+        private readonly string _sharedPrefs = PlayerPrefs.FilePath;
+        private readonly System.Collections.Generic.List<Application.LogCallback> _replies = new System.Collections.Generic.List<Application.LogCallback>();
+
+        protected SceneTests()
+        {
+            Engine.Reset();
+            PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), GetType().Name + "-" + Guid.NewGuid() + ".txt");
+            var settings = LocalSettingsManager.Instance;
+            settings.LocalData.RemoteServerAddress = Server;
+            settings.Save();
+        }
+
+        // The scene's objects go with the next test's Engine.Reset; their handlers on the message bus go here.
+        public void Dispose()
+        {
+            _replies.ForEach(r => Application.logMessageReceived -= r);
+            File.Delete(PlayerPrefs.FilePath);
+            PlayerPrefs.FilePath = _sharedPrefs;
+            while (Handlers.Count > _handlers)
+            {
+                Handlers.RemoveAt(_handlers);
+            }
+        }
+
+        private static string StartServer()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            new Thread(() => GameServer.Program.Main(new[] { "--port", port.ToString(), "--seed", "1" })) { IsBackground = true }.Start();
+            var url = "http://127.0.0.1:" + port;
+            using (var client = new HttpClient())
+            {
+                for (int i = 0; i < 100; i++)
+                {
+                    try
+                    {
+                        client.GetAsync(url + "/").Wait();
+                        break;
+                    }
+                    catch (AggregateException)
+                    {
+                        Thread.Sleep(50);
+                    }
+                }
+            }
+            return url;
+        }
+
+        // Runs frames (5 real milliseconds each, so a request times out after 3 s: 600 frames) until the condition holds.
+        protected static void RunUntil(Func<bool> done, int frames = 1000)
+        {
+            for (int i = 0; i < frames && !done(); i++)
+            {
+                Engine.Step();
+                Thread.Sleep(5);
+            }
+            Assert.True(done());
+        }
+
+        // Runs the frames of that much game time.
+        protected static void Wait(float seconds)
+        {
+            for (float t = 0; t < seconds; t += Engine.FrameTime)
+            {
+                Engine.Step();
+                Thread.Sleep(5);
+            }
+        }
+
+        // The reply of the next request to that endpoint, as the client logs it.
+        protected Func<JsonElement?> Reply(string endpoint)
+        {
+            string reply = null;
+            Application.LogCallback replies = (text, stack, type) =>
+            {
+                if (reply == null && text.StartsWith("URL: ") && text.Contains(endpoint)) reply = text.Substring(text.IndexOf("Request result: ") + 16);
+            };
+            _replies.Add(replies);
+            Application.logMessageReceived += replies;
+            return () => reply == null ? (JsonElement?)null : JsonDocument.Parse(reply).RootElement;
+        }
+
+        // Waits for the active object of that name or path (as the player's click finds it) to have an interactable
+        // Button, then clicks it, as a user does.
+        protected static void Click(string name)
+        {
+            RunUntil(() => GameObject.Find(name) != null && GameObject.Find(name).GetComponent<Button>() != null
+                && GameObject.Find(name).GetComponent<Button>().interactable);
+            GameObject.Find(name).GetComponent<Button>().onClick.Invoke();
+            Engine.Step();
+        }
+
+        // Scene 0 built, the guest's login finished and the loader gone: the lobby (a new user's opens with the
+        // daily wheel, which the caller spins or leaves).
+        protected static void StartAsGuest()
+        {
+            bool finished = false;
+            Messenger.Default.Subscribe<LoginManager.LoginFinishedPayload>(p => finished = true);
+            Scene0.Build();
+            RunUntil(() => finished);
+            RunUntil(() => !GameManager.Instance.LoaderCanvas.activeSelf);
+        }
+    }
+}
