@@ -56,7 +56,7 @@ namespace Assets.Scripts
             }
 
             Add<CanvasGroup>(roots[3]);
-            Add<MaskLoader>(roots[3]);
+            Add<MaskLoader>(roots[3]).LoadingTextsArray = new List<string> { "Loading the machines...", "Polishing the reels...", "Counting the coins..." };
 
             // One lobby tile for each machine of the RollerInfos; a tile is a Button with a LockedMachine child.
             var lobby = Add<LobbyManager>(roots[4]);
@@ -94,9 +94,12 @@ namespace Assets.Scripts
             bottomBar.PaytableButton.onClick.AddListener(bottomBar.OnPaytabelButtonPressed);
             bottomBar.BetSelector.ButtonPlus.onClick.AddListener(bottomBar.BetSelector.IncrementBet);
             bottomBar.BetSelector.ButtonMinus.onClick.AddListener(bottomBar.BetSelector.DecrementBet);
+            Add<Button>(Child(bottomBar.gameObject, "FastButton", true)).onClick.AddListener(bottomBar.OnPressedFast);
+            bottomBar.FreeSpin_FastButtonLight.SetActive(false);
 
             var topBar = Add<TopBarManager>(roots[6]);
             Add<Button>(topBar.BackButton).onClick.AddListener(topBar.OnGotoLobby);
+            topBar.BackButton.SetActive(false);
             Add<Button>(topBar.CoinsButton).onClick.AddListener(topBar.OnBuyPress);
             Add<Button>(Child(roots[6], "SettingsButton", true)).onClick.AddListener(topBar.OnSettingsPress);
             Label(roots[6], "CurrentBalance").AddComponent<BindableCurrency>().BindTo = "CurrentBalance";
@@ -131,11 +134,8 @@ namespace Assets.Scripts
                 Prefabs.AddComponent(roots[1], type);
             }
 
-            // Every object awakes once the scene is complete; the admin settings wait for the first machine.
-            foreach (var root in roots.Take(9))
-            {
-                root.SetActive(true);
-            }
+            // Every object awakes once the scene is complete and active; the admin settings wait for the first machine.
+            Prefabs.Activate(roots.Take(9));
         }
 
         // What prefabs need beyond their class's references: the names the code finds, a machine's
@@ -150,6 +150,8 @@ namespace Assets.Scripts
                 chooser.ImageBeginners.gameObject.AddComponent<Button>().onClick.AddListener(chooser.PressedBegginer);
                 chooser.HighButton.onClick.AddListener(chooser.PressedHigh);
                 chooser.BestButton.onClick.AddListener(chooser.PressedBest);
+                chooser.HighButton.interactable = false;
+                chooser.BestButton.interactable = false;
             }
             foreach (var wheel in prefab.GetComponentsInChildren<WheelBehavior>(true))
             {
@@ -277,6 +279,8 @@ namespace Assets.Scripts
                 settings.LoginFacebookButton.onClick.AddListener(settings.OnFacebookLoginPress);
                 settings.TermsButton.onClick.AddListener(settings.OnTermsPress);
                 settings.PrivacyButton.onClick.AddListener(settings.OnPrivacyPress);
+                settings.RateUsButton.onClick.AddListener(settings.OnRateUsPress);
+                Add<Button>(Child(prefab, "SupportButton", true)).onClick.AddListener(settings.OnSupportPress);
                 Add<Button>(Child(prefab, "CloseButton", true)).onClick.AddListener(settings.DismissDialog);
             }
             var store = prefab.GetComponent<PurchaseDialog>();
