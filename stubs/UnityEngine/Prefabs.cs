@@ -105,6 +105,17 @@ namespace UnityEngine
             return component;
         }
 
+        /// <summary>
+        /// Makes the scene's objects active together, then runs Awake and OnEnable for each, as
+        /// when Unity loads a scene: no Awake finds another of them still inactive.
+        /// </summary>
+        public static void Activate(IEnumerable<GameObject> roots)
+        {
+            var list = roots.ToList();
+            list.ForEach(root => root.m_ActiveSelf = true);
+            list.ForEach(root => root.ActivateHierarchy());
+        }
+
         private static Component AddWithGraphic(GameObject go, Type type, List<GameObject> created)
         {
             if (typeof(Selectable).IsAssignableFrom(type) && go.GetComponent<Graphic>() == null)
