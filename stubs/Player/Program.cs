@@ -1,6 +1,6 @@
 // Stand-in for the Unity player (not Unity's): builds scene 0 through the game's start code, runs the frames in
 // real time and reads one command a line from standard input or a script: screen, click NAME|a/b/c,
-// key escape|space|..., wait SECONDS, quit. Logs go to standard error (or --log FILE).
+// slide NAME VALUE, key escape|space|..., wait SECONDS, quit. Logs go to standard error (or --log FILE).
 // Start: dotnet run --project stubs/Player -- --server http://127.0.0.1:PORT [--script FILE] [--prefs FILE] [--log FILE]
 using System.Diagnostics;
 using Assets.Scripts;
@@ -73,7 +73,7 @@ namespace Player
                     case "click":
                         var target = Find(arg);
                         var button = target != null ? target.GetComponent<Button>() : null;
-                        if (button == null || !button.interactable)
+                        if (button == null || !button.enabled || !button.interactable)
                         {
                             Console.WriteLine("no active button " + arg);
                             break;
@@ -87,6 +87,17 @@ namespace Player
                             // As in Unity, an exception in a click handler is logged and the game goes on.
                             UnityEngine.Debug.LogException(e);
                         }
+                        Run(Engine.FrameTime);
+                        break;
+                    case "slide":
+                        var parts = arg.Split(' ');
+                        var slider = parts.Length == 2 ? Find(parts[0])?.GetComponent<Slider>() : null;
+                        if (slider == null)
+                        {
+                            Console.WriteLine("no active slider " + arg);
+                            break;
+                        }
+                        slider.value = float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture);
                         Run(Engine.FrameTime);
                         break;
                     case "key":
@@ -106,7 +117,7 @@ namespace Player
                         Application.Quit();
                         break;
                     default:
-                        Console.WriteLine("commands: screen, click NAME, key KEY, wait SECONDS, quit");
+                        Console.WriteLine("commands: screen, click NAME, slide NAME VALUE, key KEY, wait SECONDS, quit");
                         break;
                 }
             }
@@ -157,7 +168,7 @@ namespace Player
                     line.Append(" =" + slider.value);
                 }
                 var button = t.GetComponent<Button>();
-                if (button != null && button.interactable)
+                if (button != null && button.enabled && button.interactable)
                 {
                     line.Append(" [button]");
                 }

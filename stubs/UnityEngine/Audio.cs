@@ -1,6 +1,6 @@
-// Stand-in for Unity's sound: nothing is heard. An AudioSource holds its settings; the mixer
-// holds its exposed values. The mixer asset is missing, so every group path
-// asked for exists in it as a blank group of that name.
+// Stand-in for Unity's sound: nothing is heard; playing, stopping and the mixer's values go to
+// the log. An AudioSource holds its settings; the mixer holds its exposed values. The mixer
+// asset is missing, so every group path asked for exists in it as a blank group of that name.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -21,13 +21,15 @@ namespace UnityEngine
 
         public AudioMixerGroup outputAudioMixerGroup { get; set; }
 
-        /// <summary>Nothing is heard.</summary>
+        /// <summary>Nothing is heard; the log names the sound (its object).</summary>
         public void Play()
         {
+            Debug.Log("AudioSource.Play: " + name);
         }
 
         public void Stop()
         {
+            Debug.Log("AudioSource.Stop: " + name);
         }
     }
 }
@@ -43,6 +45,7 @@ namespace UnityEngine.Audio
         public bool SetFloat(string name, float value)
         {
             _values[name] = value;
+            Debug.Log("AudioMixer.SetFloat: " + name + " " + value);
             return true;
         }
 
