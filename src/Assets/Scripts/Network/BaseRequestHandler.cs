@@ -24,12 +24,12 @@ namespace Assets.Scripts.Network
                 {
                     if (!string.IsNullOrEmpty(LocalSettingsManager.Instance.LocalData.RemoteServerAddress))
                     {
-                        return LocalSettingsManager.Instance.LocalData.RemoteServerAddress;
+                        return LocalSettingsManager.Instance.LocalData.RemoteServerAddress + "/VegasSlots/";
                     }
-                    return LocalSettingsManager.Instance.LocalData.RemoteServerAddress;
+                    return LocalSettingsManager.Instance.LocalData.RemoteServerAddress + "/VegasSlots/";
                 }
 
-                return LocalSettingsManager.Instance.LocalData.RemoteServerAddress;
+                return LocalSettingsManager.Instance.LocalData.RemoteServerAddress + "/VegasSlots/";
             }
         }
 
