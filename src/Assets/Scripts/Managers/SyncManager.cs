@@ -46,7 +46,7 @@ namespace Assets.Scripts.Managers
             {
                 return
                     UserRequestHandler.HandleSyncRequest(isInitialSync).
-                    Catch(exception => LogMessage.Log(exception.Message, LogMessage.LogType.Error));
+                    Catch(HandleBadRequest);
             }
 
             // Each queued message is stamped with the reason of the Sync call that added it.
@@ -54,7 +54,7 @@ namespace Assets.Scripts.Managers
             _userMessageBuilders.Add(userMessageBuilder);
             return
                 UserRequestHandler.HandleSyncRequest(isInitialSync).
-                Catch(exception => LogMessage.Log(exception.Message, LogMessage.LogType.Error));
+                Catch(HandleBadRequest);
         }
 
         /// <summary>
@@ -131,7 +131,7 @@ namespace Assets.Scripts.Managers
         }
 
         /// <summary>
-        /// Clears the pending flag on any failed update.
+        /// Clears the pending flag on any failed sync or update.
         /// </summary>
         private void HandleBadRequest(Exception exception)
         {
