@@ -125,7 +125,9 @@ namespace Assets.Scripts
             game.TopBar = topBar;
             game.BottomBar = bottomBar;
             game.AnimListener = roots[1].AddComponent<AnimationListener>();
-            foreach (var type in new[] { typeof(ErrorManager), typeof(HardwareInputManager), typeof(JackpotManager), typeof(MachineTiersController),
+            // ErrorManager keeps its object across scene loads: an object of its own.
+            Add<ErrorManager>(new GameObject("ErrorManager"));
+            foreach (var type in new[] { typeof(HardwareInputManager), typeof(JackpotManager), typeof(MachineTiersController),
                 typeof(BillingXpinatorManager), typeof(FacebookManager), typeof(CoinShower), typeof(MissionsDisplayController), typeof(LoginManager) })
             {
                 Prefabs.AddComponent(roots[1], type);

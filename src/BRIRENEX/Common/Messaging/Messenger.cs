@@ -64,7 +64,8 @@ namespace BRIRENEX.Common.Messaging
             {
                 foreach (var s in _subscriptions)
                 {
-                    if (s.PayloadType.IsInstanceOfType(payload))
+                    // A handler of a destroyed engine object (e.g. by a scene load) is no longer reached.
+                    if (s.PayloadType.IsInstanceOfType(payload) && !(s.Handler.Target is UnityEngine.Object o && o == null))
                     {
                         targets.Add(s);
                     }
