@@ -9,10 +9,9 @@
 //
 // When the engine creates a component for a prefab (or the host for a scene, through
 // AddComponent below), each empty serialized reference (a public or [SerializeField] field of
-// GameObject, Transform or a component type) is filled: a field of a game class that already
-// exists (on the object, above it, or active in the scene) points at it; any other gets a new
-// child object named after the field, carrying that component (a Selectable with the Image it
-// shows, a Button also with its Text label, as Unity's UI menu makes them). Art (a sprite, clip,
+// GameObject, Transform or a component type) is filled with a new child object named after the
+// field, carrying that component (a Selectable with the Image it shows, a Button also with its
+// Text label, as Unity's UI menu makes them). Art (a sprite, clip,
 // font, material or the mixer) is missing, so such a field gets a blank placeholder named after
 // it. Empty arrays, lists and serializable values (events, curves) are created as Unity's
 // serializer does. Awake runs after the filling, as in Unity.
@@ -169,14 +168,6 @@ namespace UnityEngine
                 {
                     return null;
                 }
-                if (type.Assembly != EngineAssembly)
-                {
-                    var existing = Existing(owner, type, created);
-                    if (existing != null)
-                    {
-                        return existing;
-                    }
-                }
                 var component = AddWithGraphic(NewChild(owner, f.Name, created), type, created);
                 Fill(component, created);
                 return component;
@@ -189,29 +180,6 @@ namespace UnityEngine
                 && !typeof(Delegate).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null
                 && (type.Assembly == EngineAssembly || IsGameAssembly(type.Assembly));
             return serializable ? Activator.CreateInstance(type) : null;
-        }
-
-        // The component of that class on the object or above it, or made in this filling, else
-        // one active in the scene.
-        private static Component Existing(Component owner, Type type, List<GameObject> created)
-        {
-            for (var t = owner.transform; t != null; t = t.parent)
-            {
-                var c = t.GetComponent(type);
-                if (c != null)
-                {
-                    return c;
-                }
-            }
-            foreach (var go in created)
-            {
-                var c = go.GetComponent(type);
-                if (c != null)
-                {
-                    return c;
-                }
-            }
-            return (Component)Object.FindObjectOfType(type);
         }
 
         private static GameObject NewChild(Component owner, string name, List<GameObject> created)
