@@ -15,7 +15,7 @@ using Xunit;
 namespace Game.Tests
 {
     // The base of the tests that play the game: scene 0 as the player builds it, against the server stand-in started
-    // once on a free loopback port, with a PlayerPrefs file (so a new user) of each test's own.
+    // once on a free loopback port, with a device id and a PlayerPrefs file (so a new user) of each test's own.
     [Collection("Engine")]
     public abstract class SceneTests : IDisposable
     {
@@ -29,6 +29,7 @@ namespace Game.Tests
         protected SceneTests()
         {
             Engine.Reset();
+            SystemInfo.deviceUniqueIdentifier = Guid.NewGuid().ToString("N");
             PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), GetType().Name + "-" + Guid.NewGuid() + ".txt");
             var settings = LocalSettingsManager.Instance;
             settings.LocalData.RemoteServerAddress = Server;

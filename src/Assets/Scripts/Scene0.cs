@@ -151,12 +151,30 @@ namespace Assets.Scripts
                 chooser.HighButton.onClick.AddListener(chooser.PressedHigh);
                 chooser.BestButton.onClick.AddListener(chooser.PressedBest);
             }
+            var jackpotGame = prefab.GetComponent<JackpotGameDialog>();
+            if (jackpotGame != null)
+            {
+                // One wheel a round, each in a holder that SwapSibling brings to the front.
+                jackpotGame.wheels = Enumerable.Range(1, 3).Select(i => Add<WheelBehavior>(Child(Child(prefab, "Round" + i, true), "Wheel", true))).ToArray();
+                jackpotGame.SpinButton.onClick.AddListener(jackpotGame.PressedSpin);
+            }
             foreach (var wheel in prefab.GetComponentsInChildren<WheelBehavior>(true))
             {
                 wheel.slice.AddComponent<Image>();
                 Add<JackpotWheelSlice>(wheel.slice);
                 wheel.sliceColors = new[] { Color.white };
                 wheel.animationCurves = new[] { new AnimationCurve(), new AnimationCurve(), new AnimationCurve() };
+            }
+            var discoWheel = prefab.GetComponent<DiscoWheelGameDialog>();
+            if (discoWheel != null)
+            {
+                Add<Button>(Child(prefab, "OuterSpinButton", true)).onClick.AddListener(discoWheel.OuterWheelSpin);
+                Add<Button>(Child(prefab, "InnerSpinButton", true)).onClick.AddListener(discoWheel.InnerWheelSpin);
+            }
+            var discoWin = prefab.GetComponent<DiscoWheelGameWinDialog>();
+            if (discoWin != null)
+            {
+                Add<Button>(Child(prefab, "CollectButton", true)).onClick.AddListener(discoWin.OnCollectButtonPress);
             }
             var dailySpin = prefab.GetComponent<DailySpinDialog>();
             if (dailySpin != null)
@@ -317,6 +335,23 @@ namespace Assets.Scripts
                     slot.ScaterType = ScaterType.Custom;
                     Child(prefab, "Bar", true);
                     Add<DreamlandBehaviour>(prefab).Cups = Enumerable.Range(1, 5).Select(i => Child(prefab, "Cup" + i, true)).ToArray();
+                }
+                // Disco's jackpots are ten lights a row (Mini yellow, Mega pink; sprites pink off/on, yellow off/on),
+                // and a released one shows its bar until Collect.
+                if (prefab.name.StartsWith("Disco"))
+                {
+                    var queens = Add<DiscoQueensBehavior>(prefab);
+                    queens.Images = new[] { "PinkOff", "PinkOn", "YellowOff", "YellowOn" }.Select(n => Resources.Load<Sprite>(n)).ToArray();
+                    foreach (var holder in new[] { queens.YellowlightsHolder, queens.PinklightsHolder })
+                    {
+                        for (int i = 1; i <= 10; i++)
+                        {
+                            Child(holder, "Light" + i, true).AddComponent<Image>();
+                        }
+                    }
+                    Add<DiscoVisuals>(prefab);
+                    var bar = Add<DiscoJackpotBackground>(Child(prefab, "JackpotBar", true));
+                    Add<Button>(Child(bar.gameObject, "CollectButton", true)).onClick.AddListener(bar.Collect);
                 }
             }
         }

@@ -1,0 +1,103 @@
+using System.Linq;
+using Assets.Scripts.Infra;
+using Assets.Scripts.Managers;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+    public class JackpotTests : SceneTests
+    {
+        private static string Text(string path)
+        {
+            var go = GameObject.Find(path);
+            return go == null ? null : go.GetComponent<Text>().text;
+        }
+
+        // A new user's lobby: the daily wheel spun and collected.
+        private static void Lobby()
+        {
+            StartAsGuest();
+            Click("DailySpinDialog(Clone)/SpinButton");
+            Click("CollectButton");
+        }
+
+        private static void Play(string machine)
+        {
+            Click(machine);
+            Click("ImageBeginners");
+            RunUntil(() => GameManager.Instance.Slot != null);
+        }
+
+        // J14: the WinJackpot cheat, then a spin: the jackpot win dialog counts up the jackpot won in its own text.
+        [Fact]
+        public void AWonJackpotCountsUpInItsDialogAndTheBalanceIsTheServers()
+        {
+            Lobby();
+            var cheat = Reply("WinJackpot");
+            Click("Cheats/WinJackpot");
+            RunUntil(() => cheat() != null);
+            Play("Dreamland");
+            var spin = Reply("SpinSlot");
+            Click("SpinButton");
+            RunUntil(() => spin() != null);
+
+            var jackpot = spin().Value.GetProperty("GlobalJackpots").EnumerateArray().Single(j => j.GetProperty("WinData").GetProperty("IsWinnerCurrentUser").GetBoolean());
+            RunUntil(() => Text("JackpotWinDialog(Clone)/WinText") == jackpot.GetProperty("CurrentAmount").GetDouble().ToString("N0"), 300);
+            RunUntil(() => GameObject.Find("JackpotWinDialog(Clone)") == null && Text("TopBarObject/CurrentBalance") == spin().Value.GetProperty("CurrentBalance").GetDouble().ToString("N0"));
+        }
+
+        // J17: on Disco (opened by the LevelUp cheat and a spin), a scatter bonus opens the double wheel: both wheels
+        // spin to the win dialog (multiplier, amount, total), whose collect gives the balance the server replied.
+        [Fact]
+        public void DiscosDoubleWheelSpinsBothWheelsToItsWinAndCollect()
+        {
+            Lobby();
+            Click("Cheats/LevelUp");
+            Play("Dreamland");
+            Click("SpinButton");
+            Click("StrengthGameWinDialog(Clone)/CloseButton");
+            Click("BackButton");
+            var cheat = Reply("SetNextSpinWin");
+            Object.FindObjectOfType<LobbyManager>().OnNextSpinWin(4);
+            RunUntil(() => cheat() != null);
+            Play("Disco");
+            var spin = Reply("SpinSlot");
+            Click("SpinButton");
+            Click("StartButton");
+            RunUntil(() => GameObject.Find("DiscoWheelGameDialog(Clone)/InnerWheel/Slice 0") != null);
+            Click("OuterSpinButton");
+            Click("InnerSpinButton");
+            RunUntil(() => GameObject.Find("DiscoWheelGameWinDialog(Clone)") != null, 600);
+
+            var wheels = spin().Value.GetProperty("WheelOfFortuneResponseList");
+            double amount = wheels[0].GetProperty("WheelPrize").GetDouble(), total = wheels[1].GetProperty("WheelPrize").GetDouble();
+            Assert.Equal("x" + total / amount, Text("DiscoWheelGameWinDialog(Clone)/textMultiplier"));
+            Assert.Equal(amount.ToString("N0"), Text("DiscoWheelGameWinDialog(Clone)/textWinAmount"));
+            RunUntil(() => Text("DiscoWheelGameWinDialog(Clone)/textAnimatorTotalWin") == total.ToString("N0"));
+            Click("DiscoWheelGameWinDialog(Clone)/CollectButton");
+            RunUntil(() => GameObject.Find("DiscoWheelGameDialog(Clone)") == null
+                && Text("TopBarObject/CurrentBalance") == spin().Value.GetProperty("CurrentBalance").GetDouble().ToString("N0"));
+        }
+
+        // J26: the JackpotGame cheat plays the three wheels of its data file (two tickets, then 10,000 coins) to the win
+        // dialog; its collect closes it, and the balance is credited by the client alone.
+        [Fact]
+        public void TheJackpotGameSpinsItsThreeWheelsToTheWinAndCreditsIt()
+        {
+            Lobby();
+            var user = GenericSingleton<UserDataManager>.Instance.User;
+            RunUntil(() => Text("TopBarObject/CurrentBalance") == user.CurrentBalance.ToString("N0"));
+            double before = user.CurrentBalance;
+            Click("Cheats/JackpotGame");
+            RunUntil(() => GameObject.Find("JackpotGameDialog(Clone)/Round3/Wheel/Slice 0") != null);
+            Click("JackpotGameDialog(Clone)/SpinButton");
+            RunUntil(() => Text("JackpotGameWinDialog(Clone)/coinsAmountText") == "10,000", 2000);
+            Assert.Equal("Round 3", Text("JackpotGameDialog(Clone)/HostesText"));
+            Click("JackpotGameWinDialog(Clone)/CollectButton");
+            RunUntil(() => GameObject.Find("JackpotGameDialog(Clone)") == null && Text("TopBarObject/CurrentBalance") == (before + 10000).ToString("N0"));
+        }
+    }
+}
