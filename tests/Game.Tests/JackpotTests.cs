@@ -76,7 +76,7 @@ namespace Game.Tests
             double amount = wheels[0].GetProperty("WheelPrize").GetDouble(), total = wheels[1].GetProperty("WheelPrize").GetDouble();
             Assert.Equal("x" + total / amount, Text("DiscoWheelGameWinDialog(Clone)/textMultiplier"));
             Assert.Equal(amount.ToString("N0"), Text("DiscoWheelGameWinDialog(Clone)/textWinAmount"));
-            RunUntil(() => Text("DiscoWheelGameWinDialog(Clone)/textAnimatorTotalWin") == total.ToString("N0"));
+            RunUntil(() => Text("DiscoWheelGameWinDialog(Clone)/textTotalWin") == total.ToString("N0"));
             Click("DiscoWheelGameWinDialog(Clone)/CollectButton");
             RunUntil(() => GameObject.Find("DiscoWheelGameDialog(Clone)") == null
                 && Text("TopBarObject/CurrentBalance") == spin().Value.GetProperty("CurrentBalance").GetDouble().ToString("N0"));

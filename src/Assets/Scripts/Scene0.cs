@@ -174,6 +174,9 @@ namespace Assets.Scripts
             var discoWin = prefab.GetComponent<DiscoWheelGameWinDialog>();
             if (discoWin != null)
             {
+                // The total counts up from the "0" that Initialize writes in it.
+                var total = (Text)typeof(DiscoWheelGameWinDialog).GetField("textTotalWin", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(discoWin);
+                typeof(DiscoWheelGameWinDialog).GetField("textAnimatorTotalWin", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(discoWin, total.gameObject.AddComponent<TextAnimatorComp>());
                 Add<Button>(Child(prefab, "CollectButton", true)).onClick.AddListener(discoWin.OnCollectButtonPress);
             }
             var dailySpin = prefab.GetComponent<DailySpinDialog>();
