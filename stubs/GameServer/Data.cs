@@ -10,6 +10,12 @@ namespace GameServer
         public double[] DailyBonusAmounts;
         public double[] DailyWheelCoins;
         public int DailyWheelSlices, DailyWheelTicketEvery, DailyWheelMaxSpins;
+        // The strength game's prize: on the level-ups of PrizeLevels (instead of the level-up bonus) and on the
+        // collect that fills the last timer-bonus slider, PrizeStrikes strikes picked from PrizeValues.
+        public int[] PrizeLevels;
+        public float[] PrizeValues;
+        public int PrizeStrikes;
+        public MissionDef[] Missions;
         public GlobalJackpotDef[] GlobalJackpots;
         public PackageDef[] Packages;
         public NotificationDef[] Notifications;
@@ -36,6 +42,13 @@ namespace GameServer
         public string BackgroundURL, CloseButtonURL, CloseOverButtonUrl, ActionUrl;
     }
 
+    // A mission of every user: its title has a {...} place for the goal; Counts is "Spins", "Wins" or "Won".
+    public class MissionDef
+    {
+        public string TextTitle, Counts;
+        public double GoalValue;
+    }
+
     public class MachineJackpotDef
     {
         public string Name;
@@ -49,10 +62,11 @@ namespace GameServer
         public int MachineId, UnlockLevel, Rows, WildOrdinal, ScatterOrdinal, JackpotOrdinal, FreeSpins;
         public string MachineName;
         // ScatterCount scatters or more win the Bonus: "wheel" (8 slots, a 0 slot gives the free spins) or
-        // "doubleWheel" (coins times a multiplier); FreeSpinsScatters or more (when above 0) win the free spins.
-        public int ScatterCount, FreeSpinsScatters;
+        // "doubleWheel" (coins times a multiplier); FreeSpinsScatters or more (when above 0) win the free spins;
+        // PickScatters or more (when above 0), below ScatterCount, win the scatter pick (one of PickValues times the bet).
+        public int ScatterCount, FreeSpinsScatters, PickScatters;
         public string Bonus;
-        public double[] CreditMultipliersList, BonusValues, BonusMultipliers;
+        public double[] CreditMultipliersList, BonusValues, BonusMultipliers, PickValues;
         public MachineJackpotDef[] Jackpots;
         // symbol ordinal -> count in a row -> pay, times the bet per line
         public Dictionary<string, Dictionary<string, double>> PayTable;

@@ -19,6 +19,11 @@ namespace GameServer
         // A level-up made by the LevelUp cheat, reported by the next spin (the only reply that tells of one).
         public int CheatLevelFrom;
         public double CheatLevelBonus;
+        // The strikes of a level-up's strength game, reported with that level-up.
+        public float[] LevelStrikes;
+        // What the missions count.
+        public int Spins, Wins;
+        public double Won;
         public HashSet<string> Purchases = new HashSet<string>();
     }
 
@@ -168,14 +173,23 @@ namespace GameServer
             return _data.LevelXpStep * (level - 1) * level / 2;
         }
 
-        // Levels up while the XP passes the next threshold; pays and returns the level-up bonus.
+        // Levels up while the XP passes the next threshold; pays and returns the level-up bonus (on the levels of
+        // PrizeLevels the strength game's strikes).
         private double LevelUp(User user)
         {
             double bonus = 0;
             while (user.Xp >= LevelMinXp(user.Level + 1))
             {
                 user.Level++;
-                bonus += _data.LevelUpBonus * user.Level;
+                if (_data.PrizeLevels.Contains(user.Level))
+                {
+                    user.LevelStrikes = Strikes();
+                    bonus += user.LevelStrikes.Sum();
+                }
+                else
+                {
+                    bonus += _data.LevelUpBonus * user.Level;
+                }
             }
             user.Balance += bonus;
             return bonus;
@@ -186,6 +200,7 @@ namespace GameServer
             var now = Now();
             user.CheatLevelFrom = 0;
             user.CheatLevelBonus = 0;
+            user.LevelStrikes = null;
             // The day's wheel is paid here, once a day; the client adds its win to the balance itself.
             double wheelWin = 0;
             var wheel = user.WheelGiven == now.Date ? null : DailyWheel(user, out wheelWin);
@@ -213,11 +228,14 @@ namespace GameServer
         {
             var now = Now();
             double amount = 0;
+            float[] strikes = null;
             if (now >= user.NextTimerBonus)
             {
-                amount = _data.TimerBonusAmount + _data.TimerBonusPerLevel * user.Level;
-                user.Balance += amount;
                 user.TimerBonusCollected = user.TimerBonusCollected % _data.MaxTimerBonusCollect + 1;
+                // The collect that fills the last slider wins the strength game instead of the coins.
+                strikes = user.TimerBonusCollected == _data.MaxTimerBonusCollect ? Strikes() : null;
+                amount = strikes != null ? strikes.Sum() : _data.TimerBonusAmount + _data.TimerBonusPerLevel * user.Level;
+                user.Balance += amount;
                 user.NextTimerBonus = now.AddSeconds(_data.TimerBonusSeconds);
             }
             return new
@@ -229,7 +247,25 @@ namespace GameServer
                 UpdatedBalance = user.Balance,
                 TimerBonusCollected = user.TimerBonusCollected,
                 MaxTimerBonusCollect = _data.MaxTimerBonusCollect,
+                TimerBonusPrizeResponse = strikes == null ? null : new { AvailableValues = _data.PrizeValues, StrikeValues = strikes },
             };
+        }
+
+        // The strength game's strikes, picked from its values.
+        private float[] Strikes()
+        {
+            return Enumerable.Range(0, _data.PrizeStrikes).Select(i => _data.PrizeValues[_random.Next(_data.PrizeValues.Length)]).ToArray();
+        }
+
+        // The missions of every user, their progress counted from the user's spins and wins.
+        private object[] Missions(User user)
+        {
+            return _data.Missions.Select(d => new
+            {
+                d.TextTitle,
+                d.GoalValue,
+                Value = Math.Min(d.GoalValue, d.Counts == "Spins" ? user.Spins : d.Counts == "Wins" ? user.Wins : user.Won),
+            }).ToArray();
         }
 
         private static bool DailyBonusAllowed(User user, DateTime now)

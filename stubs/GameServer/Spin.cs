@@ -70,7 +70,7 @@ namespace GameServer
                 FreeSpinsRemainingBetAmount = fs?.Amount ?? 0,
                 FreeSpinsRemainingTotalWinAmount = fs?.TotalWin ?? 0,
                 JackpotsData = MachineJackpots(user, m).Select(j => MachineJackpotData(j, 0, false, j.Reward)).ToArray(),
-                MissionData = new object[0],
+                MissionData = Missions(user),
                 EventItemState = 0,
             };
         }
@@ -223,6 +223,13 @@ namespace GameServer
                     };
                 }
             }
+            else if (m.PickScatters > 0 && o.Scatters.Count >= m.PickScatters)
+            {
+                // The scatter pick: one of PickValues times the bet, the one the stops point at.
+                int pick = stops.Sum() % m.PickValues.Length;
+                total += m.PickValues[pick] * bet;
+                wheelOfFortune = ScatterWin(1, m.PickValues, pick, m.PickValues.Select(v => 1).ToArray(), bet, m.PickValues[pick] * bet);
+            }
             if (freeSpinsWon > 0)
             {
                 if (fs == null || fs.Remaining == 0 && !free)
@@ -267,11 +274,16 @@ namespace GameServer
             }
 
             user.Balance += total;
+            user.Spins++;
+            user.Wins += total > 0 ? 1 : 0;
+            user.Won += total;
             int levelFrom = user.CheatLevelFrom > 0 ? user.CheatLevelFrom : user.Level;
             double levelBonus = LevelUp(user) + user.CheatLevelBonus;
             user.CheatLevelFrom = 0;
             user.CheatLevelBonus = 0;
             bool levelUp = user.Level > levelFrom;
+            var strikes = user.LevelStrikes;
+            user.LevelStrikes = null;
 
             return new
             {
@@ -299,8 +311,9 @@ namespace GameServer
                 NewLevelName = levelUp ? user.Level.ToString() : string.Empty,
                 NewLevelNextLevelRequiredXP = LevelMinXp(user.Level + 1),
                 NewLevelReachedBonusAmount = levelBonus,
+                LevelUpPrizeResponse = levelUp && strikes != null ? new { AvailableValues = _data.PrizeValues, StrikeValues = strikes } : null,
                 GamesOpenedId = _data.Machines.Where(x => x.UnlockLevel > levelFrom && x.UnlockLevel <= user.Level).Select(x => (long)x.MachineId).ToArray(),
-                MissionData = new object[0],
+                MissionData = Missions(user),
                 EventItemState = 0,
             };
         }
