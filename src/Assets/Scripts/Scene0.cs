@@ -130,6 +130,9 @@ namespace Assets.Scripts
             {
                 Prefabs.AddComponent(roots[1], type);
             }
+            // The missions show on the machine's screen.
+            typeof(MissionsDisplayController).GetField("missionsContainer", BindingFlags.NonPublic | BindingFlags.Instance)
+                .SetValue(roots[1].GetComponent<MissionsDisplayController>(), Child(roots[5], "Missions", true).transform);
 
             // Every object awakes once the scene is complete; the admin settings wait for the first machine.
             foreach (var root in roots.Take(9))
@@ -183,6 +186,21 @@ namespace Assets.Scripts
             {
                 strengthWin.WinText.gameObject.AddComponent<TextAnimatorComp>();
                 Add<Button>(Child(prefab, "CloseButton", true)).onClick.AddListener(strengthWin.OnCloseClicked);
+            }
+            var strength = prefab.GetComponent<StrengthGameDialog>();
+            if (strength != null)
+            {
+                // Five values with their heights and three hammers, as the prizes and the cheat use; the red button strikes.
+                strength.ValuesTexts = Enumerable.Range(1, 5).Select(i => Child(prefab, "Value" + i, true).AddComponent<Text>()).ToArray();
+                strength.weightHeights = new float[5];
+                strength.weightCurveRegular = strength.weightCurveMax = new AnimationCurve();
+                strength.StrikesHammerImages = Enumerable.Range(1, 3).Select(i => Child(prefab, "Hammer" + i, true).AddComponent<Image>()).ToArray();
+                strength.RedButton.onClick.AddListener(strength.PlayerPressedButton);
+            }
+            var levelup = prefab.GetComponent<LevelupDialog>();
+            if (levelup != null)
+            {
+                Add<Button>(Child(prefab, "PlayButton", true)).onClick.AddListener(levelup.OnPlayBonusGamePressed);
             }
             var paytable = prefab.GetComponent<PaytableDialog>();
             if (paytable != null)
