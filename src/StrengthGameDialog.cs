@@ -180,7 +180,7 @@ public class StrengthGameDialog : BaseDialog
                 GameManager.Instance.Sound.StopSound(Assets.Scripts.Managers.SoundManager.SoundType.StrengthTestBackground, 0f);
                 this.DestroyDialog();
 
-                if (_payload.LevelupPayload.action != null)
+                if (_payload.LevelupPayload?.action != null)
                 {
                     _payload.LevelupPayload.action();
                 }

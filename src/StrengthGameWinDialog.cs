@@ -75,7 +75,7 @@ public class StrengthGameWinDialog : BaseDialog {
 
         WinText.GetComponent<Text>().text = "0";
         WinTextAnim.AnimateTo(_payload.winAmount, 3f);
-        LevelText.text = _payload.LevelupPayload.Level.ToString();
+        LevelText.text = _payload.LevelupPayload?.Level.ToString();
 
         setMachineImage();
 
@@ -99,7 +99,7 @@ public class StrengthGameWinDialog : BaseDialog {
 
         var machineRollerInfo =
             rollerInfos.FirstOrDefault(i =>
-                i.LevelForTier1 == _payload.LevelupPayload.Level);
+                i.LevelForTier1 == _payload.LevelupPayload?.Level);
         if (machineRollerInfo != null) {
             machineImageToShow =
                 Resources.Load<Sprite>($"LobbyMachines/{machineRollerInfo.Name}_Roller_Beginners");
@@ -108,7 +108,7 @@ public class StrengthGameWinDialog : BaseDialog {
         } else {
             machineRollerInfo =
                 rollerInfos.FirstOrDefault(i =>
-                    i.LevelForTier2 == _payload.LevelupPayload.Level);
+                    i.LevelForTier2 == _payload.LevelupPayload?.Level);
             if (machineRollerInfo != null) {
                 machineImageToShow =
                     Resources.Load<Sprite>($"LobbyMachines/{machineRollerInfo.Name}_Roller_High");
@@ -117,7 +117,7 @@ public class StrengthGameWinDialog : BaseDialog {
             } else {
                 machineRollerInfo =
                     rollerInfos.FirstOrDefault(i =>
-                        i.LevelForTier3 == _payload.LevelupPayload.Level);
+                        i.LevelForTier3 == _payload.LevelupPayload?.Level);
                 if (machineRollerInfo != null) {
                     machineImageToShow =
                         Resources.Load<Sprite>($"LobbyMachines/{machineRollerInfo.Name}_Roller_Best");
