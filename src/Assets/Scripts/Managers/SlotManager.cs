@@ -744,7 +744,7 @@ namespace Assets.Scripts.Managers
             }
             // When nothing needs a dialog, the result is finalized at once.
             if (!_calculatedResult.isLevelUp && !_calculatedResult.IsBigWin &&
-                !_calculatedResult.IsMegaWin && !_freeSpiningActive &&
+                !_calculatedResult.IsMegaWin && !_freeSpiningActive && !_freeSpiningStart &&
                 !_calculatedResult.IsScatterWin && !_calculatedResult.IsJackpotWheelGame && !_calculatedResult.IsDoubleWheel)
 	        {
 				finallizeResultDisplay();
@@ -1154,16 +1154,15 @@ namespace Assets.Scripts.Managers
                 {
                     GameManager.Instance.BottomBar.BottomTextBar.text = StringFormatHelper.FormatMoneyOverThreshold((long)_freeSpinTotalWon);
                     GameManager.Instance.BottomBar.TotalWonText.text = "Total Won";
-                    _freeSpinTotalWon = 0;
-                    _freeSpiningActive = false;
-                    // _dialogActions are run and cleared only on this path, when the free-spin run
-                    // ends with a total win above zero.
-                    for (int i = 0; i < _dialogActions.Count; i++)
-                    {
-                        _dialogActions[i].Invoke();
-                    }
-                    _dialogActions.Clear();
                 }
+                _freeSpinTotalWon = 0;
+                _freeSpiningActive = false;
+                // _dialogActions are run and cleared when the free-spin run ends, whatever it won.
+                for (int i = 0; i < _dialogActions.Count; i++)
+                {
+                    _dialogActions[i].Invoke();
+                }
+                _dialogActions.Clear();
 			}
 			else
 			{
