@@ -15,7 +15,7 @@ using Xunit;
 namespace Game.Tests
 {
     // The base of the tests that play the game: scene 0 as the player builds it, against the server stand-in started
-    // once on a free loopback port, with a PlayerPrefs file (so a new user) of each test's own.
+    // once on a free loopback port, with a PlayerPrefs file and a device id (so a new user) of each test's own.
     [Collection("Engine")]
     public abstract class SceneTests : IDisposable
     {
@@ -30,6 +30,7 @@ namespace Game.Tests
         {
             Engine.Reset();
             PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), GetType().Name + "-" + Guid.NewGuid() + ".txt");
+            SystemInfo.deviceUniqueIdentifier = Guid.NewGuid().ToString("N");
             var settings = LocalSettingsManager.Instance;
             settings.LocalData.RemoteServerAddress = Server;
             settings.Save();
