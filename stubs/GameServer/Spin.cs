@@ -133,7 +133,8 @@ namespace GameServer
             return m.ReelSymbols.Select(s => _random.Next(s.Length)).ToArray();
         }
 
-        // SetNextSpinWin: 2 a big win, 3 a mega win, 4 the scatter bonus, any other value a line win.
+        // SetNextSpinWin: 2 a big win, 3 a mega win, 4 the scatter bonus, 5 the scatter pick, 6 the free spins won
+        // by the scatters alone (no line win), any other value a line win.
         private bool Meets(MachineDef m, int winType, Outcome o, double bet)
         {
             switch (winType)
@@ -141,6 +142,8 @@ namespace GameServer
                 case 2: return o.LineTotal >= _data.BigWinTimes * bet;
                 case 3: return o.LineTotal >= _data.MegaWinTimes * bet;
                 case 4: return o.Scatters.Count >= m.ScatterCount;
+                case 5: return m.PickScatters > 0 && o.Scatters.Count >= m.PickScatters && o.Scatters.Count < m.ScatterCount;
+                case 6: return m.FreeSpinsScatters > 0 && o.Scatters.Count >= m.FreeSpinsScatters && o.LineTotal == 0;
                 default: return o.LineTotal > 0;
             }
         }
