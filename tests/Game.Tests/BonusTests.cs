@@ -1,0 +1,187 @@
+using System;
+using System.Linq;
+using System.Text.Json;
+using Assets.Scripts.Infra;
+using Assets.Scripts.Managers;
+using Assets.Scripts.MessengerPayloads;
+using BRIRENEX.Common.Messaging;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+    // The bonus flows the server starts: the strength game's prizes (J18, J19), missions (J33), Disco's scatter pick
+    // (J15) and its free spins (J12).
+    public class BonusTests : SceneTests
+    {
+        // The user's data outlives a test's scene (a static singleton): the bet starts at the least, as at a start.
+        public BonusTests()
+        {
+            GenericSingleton<UserDataManager>.Instance.CurrentBetIndex = 0;
+        }
+
+        private static string Shown(string name)
+        {
+            return GameObject.Find(name).GetComponent<Text>().text;
+        }
+
+        private static void StartWithTheDaysWheel()
+        {
+            StartAsGuest();
+            Click("DailySpinDialog(Clone)/SpinButton");
+            // A ticket landed spins the next wheels.
+            RunUntil(() => GameObject.Find("CollectButton") != null, 5000);
+            Click("CollectButton");
+            RunUntil(() => GameObject.Find("DailySpinDialog(Clone)") == null);
+        }
+
+        private static void OpenMachine(string name)
+        {
+            Click(name);
+            Click("ImageBeginners");
+            RunUntil(() => GameManager.Instance.Slot != null && GameManager.Instance.Slot.gameObject.activeInHierarchy);
+        }
+
+        // Level 2 (the LevelUp cheat, told by a first spin at the least bet), then Disco, whose first spin the
+        // NextSpinWin cheat of that win type makes.
+        private static void Disco(int winType)
+        {
+            StartWithTheDaysWheel();
+            Click("LevelUp");
+            OpenMachine("Dreamland");
+            Click("SpinButton");
+            Click("StrengthGameWinDialog(Clone)/CloseButton");
+            Click("BackButton");
+            Object.FindObjectOfType<LobbyManager>().OnNextSpinWin(winType);
+            OpenMachine("Disco");
+        }
+
+        // Three strikes of the red button, each once the last one's weight has settled; the win dialog's total.
+        private static string Strike()
+        {
+            for (int i = 0; i < 3; i++)
+            {
+                Click("RedButton");
+                Wait(3.6f);
+            }
+            RunUntil(() => GameObject.Find("StrengthGameWinDialog(Clone)") != null);
+            Wait(3.5f);
+            return Shown("StrengthGameWinDialog(Clone)/WinText");
+        }
+
+        // Runs until done, picking the first lamp of every scatter pick on the way, as fast as it takes a tap.
+        private static void RunPicking(Func<bool> done)
+        {
+            RunUntil(() =>
+            {
+                GameObject.Find("ScatterWinDialog(Clone)/Lamp1")?.GetComponent<Button>().onClick.Invoke();
+                return done();
+            }, 20000);
+        }
+
+        // The second spin at the max bet reaches level 3, one of the data's prize levels.
+        [Fact]
+        public void ALevelUpOfThePrizeLevelsPlaysTheStrengthGameAndCreditsItsStrikes()
+        {
+            StartWithTheDaysWheel();
+            OpenMachine("Dreamland");
+            Click("MaxBetButton");
+            Click("StrengthGameWinDialog(Clone)/CloseButton");
+            var users = GenericSingleton<UserDataManager>.Instance;
+            var reply = Reply("SpinSlot");
+            Click("SpinButton");
+            Click("LevelupDialog(Clone)/PlayButton");
+
+            var spin = reply().Value;
+            var prize = spin.GetProperty("LevelUpPrizeResponse");
+            var values = prize.GetProperty("AvailableValues").EnumerateArray().Select(v => v.GetDouble().ToString("N0"));
+            Assert.Equal(values, Enumerable.Range(1, 5).Select(i => Shown("StrengthGameDialog(Clone)/Value" + i)));
+            double strikes = prize.GetProperty("StrikeValues").EnumerateArray().Sum(v => v.GetDouble());
+            Assert.Equal(strikes.ToString("N0"), Strike());
+            Assert.Equal("3", Shown("StrengthGameWinDialog(Clone)/LevelText"));
+
+            Click("StrengthGameWinDialog(Clone)/CloseButton");
+            Assert.Equal(strikes, spin.GetProperty("NewLevelReachedBonusAmount").GetDouble());
+            Assert.Equal(spin.GetProperty("CurrentBalance").GetDouble() + strikes, users.User.CurrentBalance);
+            Assert.Equal(3, users.User.Level);
+        }
+
+        // The lobby's StrengthGame cheat starts the game without a level-up, as the hourly prize does: it ends in the lobby.
+        [Fact]
+        public void TheStrengthGameWithoutALevelUpEndsBackInTheLobby()
+        {
+            StartWithTheDaysWheel();
+            Click("StrengthGame");
+            Assert.Equal("1,400", Strike());
+            Assert.Null(GameObject.Find("StrengthGameWinDialog(Clone)/MachineImage"));
+            Click("StrengthGameWinDialog(Clone)/CloseButton");
+            RunUntil(() => GameObject.Find("StrengthGameDialog(Clone)") == null && GameObject.Find("StrengthGameWinDialog(Clone)") == null);
+            Assert.NotNull(GameObject.Find("LobbyCanvas/Cheats/StrengthGame"));
+        }
+
+        [Fact]
+        public void TheMachineShowsTheMissionsAndEachSpinMovesThem()
+        {
+            StartWithTheDaysWheel();
+            var info = Reply("GetSlotMachineInfo");
+            OpenMachine("Dreamland");
+            AssertMissionsShown(info().Value);
+
+            var spin = Reply("SpinSlot");
+            Click("SpinButton");
+            RunUntil(() => spin() != null && Shown("Missions/Mission(Clone)/textStatus") == "1/50");
+            AssertMissionsShown(spin().Value);
+        }
+
+        private static void AssertMissionsShown(JsonElement reply)
+        {
+            var shown = GameObject.Find("MainSceneObjectsHolder/Missions").transform;
+            var sent = reply.GetProperty("MissionData").EnumerateArray().ToArray();
+            Assert.Equal(3, sent.Length);
+            Assert.Equal(sent.Length, shown.childCount);
+            for (int i = 0; i < sent.Length; i++)
+            {
+                string goal = sent[i].GetProperty("GoalValue").GetDouble().ToString("N0"), title = sent[i].GetProperty("TextTitle").GetString();
+                Assert.Equal(title.Substring(0, title.IndexOf('{')) + goal + title.Substring(title.IndexOf('}') + 1), shown.GetChild(i).Find("textTitle").GetComponent<Text>().text);
+                Assert.Equal(sent[i].GetProperty("Value").GetDouble().ToString("N0") + "/" + goal, shown.GetChild(i).Find("textStatus").GetComponent<Text>().text);
+            }
+        }
+
+        [Fact]
+        public void DiscosScatterPickOpensToItsPrizeCreditedWithTheSpin()
+        {
+            Disco(5);
+            var reply = Reply("SpinSlot");
+            Click("SpinButton");
+            RunUntil(() => reply() != null);
+            var spin = reply().Value;
+            string prize = spin.GetProperty("WheelOfFortuneResponse").GetProperty("WheelPrize").GetDouble().ToString("N0");
+            RunPicking(() => GameObject.Find("ScatterWinDialog(Clone)/AmounText")?.GetComponent<Text>().text == prize);
+            RunUntil(() => GameObject.Find("ScatterWinDialog(Clone)") == null);
+            Assert.Equal(spin.GetProperty("CurrentBalance").GetDouble(), GenericSingleton<UserDataManager>.Instance.User.CurrentBalance);
+        }
+
+        // A trigger spin without a line win opens the free-spins dialog; after the run the spins are paid again.
+        [Fact]
+        public void FreeSpinsStartAtTheirDialogAndEndInPaidSpins()
+        {
+            Disco(6);
+            bool ended = false;
+            Messenger.Default.Subscribe<FreeSpinsEndPatload>(p => ended = true);
+            var trigger = Reply("SpinSlot");
+            Click("SpinButton");
+            Click("FreeSpinsDialog(Clone)/StartButton");
+            Assert.Empty(trigger().Value.GetProperty("LineWins").EnumerateArray());
+            Assert.Equal(10, trigger().Value.GetProperty("FreeSpinsWon").GetInt32());
+            RunPicking(() => ended);
+
+            var paid = Reply("SpinSlot");
+            Click("SpinButton");
+            RunUntil(() => paid() != null);
+            Assert.Equal(0, paid().Value.GetProperty("ResultCode").GetInt32());
+            RunUntil(() => GenericSingleton<UserDataManager>.Instance.User.CurrentBalance == paid().Value.GetProperty("CurrentBalance").GetDouble());
+        }
+    }
+}
