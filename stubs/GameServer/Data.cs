@@ -54,6 +54,8 @@ namespace GameServer
         public string Name;
         public int Required;
         public double Seed, Share;
+        // The client holds a released reward back until its Collect adds it (Disco's jackpot bar).
+        public bool HeldUntilCollect;
     }
 
     public class MachineDef

@@ -247,6 +247,7 @@ namespace GameServer
             }
 
             // The machine's own jackpots collect the jackpot symbols shown.
+            double held = 0;
             var machineJackpots = MachineJackpots(user, m).Select(j =>
             {
                 if (!free)
@@ -256,6 +257,8 @@ namespace GameServer
                     return MachineJackpotData(j, o.JackpotCells, false, Math.Floor(j.Reward));
                 double reward = Math.Floor(j.Reward);
                 user.Balance += reward;
+                if (j.Def.HeldUntilCollect)
+                    held += reward;
                 j.Count = 0;
                 j.Reward = j.Def.Seed;
                 return MachineJackpotData(j, o.JackpotCells, true, reward);
@@ -295,8 +298,8 @@ namespace GameServer
                 ReelsPositions = stops,
                 LineWins = o.LineWins,
                 TotalWinAmount = total,
-                // Without the level-up bonus, which the client adds itself.
-                CurrentBalance = user.Balance - levelBonus,
+                // Without the level-up bonus and a held jackpot's reward, which the client adds itself.
+                CurrentBalance = user.Balance - levelBonus - held,
                 CurrentXP = user.Xp,
                 IsBigWin = total >= _data.BigWinTimes * bet && total < _data.MegaWinTimes * bet,
                 IsMegaWin = total >= _data.MegaWinTimes * bet,
