@@ -15,7 +15,7 @@ using Xunit;
 namespace Game.Tests
 {
     // The base of the tests that play the game: scene 0 as the player builds it, against the server stand-in started
-    // once on a free loopback port, with a PlayerPrefs file (so a new user) of each test's own.
+    // once on a free loopback port, with a PlayerPrefs file and a device id (so a new user) of each test's own.
     [Collection("Engine")]
     public abstract class SceneTests : IDisposable
     {
@@ -30,6 +30,7 @@ namespace Game.Tests
         {
             Engine.Reset();
             PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), GetType().Name + "-" + Guid.NewGuid() + ".txt");
+            SystemInfo.deviceUniqueIdentifier = Guid.NewGuid().ToString("N");
             var settings = LocalSettingsManager.Instance;
             settings.LocalData.RemoteServerAddress = Server;
             settings.Save();
@@ -107,6 +108,25 @@ namespace Game.Tests
             return () => reply == null ? (JsonElement?)null : JsonDocument.Parse(reply).RootElement;
         }
 
+        // The log lines from now on that begin so.
+        protected System.Collections.Generic.List<string> Logged(string start)
+        {
+            var lines = new System.Collections.Generic.List<string>();
+            Application.LogCallback log = (text, stack, type) =>
+            {
+                if (text.StartsWith(start)) lines.Add(text);
+            };
+            _replies.Add(log);
+            Application.logMessageReceived += log;
+            return lines;
+        }
+
+        // The text of the active label of that name or path.
+        protected static string Shown(string name)
+        {
+            return GameObject.Find(name).GetComponent<Text>().text;
+        }
+
         // Waits for the active object of that name or path (as the player's click finds it) to have an interactable
         // Button, then clicks it, as a user does.
         protected static void Click(string name)
@@ -126,6 +146,17 @@ namespace Game.Tests
             Scene0.Build();
             RunUntil(() => finished);
             RunUntil(() => !GameManager.Instance.LoaderCanvas.activeSelf);
+        }
+
+        // A second start of the game, as the app's next launch: a new scene 0 with the PlayerPrefs saved so far.
+        protected void Restart()
+        {
+            Engine.Reset();
+            while (Handlers.Count > _handlers)
+            {
+                Handlers.RemoveAt(_handlers);
+            }
+            StartAsGuest();
         }
     }
 }

@@ -1,0 +1,130 @@
+using System.Linq;
+using Assets.Scripts.Managers;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    // The lobby as the player sees it: login, version warning, tiles, quit dialog, jackpot bar.
+    public class LobbyTests : SceneTests
+    {
+        [Fact]
+        public void GuestLoginShowsTheServersUserAndASecondStartLogsTheSameUserIn()
+        {
+            var login = Reply("DoGuestAccountLogin");
+            var info = Reply("GetBrandUserInfo");
+            StartAsGuest();
+            Assert.True(login().Value.GetProperty("IsNewUser").GetBoolean());
+            Assert.True(GameManager.Instance.LobbyCanvas.activeInHierarchy);
+            Assert.False(GameManager.Instance.MainSceneObjectsHolder.activeSelf);
+            Assert.Equal(info().Value.GetProperty("CurrentBalance").GetDouble().ToString("N0"), Shown("CurrentBalance"));
+            Assert.Equal(info().Value.GetProperty("CurrentLevelName").GetString(), Shown("Level"));
+            // The server pays the day's wheel at once; the client adds it when the wheel is spun.
+            double wheel = info().Value.GetProperty("DailyWheel").EnumerateArray()
+                .Sum(w => w.GetProperty("AvailableElements")[w.GetProperty("SelectedIndex").GetInt32()].GetProperty("Value").GetDouble());
+            string token = login().Value.GetProperty("ExternalNetworkToken").GetString();
+
+            var second = Reply("DoGuestAccountLogin");
+            var secondInfo = Reply("GetBrandUserInfo");
+            Restart();
+            Assert.False(second().Value.GetProperty("IsNewUser").GetBoolean());
+            Assert.Equal(token, second().Value.GetProperty("ExternalNetworkToken").GetString());
+            Assert.Equal(info().Value.GetProperty("CurrentBalance").GetDouble() + wheel, secondInfo().Value.GetProperty("CurrentBalance").GetDouble());
+            Assert.Equal(secondInfo().Value.GetProperty("CurrentBalance").GetDouble().ToString("N0"), Shown("CurrentBalance"));
+            Assert.Null(GameObject.Find("DailySpinDialog(Clone)"));
+        }
+
+        [Fact]
+        public void AnOlderVersionThanTheServersMinimumGetsTheUpdateWarningAndTheLobby()
+        {
+            string version = Application.version;
+            var urls = Logged("Application.OpenURL: ");
+            var login = Reply("DoGuestAccountLogin");
+            try
+            {
+                // Below the server's MinVersion "0.0.0".
+                Application.version = "0.0";
+                StartAsGuest();
+            }
+            finally
+            {
+                Application.version = version;
+            }
+            Assert.Equal("0.0.0", login().Value.GetProperty("MinVersion").GetString());
+            Assert.Equal("To continue playing you need to update the game.", Shown("ErrorDialog(Clone)/Content"));
+            Assert.Equal("UPDATE", Shown("PositiveSingleButton/Text"));
+            Assert.True(GameManager.Instance.LobbyCanvas.activeInHierarchy);
+            Click("PositiveSingleButton");
+            Assert.Equal(new[] { "Application.OpenURL: market://details?id=" + Application.identifier }, urls);
+            RunUntil(() => GameObject.Find("ErrorDialog(Clone)") == null);
+
+            // The same version as the minimum: no warning.
+            Restart();
+            Assert.Null(GameObject.Find("ErrorDialog(Clone)"));
+        }
+
+        [Fact]
+        public void TilesAboveTheUsersLevelStayLockedUntilTheLevelIsReached()
+        {
+            StartAsGuest();
+            Assert.Equal("2", Shown("Disco/LockedMachine/openOnLevelText"));
+            Assert.NotNull(GameObject.Find("Disco/LockedMachine/holderObject"));
+            Assert.Null(GameObject.Find("Dreamland/LockedMachine/holderObject"));
+            Assert.False(GameObject.Find("Disco").GetComponent<Button>().interactable);
+
+            var levelUp = Reply("Cheats/LevelUp");
+            Click("LevelUp");
+            RunUntil(() => levelUp() != null);
+            var info = Reply("GetBrandUserInfo");
+            Restart();
+            Assert.Equal("2", info().Value.GetProperty("CurrentLevelName").GetString());
+            Assert.Equal("2", Shown("Level"));
+            Assert.Null(GameObject.Find("Disco/LockedMachine/holderObject"));
+            Assert.True(GameObject.Find("Disco").GetComponent<Button>().interactable);
+        }
+
+        [Fact]
+        public void EscapeInTheLobbyAsksToQuitAndYesQuits()
+        {
+            StartAsGuest();
+            // With a dialog up (the day's wheel, which can't be dismissed), Escape does not ask.
+            Input.PressKey(KeyCode.Escape);
+            Wait(0.5f);
+            Assert.NotNull(GameObject.Find("DailySpinDialog(Clone)"));
+            Assert.Null(GameObject.Find("ExitDialog(Clone)"));
+            Click("DailySpinDialog(Clone)/SpinButton");
+            Click("CollectButton");
+            RunUntil(() => GameObject.Find("DailySpinDialog(Clone)") == null);
+
+            Input.PressKey(KeyCode.Escape);
+            Click("NoButton");
+            RunUntil(() => GameObject.Find("ExitDialog(Clone)") == null);
+            Assert.False(Engine.QuitRequested);
+            Input.PressKey(KeyCode.Escape);
+            Click("YesButton");
+            Assert.True(Engine.QuitRequested);
+        }
+
+        [Fact]
+        public void JackpotBarShowsTheServersJackpotsAndPollsThemEveryTenSeconds()
+        {
+            var first = Reply("GetGlobalJackpotData");
+            StartAsGuest();
+            var next = Reply("GetGlobalJackpotData");
+            Wait(8);
+            Assert.Null(next());
+            RunUntil(() => next() != null, 600);
+            Wait(1);
+            foreach (var reply in new[] { first(), next() })
+            {
+                Assert.Equal(new[] { "Mini", "Major", "Best" }, reply.Value.GetProperty("Jackpots").EnumerateArray().Select(j => j.GetProperty("DisplayName").GetString()));
+            }
+            foreach (var jackpot in next().Value.GetProperty("Jackpots").EnumerateArray())
+            {
+                Assert.Equal(jackpot.GetProperty("CurrentAmount").GetDouble().ToString("N0"), Shown("JackpotsBar/" + jackpot.GetProperty("DisplayName").GetString()));
+            }
+            Assert.True(next().Value.GetProperty("Jackpots")[0].GetProperty("CurrentAmount").GetDouble() > first().Value.GetProperty("Jackpots")[0].GetProperty("CurrentAmount").GetDouble());
+        }
+    }
+}
