@@ -1,0 +1,115 @@
+using System;
+using System.Linq;
+using Assets.Scripts.Managers;
+using Facebook.Unity;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    // The lobby's free coins: the day's wheel, the daily calendar, the hourly bonus.
+    public class IncentivesTests : SceneTests
+    {
+        private static void SpinTheDaysWheel()
+        {
+            Click("DailySpinDialog(Clone)/SpinButton");
+            Click("CollectButton");
+            RunUntil(() => GameObject.Find("DailySpinDialog(Clone)") == null);
+        }
+
+        [Fact]
+        public void TheDaysWheelCreditsItsWinOnce()
+        {
+            var info = Reply("GetBrandUserInfo");
+            StartAsGuest();
+            double balance = info().Value.GetProperty("CurrentBalance").GetDouble();
+            double win = info().Value.GetProperty("DailyWheel").EnumerateArray()
+                .Sum(w => w.GetProperty("AvailableElements")[w.GetProperty("SelectedIndex").GetInt32()].GetProperty("Value").GetDouble());
+            Assert.Equal(balance.ToString("N0"), Shown("CurrentBalance"));
+
+            Click("DailySpinDialog(Clone)/SpinButton");
+            RunUntil(() => GameObject.Find("JackpotGameWinDialog(Clone)") != null && Shown("coinsAmountText") == win.ToString("N0"));
+            Click("CollectButton");
+            Wait(3);
+            Assert.Null(GameObject.Find("DailySpinDialog(Clone)"));
+            Assert.Equal((balance + win).ToString("N0"), Shown("CurrentBalance"));
+
+            // The server paid the same: the daily bonus's reply gives its balance.
+            var daily = Reply("ProcessDailyBonus");
+            Click("GiftsButton");
+            Click("buttonCollect");
+            RunUntil(() => daily() != null);
+            Assert.Equal(balance + win + daily().Value.GetProperty("AmountWon").GetDouble(), daily().Value.GetProperty("Balance").GetDouble());
+        }
+
+        [Fact]
+        public void TheCalendarCollectsTodayOnceAndShowsItTaken()
+        {
+            var info = Reply("GetBrandUserInfo");
+            StartAsGuest();
+            SpinTheDaysWheel();
+            var days = info().Value.GetProperty("DailyBonusData");
+            Assert.True(days.GetProperty("AllowDailyBonus").GetBoolean());
+
+            Click("GiftsButton");
+            var tiles = GameObject.Find("elementsHolderTransform").GetComponentsInChildren<Transform>().Where(t => t.name == "DailyBonusElement(Clone)").ToArray();
+            Assert.Equal(days.GetProperty("WinAmounts").EnumerateArray().Select(a => a.GetDouble().ToString("N0")),
+                tiles.Select(t => t.Find("textRewardNum").GetComponent<Text>().text));
+            int today = days.GetProperty("DayOrdinal").GetInt32();
+            Assert.Equal(new[] { today.ToString() }, tiles.Where(t => t.Find("buttonCollect").gameObject.activeInHierarchy).Select(t => t.Find("textDayNum").GetComponent<Text>().text));
+
+            var daily = Reply("ProcessDailyBonus");
+            Click("buttonCollect");
+            RunUntil(() => daily() != null && GameObject.Find("DailyBonusDialog(Clone)") == null);
+            Assert.Equal(days.GetProperty("WinAmounts")[today - 1].GetDouble(), daily().Value.GetProperty("AmountWon").GetDouble());
+            RunUntil(() => Shown("CurrentBalance") == daily().Value.GetProperty("Balance").GetDouble().ToString("N0"));
+
+            // Opened again: today is taken, nothing to collect, and it closes.
+            Click("GiftsButton");
+            Assert.Null(GameObject.Find("buttonCollect"));
+            Assert.True(GameObject.Find("elementsHolderTransform").transform.GetChild(today - 1).Find("imageCheckIcon").gameObject.activeInHierarchy);
+            Click("ButtonClose");
+            RunUntil(() => GameObject.Find("DailyBonusDialog(Clone)") == null);
+        }
+
+        [Fact]
+        public void AGuestIsAskedToSignInAndAFacebookUserCollectsTheHourlyBonusOnce()
+        {
+            StartAsGuest();
+            SpinTheDaysWheel();
+            var collects = Reply("CollectTimerBonus");
+            Click("CollectHourlyBonusButton");
+            Click("FB_Log_In_1(Clone)/SkipButton");
+            Assert.Null(collects());
+
+            string id = Environment.GetEnvironmentVariable(FB.TestUserIdVariable), token = Environment.GetEnvironmentVariable(FB.TestUserTokenVariable);
+            try
+            {
+                Environment.SetEnvironmentVariable(FB.TestUserIdVariable, "fb" + Guid.NewGuid().ToString("N"));
+                Environment.SetEnvironmentVariable(FB.TestUserTokenVariable, "token");
+                Click("CollectHourlyBonusButton");
+                Click("FB_Log_In_1(Clone)/SignInButton");
+                RunUntil(() => GameObject.Find("FB_Log_In_1(Clone)") == null && !GameManager.Instance.LoaderCanvas.activeSelf);
+                Click("CollectHourlyBonusButton");
+                RunUntil(() => collects() != null);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable(FB.TestUserIdVariable, id);
+                Environment.SetEnvironmentVariable(FB.TestUserTokenVariable, token);
+            }
+            var collect = collects().Value;
+            Assert.Equal(0, collect.GetProperty("ResultCode").GetInt32());
+            RunUntil(() => GameObject.Find("HourlyBonusDialog(Clone)") != null);
+            Assert.Equal(collect.GetProperty("BonusAmount").GetDouble().ToString("N0") + " Coins!", Shown("AmountText"));
+            Click("HourlyBonusDialog(Clone)/CollectButton");
+            Click("BestCasinoCollectDialog(Clone)/CollectButton");
+            RunUntil(() => Shown("CurrentBalance") == collect.GetProperty("UpdatedBalance").GetDouble().ToString("N0"));
+            RunUntil(() => Shown("Timer").StartsWith("00:59:"));
+            Assert.NotNull(GameObject.Find("TimerBonusSlider1"));
+            // Till the next hour the button can't be pressed.
+            Assert.False(GameObject.Find("CollectHourlyBonusButton").GetComponent<Button>().interactable);
+        }
+    }
+}
