@@ -11,13 +11,6 @@ namespace Game.Tests
     // The lobby's free coins: the day's wheel, the daily calendar, the hourly bonus.
     public class IncentivesTests : SceneTests
     {
-        private static void SpinTheDaysWheel()
-        {
-            Click("DailySpinDialog(Clone)/SpinButton");
-            Click("CollectButton");
-            RunUntil(() => GameObject.Find("DailySpinDialog(Clone)") == null);
-        }
-
         [Fact]
         public void TheDaysWheelCreditsItsWinOnce()
         {

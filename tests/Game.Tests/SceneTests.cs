@@ -148,6 +148,14 @@ namespace Game.Tests
             RunUntil(() => !GameManager.Instance.LoaderCanvas.activeSelf);
         }
 
+        // The new user's wheel of the day, which the lobby opens with, spun and collected.
+        protected static void SpinTheDaysWheel()
+        {
+            Click("DailySpinDialog(Clone)/SpinButton");
+            Click("CollectButton");
+            RunUntil(() => GameObject.Find("DailySpinDialog(Clone)") == null);
+        }
+
         // A second start of the game, as the app's next launch: a new scene 0 with the PlayerPrefs saved so far.
         protected void Restart()
         {

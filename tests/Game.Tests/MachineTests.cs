@@ -1,0 +1,156 @@
+using System.Linq;
+using System.Net.Http;
+using System.Text.Json;
+using Assets.Scripts.Infra;
+using Assets.Scripts.Managers;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Dreamland opened at the Beginner tier from the lobby: spins, bets, wins and the paytable.
+    public class MachineTests : SceneTests
+    {
+        private static UserDataManager Users
+        {
+            get { return GenericSingleton<UserDataManager>.Instance; }
+        }
+
+        // After the lobby's cheat of that name, if any.
+        private JsonElement OpenDreamland(string cheat = null)
+        {
+            StartAsGuest();
+            SpinTheDaysWheel();
+            if (cheat != null)
+            {
+                Click(cheat);
+            }
+            var machine = Reply("GetSlotMachineInfo");
+            Click("Dreamland");
+            Click("ImageBeginners");
+            RunUntil(() => GameManager.Instance.Slot != null && machine() != null);
+            return machine().Value;
+        }
+
+        private JsonElement Spin(string button = "SpinButton")
+        {
+            var reply = Reply("SpinSlot");
+            Click(button);
+            RunUntil(() => reply() != null && GameManager.Instance.Slot.Reels.All(r => !r.IsSpinning));
+            return reply().Value;
+        }
+
+        // The server's cheat for the next spin's outcome (2 a big win, 4 the scatter bonus), as the admin's tools set it.
+        private static void NextSpinWins(int winType)
+        {
+            using (var client = new HttpClient())
+            {
+                client.GetStringAsync(Server + "/BestJackpot/Cheats/SetNextSpinWin?sessionid=" + Users.SessionId + "&winType=" + winType).Wait();
+            }
+        }
+
+        [Fact]
+        public void AWinningSpinShowsTheServersReelsLineWinAndBalance()
+        {
+            var machine = OpenDreamland("NextSpinWin");
+            double before = Users.User.CurrentBalance;
+            int bet = Users.CurrentBet;
+            var reply = Reply("SpinSlot");
+            Click("SpinButton");
+            RunUntil(() => reply() != null && GameManager.Instance.BottomBar.TotalWonText.text.StartsWith("Line "));
+
+            var spin = reply().Value;
+            var stops = spin.GetProperty("ReelsPositions").EnumerateArray().Select(p => p.GetInt32()).ToArray();
+            for (int reel = 0; reel < stops.Length; reel++)
+            {
+                var strip = machine.GetProperty("ReelSymbols").GetProperty(reel.ToString()).EnumerateArray().Select(s => s.GetInt32()).ToArray();
+                for (int row = 0; row < 3; row++)
+                {
+                    Assert.Equal("Dreamland_" + strip[(stops[reel] + row) % strip.Length], GameManager.Instance.Slot.Reels[reel].GetImageAtIndex(row).sprite.name);
+                }
+            }
+            double won = spin.GetProperty("TotalWinAmount").GetDouble();
+            var line = spin.GetProperty("LineWins")[0];
+            Assert.True(won > 0);
+            Assert.Equal(before - bet + won, spin.GetProperty("CurrentBalance").GetDouble());
+            Assert.Equal("Line " + line.GetProperty("LineID").GetInt32() + " Wins " + line.GetProperty("WinAmount").GetDouble().ToString("N0"),
+                GameManager.Instance.BottomBar.TotalWonText.text);
+            RunUntil(() => Shown("CurrentBalance") == spin.GetProperty("CurrentBalance").GetDouble().ToString("N0"));
+        }
+
+        [Fact]
+        public void BetStepsGoThroughTheTiersStepsAndMaxBetSpinsAtTheTop()
+        {
+            OpenDreamland();
+            var steps = new[] { "200", "500", "1,000", "2,000" };
+            foreach (var step in steps)
+            {
+                Click("ButtonPlus");
+                Assert.Equal(step, Shown("MainSelectionText"));
+            }
+            Assert.False(GameObject.Find("ButtonPlus").GetComponent<Button>().interactable);
+            foreach (var step in steps.Reverse().Skip(1).Concat(new[] { "100" }))
+            {
+                Click("ButtonMinus");
+                Assert.Equal(step, Shown("MainSelectionText"));
+            }
+            Assert.False(GameObject.Find("ButtonMinus").GetComponent<Button>().interactable);
+
+            double before = Users.User.CurrentBalance;
+            var spin = Spin("MaxBetButton");
+            Assert.Equal("2,000", Shown("MainSelectionText"));
+            Assert.Equal(before - 2000 + spin.GetProperty("TotalWinAmount").GetDouble(), spin.GetProperty("CurrentBalance").GetDouble());
+            RunUntil(() => Shown("CurrentBalance") == spin.GetProperty("CurrentBalance").GetDouble().ToString("N0"));
+        }
+
+        [Fact]
+        public void ABigWinShowsItsDialogCountingUpToTheWin()
+        {
+            OpenDreamland();
+            NextSpinWins(2);
+            var spin = Spin();
+            Assert.True(spin.GetProperty("IsBigWin").GetBoolean());
+            string won = spin.GetProperty("TotalWinAmount").GetDouble().ToString("N0");
+            RunUntil(() => GameObject.Find("BigWinDialog(Clone)") != null && Shown("BigWinDialog(Clone)/AmounText") == won);
+            RunUntil(() => GameObject.Find("BigWinDialog(Clone)") == null);
+            RunUntil(() => Shown("CurrentBalance") == spin.GetProperty("CurrentBalance").GetDouble().ToString("N0"));
+        }
+
+        [Fact]
+        public void TheScatterWheelLandsOnTheServersSlotShowingItsPrize()
+        {
+            OpenDreamland();
+            NextSpinWins(4);
+            var spin = Spin();
+            var wheel = spin.GetProperty("WheelOfFortuneResponse");
+            Click("JackpotPreGameDialog(Clone)/StartButton");
+            RunUntil(() => GameObject.Find("DreamlandScatterDialog(Clone)") != null);
+            Assert.Equal("x" + wheel.GetProperty("BetMultiplier").GetDouble().ToString("N0"), Shown("MultiplierText"));
+            double prize = wheel.GetProperty("WheelPrize").GetDouble();
+            RunUntil(() => Shown("TotalWinText") != string.Empty);
+            Assert.Equal(prize > 0 ? prize.ToString("N0") : "Free Spins!!!", Shown("TotalWinText"));
+            float angle = GameObject.Find("DreamlandScatterDialog(Clone)/Wheel").transform.eulerAngles.z;
+            Assert.InRange((angle - wheel.GetProperty("SelectedIndex").GetInt32() * 45 + 540) % 360 - 180, -2, 2);
+            RunUntil(() => GameObject.Find("DreamlandScatterDialog(Clone)") == null);
+        }
+
+        [Fact]
+        public void ThePaytablePagesForwardAndBackAndCloses()
+        {
+            OpenDreamland();
+            Click("PaytableButton");
+            System.Func<int, bool> page = i => GameObject.Find("Background_" + i).GetComponent<Image>().enabled;
+            RunUntil(() => page(0) && !page(1));
+            Assert.False(page(1));
+            Assert.False(GameObject.Find("ButtonBack").GetComponent<Button>().interactable);
+            Click("ButtonFwd");
+            Assert.True(page(1) && !page(0));
+            Assert.False(GameObject.Find("ButtonFwd").GetComponent<Button>().interactable);
+            Click("ButtonBack");
+            Assert.True(page(0) && !page(1));
+            Click("PaytableDialogDreamland(Clone)/CloseButton(Clone)");
+            RunUntil(() => GameObject.Find("PaytableDialogDreamland(Clone)") == null);
+        }
+    }
+}
