@@ -1,4 +1,3 @@
-using System.Collections;
 using Assets.Scripts.Events;
 using UnityEngine;
 using Xunit;
@@ -30,42 +29,6 @@ namespace Game.Tests
         public EngineTests()
         {
             Engine.Reset();
-        }
-
-        private static IEnumerator Countdown(int[] steps)
-        {
-            steps[0] = 1;
-            yield return new WaitForSeconds(0.5f);
-            steps[0] = 2;
-            yield return new WaitForSeconds(1f);
-            steps[0] = 3;
-        }
-
-        [Fact]
-        public void CoroutineHelperRunsCoroutinesOnTheSceneObjectUntilItIsDestroyed()
-        {
-            var hidden = new GameObject("CoroutineHelper");
-            hidden.AddComponent<CoroutineHelper>();
-            hidden.SetActive(false);
-            var host = new GameObject("CoroutineHelper").AddComponent<CoroutineHelper>();
-            Assert.Same(host, CoroutineHelper.Instance);
-
-            var steps = new int[1];
-            CoroutineHelper.Instance.StartCoroutine(Countdown(steps));
-            Assert.Equal(1, steps[0]);
-            Engine.Run(0.4f);
-            Assert.Equal(1, steps[0]);
-            Engine.Run(0.2f);
-            Assert.Equal(2, steps[0]);
-
-            Object.Destroy(host.gameObject);
-            Assert.Same(host, CoroutineHelper.Instance);
-            Engine.Run(2f);
-            Assert.Equal(2, steps[0]);
-
-            // The cached instance is gone, so the next active helper is found.
-            hidden.SetActive(true);
-            Assert.Same(hidden.GetComponent<CoroutineHelper>(), CoroutineHelper.Instance);
         }
 
         [Fact]

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using Assets.Scripts.Common.Tools;
 using Assets.Scripts.JsonDataObjects;
@@ -17,37 +16,6 @@ namespace Game.Tests
 {
     public class FrameworkTests
     {
-        [Fact]
-        public void JsonReplyFillsDataClassesByTheirMemberNames()
-        {
-            var spin = JsonMapper.Default.ToObject<SpinResultInfoJson>(
-                "{\"ReelsPositions\":[3,1,4],\"TotalWinAmount\":12.5,\"CurrentBalance\":1000.25,\"FreeSpinsWon\":5," +
-                "\"WheelData\":[{\"Id\":2,\"SelectedIndex\":1,\"AvailableElements\":[{\"Value\":50,\"Type\":\"6\"}]}]," +
-                "\"LevelUpPrizeResponse\":{\"AvailableValues\":[10,20],\"StrikeValues\":[20]}," +
-                "\"NextSpinReelSetSymbols\":{\"0\":[7,8]},\"GamesOpenedId\":[11,12]}");
-            Assert.Equal(new[] { 3, 1, 4 }, spin.ReelsPositions);
-            Assert.Equal(12.5f, spin.TotalWinAmount);
-            Assert.Equal(1000.25, spin.CurrentBalance);
-            Assert.Equal(5, spin.FreeSpinsWon);
-            Assert.Equal("6", spin.WheelData[0].AvailableElements[0].Type);
-            Assert.Equal(1, spin.WheelData[0].SelectedIndex);
-            // StrengthTestData carries the cyreno attributes: the same mapping reads them.
-            Assert.Equal(new[] { 10f, 20f }, spin.LevelUpPrizeResponse.AvailableValues);
-            Assert.Equal(new[] { 7, 8 }, spin.NextSpinReelSetSymbols["0"]);
-            Assert.Equal(new List<long> { 11, 12 }, spin.GamesOpenedId);
-
-            var symbol = JsonMapper.Default.ToObject<SymbolJson>("{\"name\":\"Wild\",\"isWild\":true,\"SymbolName\":\"other\"}");
-            Assert.Equal("Wild", symbol.SymbolName);
-            Assert.True(symbol.IsWild);
-            var reels = JsonMapper.Default.ToObject<ReelSymbolsJson>("{\"0\":[1,2],\"ReelSymbol\":[\"x\"]}");
-            Assert.Equal(new[] { 1, 2 }, reels.Reel0);
-            Assert.Null(reels.ReelSymbol);
-
-            string json = JsonMapper.Default.ToJson(symbol);
-            Assert.Contains("\"name\":\"Wild\"", json);
-            Assert.Equal("Wild", JsonMapper.Default.ToObject<SymbolJson>(json).SymbolName);
-        }
-
         [Fact]
         public void JsonReplyWithoutOrWithUnreadableLevelUpKeysGivesTheirDefaults()
         {

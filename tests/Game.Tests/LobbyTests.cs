@@ -20,6 +20,7 @@ namespace Game.Tests
             Assert.False(GameManager.Instance.MainSceneObjectsHolder.activeSelf);
             Assert.Equal(info().Value.GetProperty("CurrentBalance").GetDouble().ToString("N0"), Shown("CurrentBalance"));
             Assert.Equal(info().Value.GetProperty("CurrentLevelName").GetString(), Shown("Level"));
+            Assert.Null(GameObject.Find("ErrorDialog(Clone)"));
             // The server pays the day's wheel at once; the client adds it when the wheel is spun.
             double wheel = info().Value.GetProperty("DailyWheel").EnumerateArray()
                 .Sum(w => w.GetProperty("AvailableElements")[w.GetProperty("SelectedIndex").GetInt32()].GetProperty("Value").GetDouble());
@@ -36,32 +37,36 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AnOlderVersionThanTheServersMinimumGetsTheUpdateWarningAndTheLobby()
+        public void AVersionBelowTheServersMinimumGetsTheUpdateWarningAndTheLobby()
         {
-            string version = Application.version;
+            UseServer(data => data["MinVersion"] = "99.0");
             var urls = Logged("Application.OpenURL: ");
-            var login = Reply("DoGuestAccountLogin");
-            try
-            {
-                // Below the server's MinVersion "0.0.0".
-                Application.version = "0.0";
-                StartAsGuest();
-            }
-            finally
-            {
-                Application.version = version;
-            }
-            Assert.Equal("0.0.0", login().Value.GetProperty("MinVersion").GetString());
+            StartAsGuest();
             Assert.Equal("To continue playing you need to update the game.", Shown("ErrorDialog(Clone)/Content"));
             Assert.Equal("UPDATE", Shown("PositiveSingleButton/Text"));
             Assert.True(GameManager.Instance.LobbyCanvas.activeInHierarchy);
             Click("PositiveSingleButton");
             Assert.Equal(new[] { "Application.OpenURL: market://details?id=" + Application.identifier }, urls);
             RunUntil(() => GameObject.Find("ErrorDialog(Clone)") == null);
+        }
 
-            // The same version as the minimum: no warning.
-            Restart();
-            Assert.Null(GameObject.Find("ErrorDialog(Clone)"));
+        [Fact]
+        public void AServersBannerShowsItsPictureAtItsSizeAndItsButtonOpensTheStore()
+        {
+            // The store's banner for every balance.
+            UseServer(data => data["Notifications"][0]["BelowBalance"] = 0);
+            var notifications = Reply("GetUserNotificationInfo");
+            StartAsGuest();
+            Assert.Equal(9, notifications().Value.GetProperty("UserNotifications")[0].GetProperty("Type").GetInt32());
+            SpinTheDaysWheel();
+            // Shown once its picture (the server's 1x1 PNG) is in.
+            RunUntil(() => GameObject.Find("DynamicDialog(Clone)/holderObject") != null);
+            var picture = GameObject.Find("backgroundImage").GetComponent<Image>();
+            Assert.Equal(new Rect(0, 0, 1, 1), picture.sprite.rect);
+            Assert.Equal(new Vector2(1, 1), picture.rectTransform.sizeDelta);
+            Click("actionButton");
+            RunUntil(() => GameObject.Find("PurchaseDialog(Clone)") != null);
+            Assert.Null(GameObject.Find("DynamicDialog(Clone)"));
         }
 
         [Fact]

@@ -1,9 +1,11 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
 using System.Text.Json;
+using System.Text.Json.Nodes;
 using System.Threading;
 using Assets.Scripts;
 using Assets.Scripts.Managers;
@@ -48,13 +50,26 @@ namespace Game.Tests
             }
         }
 
-        private static string StartServer()
+        // A server stand-in of the test's own (for one the first start reaches), on its data file changed by edit.
+        protected static void UseServer(Action<JsonNode> edit)
+        {
+            var data = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "GameServerData.json")));
+            edit(data);
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, data.ToJsonString());
+            var settings = LocalSettingsManager.Instance;
+            settings.LocalData.RemoteServerAddress = StartServer("--data", file);
+            settings.Save();
+            File.Delete(file);
+        }
+
+        private static string StartServer(params string[] args)
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
-            new Thread(() => GameServer.Program.Main(new[] { "--port", port.ToString(), "--seed", "1" })) { IsBackground = true }.Start();
+            new Thread(() => GameServer.Program.Main(new[] { "--port", port.ToString(), "--seed", "1" }.Concat(args).ToArray())) { IsBackground = true }.Start();
             var url = "http://127.0.0.1:" + port;
             using (var client = new HttpClient())
             {
@@ -128,9 +143,10 @@ namespace Game.Tests
         }
 
         // Waits for the active object of that name or path (as the player's click finds it) to have an interactable
-        // Button, then clicks it, as a user does.
+        // Button, then clicks it, as a user does: on a frame drawn (after the Start of what has just appeared).
         protected static void Click(string name)
         {
+            Engine.Step();
             RunUntil(() => GameObject.Find(name) != null && GameObject.Find(name).GetComponent<Button>() != null
                 && GameObject.Find(name).GetComponent<Button>().interactable);
             GameObject.Find(name).GetComponent<Button>().onClick.Invoke();
@@ -148,10 +164,11 @@ namespace Game.Tests
             RunUntil(() => !GameManager.Instance.LoaderCanvas.activeSelf);
         }
 
-        // The new user's wheel of the day, which the lobby opens with, spun and collected.
+        // The new user's wheel of the day, which the lobby opens with, spun (again after each ticket) and collected.
         protected static void SpinTheDaysWheel()
         {
             Click("DailySpinDialog(Clone)/SpinButton");
+            RunUntil(() => GameObject.Find("JackpotGameWinDialog(Clone)/CollectButton") != null, 3000);
             Click("CollectButton");
             RunUntil(() => GameObject.Find("DailySpinDialog(Clone)") == null);
         }

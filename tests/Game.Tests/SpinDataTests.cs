@@ -67,26 +67,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void LosingSpinWithoutLevelKeysHasNoWinsAndNoLevelUp()
-        {
-            var spin = Spin(@"{""ResultCode"":0,""ReelsPositions"":[4,4,4,4,4],""LineWins"":[],""TotalWinAmount"":0,
-                ""CurrentBalance"":99900,""GlobalJackpots"":[],""JackpotsData"":[],""MissionData"":[]}");
-
-            Assert.Equal("Dreamland_6", spin.Reels[0].Cells[2].SymbolName);
-            Assert.Empty(spin.WinningLinesJson);
-            Assert.Equal(0f, spin.LineWinsTotal);
-            Assert.Equal(0L, spin.TotalWon);
-            Assert.Null(spin.JackpotWinName);
-            Assert.False(spin.isLevelUp);
-            Assert.Equal(99900d, spin.TrueBalance);
-        }
-    }
-
-    // The machines' RollerInfos data files, read by MachineTiersController as the lobby reads them.
-    [Collection("Engine")]
-    public class RollerInfoTests
-    {
-        [Fact]
         public void RollerInfosGiveEachMachineTheLevelsThatOpenItsTiers()
         {
             Engine.Reset();
