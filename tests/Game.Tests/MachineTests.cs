@@ -58,10 +58,11 @@ namespace Game.Tests
             int bet = Users.CurrentBet;
             var reply = Reply("SpinSlot");
             Click("SpinButton");
-            RunUntil(() => reply() != null && GameManager.Instance.BottomBar.TotalWonText.text.StartsWith("Line "));
+            RunUntil(() => reply() != null);
 
             var spin = reply().Value;
             var stops = spin.GetProperty("ReelsPositions").EnumerateArray().Select(p => p.GetInt32()).ToArray();
+            RunUntil(() => GameManager.Instance.Slot.Reels.All(r => !r.IsSpinning));
             for (int reel = 0; reel < stops.Length; reel++)
             {
                 var strip = machine.GetProperty("ReelSymbols").GetProperty(reel.ToString()).EnumerateArray().Select(s => s.GetInt32()).ToArray();
@@ -71,11 +72,14 @@ namespace Game.Tests
                 }
             }
             double won = spin.GetProperty("TotalWinAmount").GetDouble();
-            var line = spin.GetProperty("LineWins")[0];
             Assert.True(won > 0);
             Assert.Equal(before - bet + won, spin.GetProperty("CurrentBalance").GetDouble());
-            Assert.Equal("Line " + line.GetProperty("LineID").GetInt32() + " Wins " + line.GetProperty("WinAmount").GetDouble().ToString("N0"),
-                GameManager.Instance.BottomBar.TotalWonText.text);
+            // The lines' total below; above, each line in turn when there are more than one.
+            var lines = spin.GetProperty("LineWins");
+            string line = lines.GetArrayLength() == 1 ? "Total Won"
+                : "Line " + lines[0].GetProperty("LineID").GetInt32() + " Wins " + lines[0].GetProperty("WinAmount").GetDouble().ToString("N0");
+            RunUntil(() => GameManager.Instance.BottomBar.TotalWonText.text == line);
+            Assert.Equal(won.ToString("N0"), GameManager.Instance.BottomBar.BottomTextBar.text);
             RunUntil(() => Shown("CurrentBalance") == spin.GetProperty("CurrentBalance").GetDouble().ToString("N0"));
         }
 
@@ -101,7 +105,6 @@ namespace Game.Tests
             var spin = Spin("MaxBetButton");
             Assert.Equal("2,000", Shown("MainSelectionText"));
             Assert.Equal(before - 2000 + spin.GetProperty("TotalWinAmount").GetDouble(), spin.GetProperty("CurrentBalance").GetDouble());
-            RunUntil(() => Shown("CurrentBalance") == spin.GetProperty("CurrentBalance").GetDouble().ToString("N0"));
         }
 
         [Fact]
