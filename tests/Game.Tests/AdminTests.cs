@@ -1,4 +1,3 @@
-using System.Linq;
 using System.Net.Http;
 using Assets.Scripts.Infra;
 using Assets.Scripts.Managers;
@@ -27,8 +26,7 @@ namespace Game.Tests
             var cheat = Reply("Cheats/DailyWheel");
             Click("DailySpin");
             RunUntil(() => cheat() != null && GameObject.Find("DailySpinDialog(Clone)") != null);
-            double win = cheat().Value.GetProperty("DailyWheel").EnumerateArray()
-                .Sum(w => w.GetProperty("AvailableElements")[w.GetProperty("SelectedIndex").GetInt32()].GetProperty("Value").GetDouble());
+            double win = WheelWin(cheat().Value);
             SpinTheDaysWheel();
             RunUntil(() => Shown("CurrentBalance") == (balance + win).ToString("N0"));
 

@@ -17,8 +17,7 @@ namespace Game.Tests
             var info = Reply("GetBrandUserInfo");
             StartAsGuest();
             double balance = info().Value.GetProperty("CurrentBalance").GetDouble();
-            double win = info().Value.GetProperty("DailyWheel").EnumerateArray()
-                .Sum(w => w.GetProperty("AvailableElements")[w.GetProperty("SelectedIndex").GetInt32()].GetProperty("Value").GetDouble());
+            double win = WheelWin(info().Value);
             Assert.Equal(balance.ToString("N0"), Shown("CurrentBalance"));
 
             Click("DailySpinDialog(Clone)/SpinButton");

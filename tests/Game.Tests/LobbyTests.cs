@@ -22,8 +22,7 @@ namespace Game.Tests
             Assert.Equal(info().Value.GetProperty("CurrentLevelName").GetString(), Shown("Level"));
             Assert.Null(GameObject.Find("ErrorDialog(Clone)"));
             // The server pays the day's wheel at once; the client adds it when the wheel is spun.
-            double wheel = info().Value.GetProperty("DailyWheel").EnumerateArray()
-                .Sum(w => w.GetProperty("AvailableElements")[w.GetProperty("SelectedIndex").GetInt32()].GetProperty("Value").GetDouble());
+            double wheel = WheelWin(info().Value);
             string token = login().Value.GetProperty("ExternalNetworkToken").GetString();
 
             var second = Reply("DoGuestAccountLogin");

@@ -51,7 +51,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AWinningSpinShowsTheServersReelsLineWinAndBalance()
+        public void AWinningSpinShowsTheServersReelsAndLineWinsAndTheBoundLabelsItsBalanceAndXP()
         {
             var machine = OpenDreamland("NextSpinWin");
             double before = Users.User.CurrentBalance;
@@ -80,7 +80,11 @@ namespace Game.Tests
                 : "Line " + lines[0].GetProperty("LineID").GetInt32() + " Wins " + lines[0].GetProperty("WinAmount").GetDouble().ToString("N0");
             RunUntil(() => GameManager.Instance.BottomBar.TotalWonText.text == line);
             Assert.Equal(won.ToString("N0"), GameManager.Instance.BottomBar.BottomTextBar.text);
+            // The top bar's bound labels: the balance, and the level's progress (from level 1's 0 XP).
             RunUntil(() => Shown("CurrentBalance") == spin.GetProperty("CurrentBalance").GetDouble().ToString("N0"));
+            Assert.Equal(spin.GetProperty("CurrentXP").GetDouble() / spin.GetProperty("NewLevelNextLevelRequiredXP").GetDouble(),
+                GameObject.Find("LevelProgressPercentage").GetComponent<Slider>().value, 3);
+            Assert.Equal("1", Shown("Level"));
         }
 
         [Fact]

@@ -173,6 +173,13 @@ namespace Game.Tests
             RunUntil(() => GameObject.Find("DailySpinDialog(Clone)") == null);
         }
 
+        // The coins a reply's daily wheels (DailyWheel) land on.
+        protected static double WheelWin(JsonElement reply)
+        {
+            return reply.GetProperty("DailyWheel").EnumerateArray()
+                .Sum(w => w.GetProperty("AvailableElements")[w.GetProperty("SelectedIndex").GetInt32()].GetProperty("Value").GetDouble());
+        }
+
         // A second start of the game, as the app's next launch: a new scene 0 with the PlayerPrefs saved so far.
         protected void Restart()
         {
