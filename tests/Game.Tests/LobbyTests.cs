@@ -39,13 +39,16 @@ namespace Game.Tests
         public void AVersionBelowTheServersMinimumGetsTheUpdateWarningAndTheLobby()
         {
             UseServer(data => data["MinVersion"] = "99.0");
-            var urls = Logged("Application.OpenURL: ");
             StartAsGuest();
             Assert.Equal("To continue playing you need to update the game.", Shown("ErrorDialog(Clone)/Content"));
             Assert.Equal("UPDATE", Shown("PositiveSingleButton/Text"));
             Assert.True(GameManager.Instance.LobbyCanvas.activeInHierarchy);
+            string url = null;
+            Application.LogCallback opened = (text, stack, type) => url = text.StartsWith("Application.OpenURL: ") ? text : url;
+            Application.logMessageReceived += opened;
             Click("PositiveSingleButton");
-            Assert.Equal(new[] { "Application.OpenURL: market://details?id=" + Application.identifier }, urls);
+            Application.logMessageReceived -= opened;
+            Assert.Equal("Application.OpenURL: market://details?id=" + Application.identifier, url);
             RunUntil(() => GameObject.Find("ErrorDialog(Clone)") == null);
         }
 

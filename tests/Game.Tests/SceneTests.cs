@@ -50,7 +50,7 @@ namespace Game.Tests
             }
         }
 
-        // A server stand-in of the test's own (for one the first start reaches), on its data file changed by edit.
+        // Points the game at a server stand-in of the test's own, on the usual data file changed by edit.
         protected static void UseServer(Action<JsonNode> edit)
         {
             var data = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "GameServerData.json")));
@@ -121,19 +121,6 @@ namespace Game.Tests
             _replies.Add(replies);
             Application.logMessageReceived += replies;
             return () => reply == null ? (JsonElement?)null : JsonDocument.Parse(reply).RootElement;
-        }
-
-        // The log lines from now on that begin so.
-        protected System.Collections.Generic.List<string> Logged(string start)
-        {
-            var lines = new System.Collections.Generic.List<string>();
-            Application.LogCallback log = (text, stack, type) =>
-            {
-                if (text.StartsWith(start)) lines.Add(text);
-            };
-            _replies.Add(log);
-            Application.logMessageReceived += log;
-            return lines;
         }
 
         // The text of the active label of that name or path.
