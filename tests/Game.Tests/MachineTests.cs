@@ -3,6 +3,7 @@ using System.Net.Http;
 using System.Text.Json;
 using Assets.Scripts.Infra;
 using Assets.Scripts.Managers;
+using Assets.Scripts.Network;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -46,7 +47,7 @@ namespace Game.Tests
         {
             using (var client = new HttpClient())
             {
-                client.GetStringAsync(Server + "/BestJackpot/Cheats/SetNextSpinWin?sessionid=" + Users.SessionId + "&winType=" + winType).Wait();
+                client.GetStringAsync(ApiHandler.BaseURL + "/BestJackpot/Cheats/SetNextSpinWin?sessionid=" + Users.SessionId + "&winType=" + winType).Wait();
             }
         }
 
@@ -125,12 +126,37 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheScatterWheelLandsOnTheServersSlotShowingItsPrize()
+        public void TheCupsFillToTheJackpotAndTheScatterWheelLandsOnTheServersSlot()
         {
+            // The jackpot symbol all along the first reel: three more for the cups each spin.
+            UseServer(data =>
+            {
+                var reel = data["Machines"][0]["ReelSymbols"][0].AsArray();
+                for (int i = 0; i < reel.Count; i++)
+                {
+                    reel[i] = 11;
+                }
+            });
             OpenDreamland();
+            JsonElement jackpot;
+            do
+            {
+                var spin = Spin();
+                jackpot = spin.GetProperty("JackpotsData")[0];
+                if (!jackpot.GetProperty("IsJackpotReleased").GetBoolean())
+                {
+                    Wait(1.5f);
+                    Assert.Equal(jackpot.GetProperty("JackpotCurrentCount").GetInt32() * 5 / jackpot.GetProperty("JackpotRequiredcollectables").GetInt32(),
+                        Enumerable.Range(1, 5).Count(i => GameObject.Find("Cup" + i) != null));
+                }
+            }
+            while (!jackpot.GetProperty("IsJackpotReleased").GetBoolean());
+            RunUntil(() => GameObject.Find("DreamlandScatterWinDialog(Clone)") != null);
+            Assert.Equal(jackpot.GetProperty("JackpotCurrentReward").GetDouble().ToString("N0"), Shown("WinAmountText"));
+            RunUntil(() => GameObject.Find("DreamlandScatterWinDialog(Clone)") == null);
+
             NextSpinWins(4);
-            var spin = Spin();
-            var wheel = spin.GetProperty("WheelOfFortuneResponse");
+            var wheel = Spin().GetProperty("WheelOfFortuneResponse");
             Click("JackpotPreGameDialog(Clone)/StartButton");
             RunUntil(() => GameObject.Find("DreamlandScatterDialog(Clone)") != null);
             Assert.Equal("x" + wheel.GetProperty("BetMultiplier").GetDouble().ToString("N0"), Shown("MultiplierText"));
