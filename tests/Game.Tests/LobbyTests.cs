@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // The lobby as the player sees it: login, version warning, tiles, quit dialog, jackpot bar.
+    // The lobby as the player sees it: login, version warning, server banner, tiles, quit dialog, jackpot bar.
     public class LobbyTests : SceneTests
     {
         [Fact]

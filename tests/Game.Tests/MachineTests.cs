@@ -92,6 +92,7 @@ namespace Game.Tests
         public void BetStepsGoThroughTheTiersStepsAndMaxBetSpinsAtTheTop()
         {
             OpenDreamland();
+            // The Beginner tier's steps in Dreamland's RollerInfo, from 100.
             var steps = new[] { "200", "500", "1,000", "2,000" };
             foreach (var step in steps)
             {
