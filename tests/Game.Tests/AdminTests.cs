@@ -10,13 +10,6 @@ namespace Game.Tests
     // machine on, the admin panel's buttons and its web server (on the fixed port 8085).
     public class AdminTests : SceneTests
     {
-        private static void OpenDreamland()
-        {
-            Click("Dreamland");
-            Click("ImageBeginners");
-            RunUntil(() => GameManager.Instance.Slot != null);
-        }
-
         [Fact]
         public void TheDailyWheelCheatGivesAWheelAndTheAdminButtonsHideThemselvesAndToggleThePanel()
         {
@@ -30,7 +23,7 @@ namespace Game.Tests
             SpinTheDaysWheel();
             RunUntil(() => Shown("CurrentBalance") == (balance + win).ToString("N0"));
 
-            OpenDreamland();
+            OpenMachine("Dreamland");
             Assert.NotNull(GameObject.Find("MainCanvas/ADMIN"));
             Click("MainCanvas/HIDE");
             Assert.Null(GameObject.Find("MainCanvas/HIDE"));
@@ -50,7 +43,7 @@ namespace Game.Tests
             var login = Reply("DoGuestAccountLogin");
             StartAsGuest();
             SpinTheDaysWheel();
-            OpenDreamland();
+            OpenMachine("Dreamland");
             using (var client = new HttpClient())
             {
                 System.Func<string, string> page = path =>

@@ -16,46 +16,16 @@ namespace Game.Tests
     // (J15) and its free spins (J12).
     public class BonusTests : SceneTests
     {
-        // The user's data outlives a test's scene (a static singleton): the bet starts at the least, as at a start.
-        public BonusTests()
-        {
-            GenericSingleton<UserDataManager>.Instance.CurrentBetIndex = 0;
-        }
-
-        private static string Shown(string name)
-        {
-            return GameObject.Find(name).GetComponent<Text>().text;
-        }
-
         private static void StartWithTheDaysWheel()
         {
             StartAsGuest();
-            Click("DailySpinDialog(Clone)/SpinButton");
-            // A ticket landed spins the next wheels.
-            RunUntil(() => GameObject.Find("CollectButton") != null, 5000);
-            Click("CollectButton");
-            RunUntil(() => GameObject.Find("DailySpinDialog(Clone)") == null);
+            SpinTheDaysWheel();
         }
 
-        private static void OpenMachine(string name)
-        {
-            Click(name);
-            Click("ImageBeginners");
-            RunUntil(() => GameManager.Instance.Slot != null && GameManager.Instance.Slot.gameObject.activeInHierarchy);
-        }
-
-        // Level 2 (the LevelUp cheat, told by a first spin at the least bet), then Disco, whose first spin the
-        // NextSpinWin cheat of that win type makes.
         private static void Disco(int winType)
         {
             StartWithTheDaysWheel();
-            Click("LevelUp");
-            OpenMachine("Dreamland");
-            Click("SpinButton");
-            Click("StrengthGameWinDialog(Clone)/CloseButton");
-            Click("BackButton");
-            Object.FindObjectOfType<LobbyManager>().OnNextSpinWin(winType);
-            OpenMachine("Disco");
+            OpenDisco(winType);
         }
 
         // Three strikes of the red button, each once the last one's weight has settled; the win dialog's total.

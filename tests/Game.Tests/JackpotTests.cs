@@ -10,43 +10,23 @@ namespace Game.Tests
 {
     public class JackpotTests : SceneTests
     {
-        private static string Text(string path)
-        {
-            var go = GameObject.Find(path);
-            return go == null ? null : go.GetComponent<Text>().text;
-        }
-
-        // A new user's lobby: the daily wheel spun and collected.
-        private static void Lobby()
-        {
-            StartAsGuest();
-            Click("DailySpinDialog(Clone)/SpinButton");
-            Click("CollectButton");
-        }
-
-        private static void Play(string machine)
-        {
-            Click(machine);
-            Click("ImageBeginners");
-            RunUntil(() => GameManager.Instance.Slot != null);
-        }
-
         // J14: the WinJackpot cheat, then a spin: the jackpot win dialog counts up the jackpot won in its own text.
         [Fact]
         public void AWonJackpotCountsUpInItsDialogAndTheBalanceIsTheServers()
         {
-            Lobby();
+            StartAsGuest();
+            SpinTheDaysWheel();
             var cheat = Reply("WinJackpot");
             Click("Cheats/WinJackpot");
             RunUntil(() => cheat() != null);
-            Play("Dreamland");
+            OpenMachine("Dreamland");
             var spin = Reply("SpinSlot");
             Click("SpinButton");
             RunUntil(() => spin() != null);
 
             var jackpot = spin().Value.GetProperty("GlobalJackpots").EnumerateArray().Single(j => j.GetProperty("WinData").GetProperty("IsWinnerCurrentUser").GetBoolean());
-            RunUntil(() => Text("JackpotWinDialog(Clone)/WinText") == jackpot.GetProperty("CurrentAmount").GetDouble().ToString("N0"), 300);
-            RunUntil(() => GameObject.Find("JackpotWinDialog(Clone)") == null && Text("TopBarObject/CurrentBalance") == spin().Value.GetProperty("CurrentBalance").GetDouble().ToString("N0"));
+            RunUntil(() => Shown("JackpotWinDialog(Clone)/WinText") == jackpot.GetProperty("CurrentAmount").GetDouble().ToString("N0"), 300);
+            RunUntil(() => GameObject.Find("JackpotWinDialog(Clone)") == null && Shown("TopBarObject/CurrentBalance") == spin().Value.GetProperty("CurrentBalance").GetDouble().ToString("N0"));
         }
 
         // J17: on Disco (opened by the LevelUp cheat and a spin), a scatter bonus opens the double wheel: both wheels
@@ -54,16 +34,9 @@ namespace Game.Tests
         [Fact]
         public void DiscosDoubleWheelSpinsBothWheelsToItsWinAndCollect()
         {
-            Lobby();
-            Click("Cheats/LevelUp");
-            Play("Dreamland");
-            Click("SpinButton");
-            Click("StrengthGameWinDialog(Clone)/CloseButton");
-            Click("BackButton");
-            var cheat = Reply("SetNextSpinWin");
-            Object.FindObjectOfType<LobbyManager>().OnNextSpinWin(4);
-            RunUntil(() => cheat() != null);
-            Play("Disco");
+            StartAsGuest();
+            SpinTheDaysWheel();
+            OpenDisco(4);
             var spin = Reply("SpinSlot");
             Click("SpinButton");
             Click("StartButton");
@@ -74,12 +47,12 @@ namespace Game.Tests
 
             var wheels = spin().Value.GetProperty("WheelOfFortuneResponseList");
             double amount = wheels[0].GetProperty("WheelPrize").GetDouble(), total = wheels[1].GetProperty("WheelPrize").GetDouble();
-            Assert.Equal("x" + total / amount, Text("DiscoWheelGameWinDialog(Clone)/textMultiplier"));
-            Assert.Equal(amount.ToString("N0"), Text("DiscoWheelGameWinDialog(Clone)/textWinAmount"));
-            RunUntil(() => Text("DiscoWheelGameWinDialog(Clone)/textTotalWin") == total.ToString("N0"));
+            Assert.Equal("x" + total / amount, Shown("DiscoWheelGameWinDialog(Clone)/textMultiplier"));
+            Assert.Equal(amount.ToString("N0"), Shown("DiscoWheelGameWinDialog(Clone)/textWinAmount"));
+            RunUntil(() => Shown("DiscoWheelGameWinDialog(Clone)/textTotalWin") == total.ToString("N0"));
             Click("DiscoWheelGameWinDialog(Clone)/CollectButton");
             RunUntil(() => GameObject.Find("DiscoWheelGameDialog(Clone)") == null
-                && Text("TopBarObject/CurrentBalance") == spin().Value.GetProperty("CurrentBalance").GetDouble().ToString("N0"));
+                && Shown("TopBarObject/CurrentBalance") == spin().Value.GetProperty("CurrentBalance").GetDouble().ToString("N0"));
         }
 
         // J26: the JackpotGame cheat plays the three wheels of its data file (two tickets, then 10,000 coins) to the win
@@ -87,17 +60,18 @@ namespace Game.Tests
         [Fact]
         public void TheJackpotGameSpinsItsThreeWheelsToTheWinAndCreditsIt()
         {
-            Lobby();
+            StartAsGuest();
+            SpinTheDaysWheel();
             var user = GenericSingleton<UserDataManager>.Instance.User;
-            RunUntil(() => Text("TopBarObject/CurrentBalance") == user.CurrentBalance.ToString("N0"));
+            RunUntil(() => Shown("TopBarObject/CurrentBalance") == user.CurrentBalance.ToString("N0"));
             double before = user.CurrentBalance;
             Click("Cheats/JackpotGame");
             RunUntil(() => GameObject.Find("JackpotGameDialog(Clone)/Round3/Wheel/Slice 0") != null);
             Click("JackpotGameDialog(Clone)/SpinButton");
-            RunUntil(() => Text("JackpotGameWinDialog(Clone)/coinsAmountText") == "10,000", 2000);
-            Assert.Equal("Round 3", Text("JackpotGameDialog(Clone)/HostesText"));
+            RunUntil(() => Shown("JackpotGameWinDialog(Clone)/coinsAmountText") == "10,000", 2000);
+            Assert.Equal("Round 3", Shown("JackpotGameDialog(Clone)/HostesText"));
             Click("JackpotGameWinDialog(Clone)/CollectButton");
-            RunUntil(() => GameObject.Find("JackpotGameDialog(Clone)") == null && Text("TopBarObject/CurrentBalance") == (before + 10000).ToString("N0"));
+            RunUntil(() => GameObject.Find("JackpotGameDialog(Clone)") == null && Shown("TopBarObject/CurrentBalance") == (before + 10000).ToString("N0"));
         }
     }
 }

@@ -18,7 +18,7 @@ namespace Game.Tests
             Assert.True(login().Value.GetProperty("IsNewUser").GetBoolean());
             Assert.True(GameManager.Instance.LobbyCanvas.activeInHierarchy);
             Assert.False(GameManager.Instance.MainSceneObjectsHolder.activeSelf);
-            Assert.Equal(info().Value.GetProperty("CurrentBalance").GetDouble().ToString("N0"), Shown("CurrentBalance"));
+            RunUntil(() => Shown("CurrentBalance") == info().Value.GetProperty("CurrentBalance").GetDouble().ToString("N0"));
             Assert.Equal(info().Value.GetProperty("CurrentLevelName").GetString(), Shown("Level"));
             Assert.Null(GameObject.Find("ErrorDialog(Clone)"));
             // The server pays the day's wheel at once; the client adds it when the wheel is spun.
@@ -31,7 +31,7 @@ namespace Game.Tests
             Assert.False(second().Value.GetProperty("IsNewUser").GetBoolean());
             Assert.Equal(token, second().Value.GetProperty("ExternalNetworkToken").GetString());
             Assert.Equal(info().Value.GetProperty("CurrentBalance").GetDouble() + wheel, secondInfo().Value.GetProperty("CurrentBalance").GetDouble());
-            Assert.Equal(secondInfo().Value.GetProperty("CurrentBalance").GetDouble().ToString("N0"), Shown("CurrentBalance"));
+            RunUntil(() => Shown("CurrentBalance") == secondInfo().Value.GetProperty("CurrentBalance").GetDouble().ToString("N0"));
             Assert.Null(GameObject.Find("DailySpinDialog(Clone)"));
         }
 
@@ -100,9 +100,7 @@ namespace Game.Tests
             Wait(0.5f);
             Assert.NotNull(GameObject.Find("DailySpinDialog(Clone)"));
             Assert.Null(GameObject.Find("ExitDialog(Clone)"));
-            Click("DailySpinDialog(Clone)/SpinButton");
-            Click("CollectButton");
-            RunUntil(() => GameObject.Find("DailySpinDialog(Clone)") == null);
+            SpinTheDaysWheel();
 
             Input.PressKey(KeyCode.Escape);
             Click("NoButton");

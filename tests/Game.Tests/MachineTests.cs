@@ -28,9 +28,8 @@ namespace Game.Tests
                 Click(cheat);
             }
             var machine = Reply("GetSlotMachineInfo");
-            Click("Dreamland");
-            Click("ImageBeginners");
-            RunUntil(() => GameManager.Instance.Slot != null && machine() != null);
+            OpenMachine("Dreamland");
+            RunUntil(() => machine() != null);
             return machine().Value;
         }
 

@@ -8,11 +8,13 @@ using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Threading;
 using Assets.Scripts;
+using Assets.Scripts.Infra;
 using Assets.Scripts.Managers;
 using BRIRENEX.Common.Messaging;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
@@ -33,6 +35,8 @@ namespace Game.Tests
             Engine.Reset();
             PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), GetType().Name + "-" + Guid.NewGuid() + ".txt");
             SystemInfo.deviceUniqueIdentifier = Guid.NewGuid().ToString("N");
+            // The user's data outlives a test's scene (a static singleton): the bet starts at the least, as at a start.
+            GenericSingleton<UserDataManager>.Instance.CurrentBetIndex = 0;
             var settings = LocalSettingsManager.Instance;
             settings.LocalData.RemoteServerAddress = Server;
             settings.Save();
@@ -123,10 +127,11 @@ namespace Game.Tests
             return () => reply == null ? (JsonElement?)null : JsonDocument.Parse(reply).RootElement;
         }
 
-        // The text of the active label of that name or path.
+        // The text of the active label of that name or path (null while there is none).
         protected static string Shown(string name)
         {
-            return GameObject.Find(name).GetComponent<Text>().text;
+            var label = GameObject.Find(name);
+            return label == null ? null : label.GetComponent<Text>().text;
         }
 
         // Waits for the active object of that name or path (as the player's click finds it) to have an interactable
@@ -158,6 +163,27 @@ namespace Game.Tests
             RunUntil(() => GameObject.Find("JackpotGameWinDialog(Clone)/CollectButton") != null, 3000);
             Click("CollectButton");
             RunUntil(() => GameObject.Find("DailySpinDialog(Clone)") == null);
+        }
+
+        // The machine of that name opened from the lobby at the Beginner tier.
+        protected static void OpenMachine(string name)
+        {
+            Click(name);
+            Click("ImageBeginners");
+            RunUntil(() => GameManager.Instance.Slot != null && GameManager.Instance.Slot.gameObject.activeInHierarchy);
+        }
+
+        // Disco, open from level 2 (the LevelUp cheat, told by a first spin at the least bet), whose first spin the
+        // NextSpinWin cheat of that win type makes.
+        protected static void OpenDisco(int winType)
+        {
+            Click("Cheats/LevelUp");
+            OpenMachine("Dreamland");
+            Click("SpinButton");
+            Click("StrengthGameWinDialog(Clone)/CloseButton");
+            Click("BackButton");
+            Object.FindObjectOfType<LobbyManager>().OnNextSpinWin(winType);
+            OpenMachine("Disco");
         }
 
         // The coins a reply's daily wheels (DailyWheel) land on.

@@ -18,8 +18,7 @@ namespace Game.Tests
         {
             StartAsGuest();
             Assert.False(GameManager.Instance.TopBar.BackButton.activeInHierarchy);
-            Click("DailySpinDialog(Clone)/SpinButton");
-            Click("CollectButton");
+            SpinTheDaysWheel();
             Click("Dreamland");
             RunUntil(() => GameObject.Find("HighButton") != null);
             Assert.False(GameObject.Find("HighButton").GetComponent<Button>().interactable);
@@ -51,8 +50,7 @@ namespace Game.Tests
             };
             Application.logMessageReceived += log;
             StartAsGuest();
-            Click("DailySpinDialog(Clone)/SpinButton");
-            Click("CollectButton");
+            SpinTheDaysWheel();
             Click("SettingsButton");
             RunUntil(() => GameObject.Find("SoundVolume") != null && GameObject.Find("SoundVolume").GetComponent<Slider>().value == 1);
             GameObject.Find("SoundVolume").GetComponent<Slider>().value = 0.25f;

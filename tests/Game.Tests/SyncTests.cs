@@ -14,10 +14,8 @@ namespace Game.Tests
         public void AdminSyncStoresTheUserThenTakesTheServersNewerOneUntilAdminAgain()
         {
             StartAsGuest();
-            Click("DailySpinDialog(Clone)/SpinButton");
-            Click("CollectButton");
-            Click("Dreamland");
-            Click("ImageBeginners");
+            SpinTheDaysWheel();
+            OpenMachine("Dreamland");
             var users = GenericSingleton<UserDataManager>.Instance;
             var sync = GenericSingleton<SyncManager>.Instance;
 
