@@ -78,13 +78,19 @@ namespace Game.Tests
             Assert.Equal(3, users.User.Level);
         }
 
-        // The lobby's StrengthGame cheat starts the game without a level-up, as the hourly prize does: it ends in the lobby.
+        // The collect that fills the last timer-bonus slider (the data's MaxTimerBonusCollect, here the first) plays the
+        // strength game of the reply's strikes, without a level-up (as the StrengthGame cheat): it ends in the lobby.
         [Fact]
-        public void TheStrengthGameWithoutALevelUpEndsBackInTheLobby()
+        public void TheHourlyPrizePlaysTheStrengthGameWithoutALevelUpBackToTheLobby()
         {
+            UseServer(data => data["MaxTimerBonusCollect"] = 1);
             StartWithTheDaysWheel();
-            Click("StrengthGame");
-            Assert.Equal("1,400", Strike());
+            SignInToFacebookFromTheHourlyBonus();
+            var collect = Reply("CollectTimerBonus");
+            Click("CollectHourlyBonusButton");
+            RunUntil(() => collect() != null);
+            var strikes = collect().Value.GetProperty("TimerBonusPrizeResponse").GetProperty("StrikeValues").EnumerateArray();
+            Assert.Equal(strikes.Sum(v => v.GetDouble()).ToString("N0"), Strike());
             Assert.Null(GameObject.Find("StrengthGameWinDialog(Clone)/MachineImage"));
             Click("StrengthGameWinDialog(Clone)/CloseButton");
             RunUntil(() => GameObject.Find("StrengthGameDialog(Clone)") == null && GameObject.Find("StrengthGameWinDialog(Clone)") == null);
@@ -137,6 +143,8 @@ namespace Game.Tests
         [Fact]
         public void FreeSpinsStartAtTheirDialogAndEndInPaidSpins()
         {
+            // A server of the test's own: the run's stops are the same whatever ran before.
+            UseServer(data => { });
             Disco(6);
             bool ended = false;
             Messenger.Default.Subscribe<FreeSpinsEndPatload>(p => ended = true);

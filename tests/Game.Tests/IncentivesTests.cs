@@ -75,22 +75,9 @@ namespace Game.Tests
             Click("FB_Log_In_1(Clone)/SkipButton");
             Assert.Null(collects());
 
-            string id = Environment.GetEnvironmentVariable(FB.TestUserIdVariable), token = Environment.GetEnvironmentVariable(FB.TestUserTokenVariable);
-            try
-            {
-                Environment.SetEnvironmentVariable(FB.TestUserIdVariable, "fb" + Guid.NewGuid().ToString("N"));
-                Environment.SetEnvironmentVariable(FB.TestUserTokenVariable, "token");
-                Click("CollectHourlyBonusButton");
-                Click("FB_Log_In_1(Clone)/SignInButton");
-                RunUntil(() => GameObject.Find("FB_Log_In_1(Clone)") == null && !GameManager.Instance.LoaderCanvas.activeSelf);
-                Click("CollectHourlyBonusButton");
-                RunUntil(() => collects() != null);
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable(FB.TestUserIdVariable, id);
-                Environment.SetEnvironmentVariable(FB.TestUserTokenVariable, token);
-            }
+            SignInToFacebookFromTheHourlyBonus();
+            Click("CollectHourlyBonusButton");
+            RunUntil(() => collects() != null);
             var collect = collects().Value;
             Assert.Equal(0, collect.GetProperty("ResultCode").GetInt32());
             RunUntil(() => GameObject.Find("HourlyBonusDialog(Clone)") != null);

@@ -34,6 +34,8 @@ namespace Game.Tests
         [Fact]
         public void DiscosDoubleWheelSpinsBothWheelsToItsWinAndCollect()
         {
+            // A server of the test's own: the cheat's stops are the same whatever ran before.
+            UseServer(data => { });
             StartAsGuest();
             SpinTheDaysWheel();
             OpenDisco(4);

@@ -11,6 +11,7 @@ using Assets.Scripts;
 using Assets.Scripts.Infra;
 using Assets.Scripts.Managers;
 using BRIRENEX.Common.Messaging;
+using Facebook.Unity;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -37,6 +38,8 @@ namespace Game.Tests
             SystemInfo.deviceUniqueIdentifier = Guid.NewGuid().ToString("N");
             // The user's data outlives a test's scene (a static singleton): the bet starts at the least, as at a start.
             GenericSingleton<UserDataManager>.Instance.CurrentBetIndex = 0;
+            // Nobody is signed in to Facebook at a start.
+            typeof(AccessToken).GetProperty("CurrentAccessToken").SetValue(null, null);
             var settings = LocalSettingsManager.Instance;
             settings.LocalData.RemoteServerAddress = Server;
             settings.Save();
@@ -163,6 +166,25 @@ namespace Game.Tests
             RunUntil(() => GameObject.Find("JackpotGameWinDialog(Clone)/CollectButton") != null, 3000);
             Click("CollectButton");
             RunUntil(() => GameObject.Find("DailySpinDialog(Clone)") == null);
+        }
+
+        // A guest's hourly bonus asks to sign in to Facebook: signed in as a new test user of the Facebook stand-in.
+        protected static void SignInToFacebookFromTheHourlyBonus()
+        {
+            string id = Environment.GetEnvironmentVariable(FB.TestUserIdVariable), token = Environment.GetEnvironmentVariable(FB.TestUserTokenVariable);
+            try
+            {
+                Environment.SetEnvironmentVariable(FB.TestUserIdVariable, "fb" + Guid.NewGuid().ToString("N"));
+                Environment.SetEnvironmentVariable(FB.TestUserTokenVariable, "token");
+                Click("CollectHourlyBonusButton");
+                Click("FB_Log_In_1(Clone)/SignInButton");
+                RunUntil(() => GameObject.Find("FB_Log_In_1(Clone)") == null && !GameManager.Instance.LoaderCanvas.activeSelf);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable(FB.TestUserIdVariable, id);
+                Environment.SetEnvironmentVariable(FB.TestUserTokenVariable, token);
+            }
         }
 
         // The machine of that name opened from the lobby at the Beginner tier.
