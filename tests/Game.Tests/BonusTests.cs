@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Text.Json;
+using System.Text.Json.Nodes;
 using Assets.Scripts.Infra;
 using Assets.Scripts.Managers;
 using Assets.Scripts.MessengerPayloads;
@@ -143,8 +144,14 @@ namespace Game.Tests
         [Fact]
         public void FreeSpinsStartAtTheirDialogAndEndInPaidSpins()
         {
-            // A server of the test's own: the run's stops are the same whatever ran before.
-            UseServer(data => { });
+            // Disco paying nothing but its free spins (no line wins, no pick, no double wheel): a run that wins nothing.
+            UseServer(data =>
+            {
+                var disco = data["Machines"][1];
+                disco["PayTable"] = new JsonObject();
+                disco["PickScatters"] = 0;
+                disco["ScatterCount"] = 4;
+            });
             Disco(6);
             bool ended = false;
             Messenger.Default.Subscribe<FreeSpinsEndPatload>(p => ended = true);
@@ -153,7 +160,7 @@ namespace Game.Tests
             Click("FreeSpinsDialog(Clone)/StartButton");
             Assert.Empty(trigger().Value.GetProperty("LineWins").EnumerateArray());
             Assert.Equal(10, trigger().Value.GetProperty("FreeSpinsWon").GetInt32());
-            RunPicking(() => ended);
+            RunUntil(() => ended, 20000);
 
             var paid = Reply("SpinSlot");
             Click("SpinButton");
