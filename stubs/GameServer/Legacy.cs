@@ -1,9 +1,9 @@
 // Stand-in for the game's server (not the real one): the legacy protobuf API, VegasSlots/UserMsg and
 // VegasSlots/UserMsgBundle, read and answered with the game's own messages. Each player's legacy user record is
 // kept by the command's Uid: an UPDATE stores the user it carries, and every reply carries the stored record.
-using System.Globalization;
 using System.Net;
 using System.Text.Json.Nodes;
+using Assets.Scripts.Helpers;
 using Google.ProtocolBuffers;
 using Google.ProtocolBuffers.Serialization;
 using ProtocolBuffers.Data;
@@ -31,7 +31,7 @@ namespace GameServer
                     var bundle = (UserUpdateBundleMessage)UserUpdateBundleMessage.CreateBuilder().WeakMergeFrom(input).WeakBuildPartial();
                     var responses = bundle.MessagesList.Select(m => JsonNode.Parse(Answer(m).ToString())).ToArray();
                     request = bundle;
-                    reply = Build(UserUpdateBundleResponse.CreateBuilder(), new JsonObject { ["ResponsesList"] = new JsonArray(responses), ["Time"] = Now() });
+                    reply = Build(UserUpdateBundleResponse.CreateBuilder(), new JsonObject { ["ResponsesList"] = new JsonArray(responses), ["Time"] = Helpers.ConvertDateTime(DateTime.Now) });
                     break;
                 default:
                     context.Response.StatusCode = 404;
@@ -48,7 +48,7 @@ namespace GameServer
         {
             if (message.Cmd.Type == Enums.Types.CommandType.UPDATE)
                 Users[message.Cmd.Uid] = message.User;
-            var json = new JsonObject { ["Success"] = true, ["Time"] = Now() };
+            var json = new JsonObject { ["Success"] = true, ["Time"] = Helpers.ConvertDateTime(DateTime.Now) };
             LegacyUser user;
             if (Users.TryGetValue(message.Cmd.Uid, out user))
                 json["User"] = JsonNode.Parse(user.ToString());
@@ -60,12 +60,6 @@ namespace GameServer
         {
             JsonFormatReader.CreateInstance(json.ToJsonString()).Merge(builder);
             return builder.WeakBuildPartial();
-        }
-
-        // In the form the client writes and reads its times (Helpers.ConvertDateTime).
-        private static string Now()
-        {
-            return DateTime.Now.ToString(CultureInfo.CurrentCulture);
         }
     }
 }

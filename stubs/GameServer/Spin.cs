@@ -317,7 +317,7 @@ namespace GameServer
                 NewLevelName = levelUp ? user.Level.ToString() : string.Empty,
                 NewLevelNextLevelRequiredXP = LevelMinXp(user.Level + 1),
                 NewLevelReachedBonusAmount = levelBonus,
-                LevelUpPrizeResponse = levelUp && strikes != null ? new { AvailableValues = _data.PrizeValues, StrikeValues = strikes } : null,
+                LevelUpPrizeResponse = strikes != null ? new { AvailableValues = _data.PrizeValues, StrikeValues = strikes } : null,
                 GamesOpenedId = _data.Machines.Where(x => x.UnlockLevel > levelFrom && x.UnlockLevel <= user.Level).Select(x => (long)x.MachineId).ToArray(),
                 MissionData = Missions(user),
                 EventItemState = 0,

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Assets.Scripts;
 using Assets.Scripts.Managers;
 using Facebook.Unity;
 using UnityEngine;
@@ -11,17 +12,22 @@ namespace Game.Tests
     // The lobby's free coins: the day's wheel, the daily calendar, the hourly bonus.
     public class IncentivesTests : SceneTests
     {
+        // J3, J25: the loader showed a loading text; the day's wheel spins once (its button disabled, its tickets spent)
+        // and credits its win once.
         [Fact]
         public void TheDaysWheelCreditsItsWinOnce()
         {
             var info = Reply("GetBrandUserInfo");
             StartAsGuest();
+            Assert.NotEmpty(GameManager.Instance.LoaderCanvas.GetComponent<MaskLoader>().LoadingText.text);
             double balance = info().Value.GetProperty("CurrentBalance").GetDouble();
             double win = WheelWin(info().Value);
-            Assert.Equal(balance.ToString("N0"), Shown("CurrentBalance"));
+            RunUntil(() => Shown("CurrentBalance") == balance.ToString("N0"));
 
             Click("DailySpinDialog(Clone)/SpinButton");
+            Assert.False(GameObject.Find("DailySpinDialog(Clone)/SpinButton").GetComponent<Button>().enabled);
             RunUntil(() => GameObject.Find("JackpotGameWinDialog(Clone)") != null && Shown("coinsAmountText") == win.ToString("N0"));
+            Assert.Equal("0 Tickets", Shown("NumberOfTicketsText"));
             Click("CollectButton");
             Wait(3);
             Assert.Null(GameObject.Find("DailySpinDialog(Clone)"));

@@ -14,6 +14,8 @@ namespace Game.Tests
         [Fact]
         public void AWonJackpotCountsUpInItsDialogAndTheBalanceIsTheServers()
         {
+            // A server of the test's own: the jackpot and the spin's other wins are the same whatever ran before.
+            UseServer(data => { });
             StartAsGuest();
             SpinTheDaysWheel();
             var cheat = Reply("WinJackpot");

@@ -1,9 +1,7 @@
 using System.Linq;
-using System.Net.Http;
 using System.Text.Json;
 using Assets.Scripts.Infra;
 using Assets.Scripts.Managers;
-using Assets.Scripts.Network;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -41,13 +39,12 @@ namespace Game.Tests
             return reply().Value;
         }
 
-        // The server's cheat for the next spin's outcome (2 a big win, 4 the scatter bonus), as the admin's tools set it.
-        private static void NextSpinWins(int winType)
+        // The server's cheat for the next spin's outcome (2 a big win, 4 the scatter bonus), through the lobby's cheat code.
+        private void NextSpinWins(int winType)
         {
-            using (var client = new HttpClient())
-            {
-                client.GetStringAsync(ApiHandler.BaseURL + "/BestJackpot/Cheats/SetNextSpinWin?sessionid=" + Users.SessionId + "&winType=" + winType).Wait();
-            }
+            var cheat = Reply("SetNextSpinWin");
+            GameManager.Instance.LobbyCanvas.GetComponent<LobbyManager>().OnNextSpinWin(winType);
+            RunUntil(() => cheat() != null);
         }
 
         [Fact]

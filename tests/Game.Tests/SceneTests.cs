@@ -51,6 +51,11 @@ namespace Game.Tests
             _replies.ForEach(r => Application.logMessageReceived -= r);
             File.Delete(PlayerPrefs.FilePath);
             PlayerPrefs.FilePath = _sharedPrefs;
+            RemoveHandlers();
+        }
+
+        private void RemoveHandlers()
+        {
             while (Handlers.Count > _handlers)
             {
                 Handlers.RemoveAt(_handlers);
@@ -219,10 +224,7 @@ namespace Game.Tests
         protected void Restart()
         {
             Engine.Reset();
-            while (Handlers.Count > _handlers)
-            {
-                Handlers.RemoveAt(_handlers);
-            }
+            RemoveHandlers();
             StartAsGuest();
         }
     }

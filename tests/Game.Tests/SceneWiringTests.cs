@@ -76,17 +76,5 @@ namespace Game.Tests
             RunUntil(() => GameObject.Find("ErrorDialog(Clone)/Content") != null);
             Assert.Equal("Could not connect to Facebook", GameObject.Find("ErrorDialog(Clone)/Content").GetComponent<Text>().text);
         }
-
-        // J3, J25: the loader showed a loading text; the daily wheel's one spin disables its button and ends at 0 tickets.
-        [Fact]
-        public void LoadingTextThenOneDailySpin()
-        {
-            StartAsGuest();
-            Assert.NotEmpty(GameManager.Instance.LoaderCanvas.GetComponent<MaskLoader>().LoadingText.text);
-            Click("DailySpinDialog(Clone)/SpinButton");
-            Assert.False(GameObject.Find("DailySpinDialog(Clone)/SpinButton").GetComponent<Button>().enabled);
-            RunUntil(() => GameObject.Find("CollectButton") != null);
-            Assert.Equal("0 Tickets", GameObject.Find("NumberOfTicketsText").GetComponent<Text>().text);
-        }
     }
 }

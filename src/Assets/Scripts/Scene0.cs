@@ -129,7 +129,8 @@ namespace Assets.Scripts
             game.BottomBar = bottomBar;
             game.AnimListener = roots[1].AddComponent<AnimationListener>();
             // ErrorManager keeps its object across scene loads: an object of its own.
-            Add<ErrorManager>(new GameObject("ErrorManager"));
+            var errors = Root("ErrorManager", false);
+            Add<ErrorManager>(errors);
             foreach (var type in new[] { typeof(HardwareInputManager), typeof(JackpotManager), typeof(MachineTiersController),
                 typeof(BillingXpinatorManager), typeof(FacebookManager), typeof(CoinShower), typeof(MissionsDisplayController), typeof(LoginManager) })
             {
@@ -140,7 +141,7 @@ namespace Assets.Scripts
                 .SetValue(roots[1].GetComponent<MissionsDisplayController>(), Child(roots[5], "Missions", true).transform);
 
             // Every object awakes once the scene is complete and active; the admin settings wait for the first machine.
-            Prefabs.Activate(roots.Take(9));
+            Prefabs.Activate(new[] { errors }.Concat(roots.Take(9)));
         }
 
         // What prefabs need beyond their class's references: the names the code finds, a machine's
@@ -218,7 +219,6 @@ namespace Assets.Scripts
                 // Five values with their heights and three hammers, as the prizes and the cheat use; the red button strikes.
                 strength.ValuesTexts = Enumerable.Range(1, 5).Select(i => Child(prefab, "Value" + i, true).AddComponent<Text>()).ToArray();
                 strength.weightHeights = new float[5];
-                strength.weightCurveRegular = strength.weightCurveMax = new AnimationCurve();
                 strength.StrikesHammerImages = Enumerable.Range(1, 3).Select(i => Child(prefab, "Hammer" + i, true).AddComponent<Image>()).ToArray();
                 strength.RedButton.onClick.AddListener(strength.PlayerPressedButton);
             }
