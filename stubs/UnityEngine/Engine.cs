@@ -269,5 +269,19 @@ namespace UnityEngine.SceneManagement
         {
             Engine.RequestScene(sceneBuildIndex);
         }
+
+        public static Scene GetActiveScene()
+        {
+            return new Scene();
+        }
+    }
+
+    // The one scene there is: its top-level objects, those kept by DontDestroyOnLoad among them, without the prefabs' holder.
+    public struct Scene
+    {
+        public GameObject[] GetRootGameObjects()
+        {
+            return Engine.GetRootGameObjects().Where(go => go != Prefabs.Holder).ToArray();
+        }
     }
 }

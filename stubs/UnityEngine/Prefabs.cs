@@ -36,6 +36,8 @@ namespace UnityEngine
         /// </summary>
         public static Action<GameObject> Builder { get; set; }
 
+        internal static GameObject Holder { get { return s_Holder; } }
+
         /// <summary>The prefab of that name (the last part of the path), or null when no class carries it.</summary>
         public static GameObject Load(string path)
         {

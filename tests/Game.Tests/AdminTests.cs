@@ -61,7 +61,7 @@ namespace Game.Tests
                 Assert.Contains("<p>Session spins: 0</p>", page("analytics"));
                 Assert.Contains("SlotManager init", page("console"));
                 Assert.Contains("RemoteServerAddress: " + Server, page("gamedata"));
-                Assert.Contains("<pre>Managers\n", page("scene"));
+                Assert.Matches("<pre>CoroutineHelper\nManagers\n(.*\n)*MainSceneObjectsHolder\n", page("scene"));
                 Assert.Contains("Version: " + Application.version, page("bugreport"));
             }
         }

@@ -29,13 +29,16 @@ namespace Game.Tests
             OpenDisco(winType);
         }
 
-        // Three strikes of the red button, each once the last one's weight has settled; the win dialog's total.
-        private static string Strike()
+        // Three strikes of the red button, each once the last one's weight has settled, the game's total following the
+        // strikes until the win dialog covers it; the win dialog's total.
+        private static string Strike(double[] strikes)
         {
             for (int i = 0; i < 3; i++)
             {
                 Click("RedButton");
                 Wait(3.6f);
+                string total = strikes.Take(i + 1).Sum().ToString("N0");
+                if (i < 2) RunUntil(() => Shown("StrengthGameDialog(Clone)/totalWin") == total);
             }
             RunUntil(() => GameObject.Find("StrengthGameWinDialog(Clone)") != null);
             Wait(3.5f);
@@ -69,8 +72,9 @@ namespace Game.Tests
             var prize = spin.GetProperty("LevelUpPrizeResponse");
             var values = prize.GetProperty("AvailableValues").EnumerateArray().Select(v => v.GetDouble().ToString("N0"));
             Assert.Equal(values, Enumerable.Range(1, 5).Select(i => Shown("StrengthGameDialog(Clone)/Value" + i)));
-            double strikes = prize.GetProperty("StrikeValues").EnumerateArray().Sum(v => v.GetDouble());
-            Assert.Equal(strikes.ToString("N0"), Strike());
+            var struck = prize.GetProperty("StrikeValues").EnumerateArray().Select(v => v.GetDouble()).ToArray();
+            double strikes = struck.Sum();
+            Assert.Equal(strikes.ToString("N0"), Strike(struck));
             Assert.Equal("3", Shown("StrengthGameWinDialog(Clone)/LevelText"));
 
             Click("StrengthGameWinDialog(Clone)/CloseButton");
@@ -90,8 +94,8 @@ namespace Game.Tests
             var collect = Reply("CollectTimerBonus");
             Click("CollectHourlyBonusButton");
             RunUntil(() => collect() != null);
-            var strikes = collect().Value.GetProperty("TimerBonusPrizeResponse").GetProperty("StrikeValues").EnumerateArray();
-            Assert.Equal(strikes.Sum(v => v.GetDouble()).ToString("N0"), Strike());
+            var strikes = collect().Value.GetProperty("TimerBonusPrizeResponse").GetProperty("StrikeValues").EnumerateArray().Select(v => v.GetDouble()).ToArray();
+            Assert.Equal(strikes.Sum().ToString("N0"), Strike(strikes));
             Assert.Null(GameObject.Find("StrengthGameWinDialog(Clone)/MachineImage"));
             Click("StrengthGameWinDialog(Clone)/CloseButton");
             RunUntil(() => GameObject.Find("StrengthGameDialog(Clone)") == null && GameObject.Find("StrengthGameWinDialog(Clone)") == null);

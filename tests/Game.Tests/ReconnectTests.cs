@@ -10,7 +10,7 @@ namespace Game.Tests
 {
     public class ReconnectTests : SceneTests
     {
-        // J32: a failed login's Retry, with the server answering again, reloads scene 0 once: one login more, no
+        // J32: a failed login offers Retry alone; its Retry, with the server answering again, reloads scene 0 once: one login more, no
         // exception, and the lobby with the user's balance.
         [Fact]
         public void RetryReloadsSceneOnce()
@@ -26,11 +26,12 @@ namespace Game.Tests
             settings.LocalData.RemoteServerAddress = "http://127.0.0.1:1"; // a closed port
             settings.Save();
             Scene0.Build();
-            RunUntil(() => GameObject.Find("PositiveButton") != null);
+            RunUntil(() => GameObject.Find("PositiveSingleButton") != null);
+            Assert.Null(GameObject.Find("NegativeButton"));
             settings.LocalData.RemoteServerAddress = Server;
             settings.Save();
             var probe = Reply("GetBrandUserInfo");
-            Click("PositiveButton");
+            Click("PositiveSingleButton");
             RunUntil(() => probe() != null);
             var info = Reply("GetBrandUserInfo");
             RunUntil(() => info() != null);

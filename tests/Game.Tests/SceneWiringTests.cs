@@ -38,7 +38,7 @@ namespace Game.Tests
             Assert.InRange(Time.time - replied, 0.9f, 1.5f);
         }
 
-        // J31: the sliders set the sound and music volumes; rate-us opens the store page after its animation, support
+        // J31: the sliders set the sound and music volumes, within 0..1; rate-us opens the store page after its animation, support
         // a mail to support.
         [Fact]
         public void SettingsVolumesRateUsAndSupport()
@@ -57,6 +57,8 @@ namespace Game.Tests
             GameObject.Find("MusicVolume").GetComponent<Slider>().value = 0.75f;
             Assert.Equal(0.25f, GameManager.Instance.Sound.SoundVolume);
             Assert.Equal(0.75f, GameManager.Instance.Sound.MusicVolume);
+            GameObject.Find("MusicVolume").GetComponent<Slider>().value = 1.5f;
+            Assert.Equal(1f, GameManager.Instance.Sound.MusicVolume);
 
             Click("RateUsButton");
             Assert.Empty(opened);

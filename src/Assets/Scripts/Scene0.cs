@@ -221,6 +221,8 @@ namespace Assets.Scripts
                 strength.weightHeights = new float[5];
                 strength.StrikesHammerImages = Enumerable.Range(1, 3).Select(i => Child(prefab, "Hammer" + i, true).AddComponent<Image>()).ToArray();
                 strength.RedButton.onClick.AddListener(strength.PlayerPressedButton);
+                strength.totalWin.gameObject.AddComponent<TextAnimatorComp>();
+                strength.totalWin.gameObject.AddComponent<BindableCurrency>().BindTo = "StrWinAmount";
             }
             var levelup = prefab.GetComponent<LevelupDialog>();
             if (levelup != null)
@@ -343,6 +345,15 @@ namespace Assets.Scripts
             var error = prefab.GetComponent<ErrorDialog>();
             if (error != null)
             {
+                // One button in the single layout, two in the dual one; Initialize activates one layout. The title
+                // templates are assets beside the prefab, not in it.
+                error.PositiveSingleButton.transform.SetParent(error.SingleButton.transform, false);
+                error.PositiveButton.transform.SetParent(error.DualButton.transform, false);
+                error.NegativeButton.transform.SetParent(error.DualButton.transform, false);
+                error.SingleButton.SetActive(false);
+                error.DualButton.SetActive(false);
+                error.WarningPrefab.transform.SetParent(prefab.transform.parent, false);
+                error.ErrorPrefab.transform.SetParent(prefab.transform.parent, false);
                 error.PositiveSingleButton.onClick.AddListener(error.OnRetryPressed);
                 error.PositiveButton.onClick.AddListener(error.OnRetryPressed);
                 error.NegativeButton.onClick.AddListener(error.OnCancelPressed);

@@ -88,12 +88,13 @@ namespace UnityEngine.UI
         {
         }
 
-        /// <summary>Setting a new value tells onValueChanged.</summary>
+        /// <summary>The value stays in the default range 0..1; setting a new value tells onValueChanged.</summary>
         public float value
         {
             get { return _value; }
             set
             {
+                value = Mathf.Clamp01(value);
                 if (_value == value)
                 {
                     return;

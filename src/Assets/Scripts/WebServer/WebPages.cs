@@ -4,6 +4,7 @@ using Assets.Scripts.Common.Analytics;
 using Assets.Scripts.Infra;
 using Assets.Scripts.Managers;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 namespace Assets.Scripts.WebServer
 {
@@ -37,14 +38,14 @@ namespace Assets.Scripts.WebServer
         }
 
         /// <summary>
-        /// The game's objects under the GameManager's root, one a line, indented by depth.
+        /// The scene's objects, root by root, one a line, indented by depth.
         /// </summary>
         public string GetSceneViewPage()
         {
             var text = new StringBuilder();
-            if (GameManager.Instance != null)
+            foreach (var root in SceneManager.GetActiveScene().GetRootGameObjects())
             {
-                AppendObject(text, GameManager.Instance.transform.root, 0);
+                AppendObject(text, root.transform, 0);
             }
             return "<body><h1>Scene</h1><pre>" + Encode(text.ToString()) + "</pre></body>";
         }

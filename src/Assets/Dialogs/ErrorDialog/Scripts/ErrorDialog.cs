@@ -40,9 +40,10 @@ namespace Assets.Dialogs.ErrorDialog.Scripts
             var dialogPayload = (OpenErrorDialogPayload) payload;
             Error = dialogPayload.Error;
 			Context = dialogPayload.Context;
-            PositiveButton.transform.GetComponentInChildren<Text>().text = Error.PositiveButtonText;
-            PositiveSingleButton.transform.GetComponentInChildren<Text>().text = Error.PositiveButtonText;
-            NegativeButton.transform.GetComponentInChildren<Text>().text = Error.NegativeButtonText;
+            // The buttons' layouts are still inactive: their labels are found among inactive objects.
+            PositiveButton.transform.GetComponentInChildren<Text>(true).text = Error.PositiveButtonText;
+            PositiveSingleButton.transform.GetComponentInChildren<Text>(true).text = Error.PositiveButtonText;
+            NegativeButton.transform.GetComponentInChildren<Text>(true).text = Error.NegativeButtonText;
 
 		    // Empty negative text falls back to the single-button layout.
 		    if (string.IsNullOrEmpty(Error.NegativeButtonText))
