@@ -14,10 +14,11 @@ public class ImageDownloader : MonoBehaviour
         WWW www = new WWW(url);
         yield return www;
         var downloadedtexture = www.texture;
-        if (downloadedtexture != null)
+        if (string.IsNullOrEmpty(www.error) && downloadedtexture != null)
         {
             Rect rec = new Rect(0, 0, downloadedtexture.width, downloadedtexture.height);
             image.sprite = Sprite.Create(downloadedtexture, rec, pivot);
         }
+        www.Dispose();
     }
 }

@@ -123,6 +123,11 @@ namespace Game.Tests
                     Assert.DoesNotContain("a warning", log);
                     Assert.DoesNotContain("an error", log);
                     Assert.DoesNotContain("OperationType", log);
+
+                    // Sent to the server: the log goes to a backup, which a successful upload deletes.
+                    logger.SendLogToServer();
+                    logger.DeleteErrorLogFile(false);
+                    Assert.Empty(Directory.GetFiles(folder));
                 }
                 finally
                 {

@@ -95,6 +95,13 @@ namespace Game.Tests
             Assert.NotNull(GameObject.Find("TimerBonusSlider1"));
             // Till the next hour the button can't be pressed.
             Assert.False(GameObject.Find("CollectHourlyBonusButton").GetComponent<Button>().interactable);
+
+            // A next start (after a quit, which saves the prefs) whose Facebook sign-in is cancelled warns and plays on
+            // as a guest.
+            PlayerPrefs.Save();
+            typeof(AccessToken).GetProperty("CurrentAccessToken").SetValue(null, null);
+            Restart();
+            Assert.Equal("Could not connect to Facebook", Shown("ErrorDialog(Clone)/Content"));
         }
     }
 }

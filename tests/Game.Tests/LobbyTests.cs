@@ -1,4 +1,5 @@
 using System.Linq;
+using Assets.Scripts.Infra;
 using Assets.Scripts.Managers;
 using UnityEngine;
 using UnityEngine.UI;
@@ -29,6 +30,7 @@ namespace Game.Tests
             var secondInfo = Reply("GetBrandUserInfo");
             Restart();
             Assert.False(second().Value.GetProperty("IsNewUser").GetBoolean());
+            Assert.True(GenericSingleton<UserDataManager>.Instance.IsGuest);
             Assert.Equal(token, second().Value.GetProperty("ExternalNetworkToken").GetString());
             Assert.Equal(info().Value.GetProperty("CurrentBalance").GetDouble() + wheel, secondInfo().Value.GetProperty("CurrentBalance").GetDouble());
             RunUntil(() => Shown("CurrentBalance") == secondInfo().Value.GetProperty("CurrentBalance").GetDouble().ToString("N0"));

@@ -31,6 +31,8 @@ namespace Game.Tests
                 Assert.False(string.IsNullOrEmpty(user.Uid));
                 Assert.Equal(user.Uid, user.GuestId);
                 Assert.False(first.IsDirty);
+                // No level thresholds stored yet: a new user with no XP is at level 1.
+                Assert.Equal(1, first.User.Level);
 
                 first.Clean();
                 user.Xp = 1500;

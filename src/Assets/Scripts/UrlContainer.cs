@@ -61,7 +61,8 @@ namespace Assets.Scripts
             _packageJsonUrlsDictionary = new Dictionary<Platform, string>
             {
                 { Platform.ANDROID, AndroidPackagesJsonUrl },
-                { Platform.IOS, IosPackagesJsonUrl }
+                { Platform.IOS, IosPackagesJsonUrl },
+                { Platform.WP8Player, string.Empty }
             };
         }
     }

@@ -149,13 +149,13 @@ namespace Assets.Scripts.Managers
         {
             _frameCount++;
             _deltaTime += Time.deltaTime;
-            // Subtracting the window instead of zeroing carries any overshoot into the next
-            // window. 31 frames over 0.52 s gives about 59.6 FPS and leaves 0.02 s.
+            // Keeping the remainder instead of zeroing carries any overshoot (less than a window)
+            // into the next window. 31 frames over 0.52 s gives about 59.6 FPS and leaves 0.02 s.
             if (_deltaTime > 1 / FPSUpdateRate)
             {
                 _fps = _frameCount/_deltaTime;
                 _frameCount = 0;
-                _deltaTime -= (1 / FPSUpdateRate);
+                _deltaTime %= (1 / FPSUpdateRate);
             }
             return _fps;
         }

@@ -134,6 +134,7 @@ namespace Assets.Scripts.Managers
                 string negativeButtonText = "Cancel", Action callback = null)
             {
                 this.ErrorMessage = errorMessage;
+                this.Exception = ex;
                 this.Type = type;
                 this.Callback = callback;
                 this.PositiveButtonText = positiveButtonText;

@@ -44,12 +44,13 @@ namespace Assets.Scripts.Managers
                     // In case of initial login, if deeplink flow succeeds make sure to show starting dialogs, otherwise show starting dialogs in case of failure 
                     handleLoginResponse = handleLoginResponse.Finally((ex) =>
                     {
-                        return (HandleAppResumeDeepLink().Then(() =>
+                        return (HandleAppResumeDeepLink().Finally((deepLinkEx) =>
                         {
+                            ex = ex ?? deepLinkEx;
                             if (ex == null)
                             {
+                                SendInitialAppEvents();
                                 ShowStartingDialogs(true);
-                                
                             }
                             else
                             {

@@ -406,7 +406,7 @@ namespace Assets.Scripts.Managers
                         Debug.Log(string.Format("Response sessionId: {0}", result.SessionId));
 
                         GenericSingleton<UserDataManager>.Instance.SessionId = result.SessionId;
-                        GenericSingleton<UserDataManager>.Instance.IsGuest = result.IsNewUser;
+                        GenericSingleton<UserDataManager>.Instance.IsGuest = true;
                         GenericSingleton<UserDataManager>.Instance.MinVersion = result.MinVersion;
                         GenericSingleton<UserDataManager>.Instance.ExternalNetworkToken = result.ExternalNetworkToken;
                         GenericSingleton<UserDataManager>.Instance.WheelDatas = null;
@@ -469,6 +469,7 @@ namespace Assets.Scripts.Managers
                     {
                         if (result.ResultCode == 1)
                         {
+                            failFacebookLogin();
                             ErrorManager.DisplayWarning("Unknown error occured while connecting to Facebook", null, "OK");
                             return;
                         }
@@ -479,14 +480,14 @@ namespace Assets.Scripts.Managers
                         }
                         else
                         {
-                            fireFacebookCallback();
+                            failFacebookLogin();
                             ErrorManager.DisplayWarning("Unknown error occured while connecting to Facebook", null, "OK");
                             return;
                         }
                     })
                 .Catch(ex =>
                     {
-                        fireFacebookCallback();
+                        failFacebookLogin();
                         ErrorManager.DisplayWarning("Could not connect to Facebook", new Exception(string.Format("Facebook login failed: {0}", ex.Message)), "OK");
                     });
         }
@@ -497,6 +498,17 @@ namespace Assets.Scripts.Managers
             {
                 _facebookCallback();
                 _facebookCallback = null;
+            }
+        }
+
+        // A sign-in that fails in the login flow plays on as a guest.
+        private void failFacebookLogin()
+        {
+            fireFacebookCallback();
+            if (State == LoginState.FacebookLogin)
+            {
+                _userType = UserType.Guest;
+                State = LoginState.WaitingForNextStep;
             }
         }
         #endregion
@@ -551,6 +563,7 @@ namespace Assets.Scripts.Managers
             if (!loginResult.Error.IsNullOrEmpty() || loginResult.Cancelled)
             {
                 ErrorManager.DisplayWarning("Could not connect to Facebook", new Exception(string.Format("Facebook login failed: {0}", loginResult.Error)), "OK");
+                failFacebookLogin();
                 return;
             }
 

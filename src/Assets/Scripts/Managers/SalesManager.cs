@@ -152,12 +152,12 @@ namespace Assets.Scripts.Managers
 
         public InAppProduct OfferDataToInAppProduct(SaleOfferData.Builder saleOffer)
         {
-            // Prices arrive in hundredths. OldPrice 499 becomes SalePrice 4.99.
+            // Prices arrive in hundredths. OldPrice 499 becomes Price 4.99.
             var inAppProduct = new InAppProduct
                     {
                         MarketId = saleOffer.PackageId,
-                        SalePrice = saleOffer.OldPrice / 100f,
-                        Price = saleOffer.NewPrice / 100f,
+                        SalePrice = saleOffer.NewPrice / 100f,
+                        Price = saleOffer.OldPrice / 100f,
                         Coins = saleOffer.Coins
                     };
 

@@ -300,8 +300,8 @@ namespace Assets.Scripts.Managers
             var product = new InAppProduct
             {
                 MarketId = specialOffer.PackageID,
-                SalePrice = (float)specialOffer.OldPrice / 100,
-                Price = (float)specialOffer.NewPrice / 100,
+                SalePrice = (float)specialOffer.NewPrice / 100,
+                Price = (float)specialOffer.OldPrice / 100,
                 Coins = specialOffer.Coins
             };
             return product;

@@ -356,14 +356,14 @@ namespace Assets.Scripts.Managers
         {
             var lastCollectTime = Helpers.Helpers.ConvertDateTime(UserProto.LastHourlyBonusCollectTime);
             var currentTime = Helpers.Helpers.GetCurrentTime();
-            return lastCollectTime - currentTime;
+            return currentTime - lastCollectTime;
         }
 
         public TimeSpan GetDailyBonusPassedTime()
         {
             var lastCollectTime = Helpers.Helpers.ConvertDateTime(UserProto.LastDailyBonusCollectTime);
             var currentTime = Helpers.Helpers.GetCurrentTime();
-            return lastCollectTime - currentTime;
+            return currentTime - lastCollectTime;
         }
 
 
@@ -618,6 +618,7 @@ namespace Assets.Scripts.Managers
                 User.Level = 1;
                 CurrentLevelMinExp = 0;
             }
+            NextLevelMinExp = CurrentLevelMinExp + CalculateNeededExperienceForLevel(User.Level);
 
             // Each level must need positive XP. Otherwise the loop never ends once XP reaches the
             // threshold.

@@ -8,7 +8,7 @@ namespace Assets.Scripts.Network
 {
     public class ApiHandler : MonoBehaviour
     {
-        public const string PROD_URL = "http://bjackpot.example";
+        public const string PROD_URL = "https://bjackpot.example";
         public const string DEV_URL = "http://bjdev.example";
         public const int Brand = 12;
 
@@ -71,7 +71,7 @@ namespace Assets.Scripts.Network
         public static IPromise<TResponse> Post<TResponse>(string path, ParamList httpParams = null, float timeout = 20f)
         {
             string fullPath = GetFullURL(path, null);
-            WWW www = new WWW(fullPath, httpParams.ToForm());
+            WWW www = new WWW(fullPath, (httpParams ?? new ParamList()).ToForm());
 
             return www.AsPromise(timeout).Then(x => 
             {

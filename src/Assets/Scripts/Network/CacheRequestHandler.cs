@@ -49,6 +49,11 @@ namespace Assets.Scripts.Network
             {
                 CacheResponseHandler.HandleCacheResponse(result, callbackAction);
 
+            }).Catch(ex =>
+            {
+                LogMessage.Log(ex.Message, LogMessage.LogType.Error);
+                if (callbackAction != null)
+                    callbackAction(null);
             });
         }
 

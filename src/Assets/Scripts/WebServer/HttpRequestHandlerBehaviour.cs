@@ -18,6 +18,7 @@ namespace Assets.Scripts.WebServer
         public WebPages Pages;
         
         private List<Action> _actionQueue = new List<Action>();
+        private readonly object _queueLock = new object();
 
         private void Update()
         {
@@ -26,9 +27,17 @@ namespace Assets.Scripts.WebServer
                 return;
             }
 
-            for (int i = 0; i < _actionQueue.Count; ++i)
+            // The server's thread adds to the queue: this frame's actions are taken from it at once.
+            List<Action> actions;
+            lock (_queueLock)
             {
-                Action current = _actionQueue[i];
+                actions = _actionQueue;
+                _actionQueue = new List<Action>();
+            }
+
+            for (int i = 0; i < actions.Count; ++i)
+            {
+                Action current = actions[i];
                 try
                 {
                     current();
@@ -38,88 +47,96 @@ namespace Assets.Scripts.WebServer
                     LogMessage.LogCaughtException("Action invoke failed. Reason:\n" + ex.Message, ex.StackTrace);
                 }
             }
-
-            _actionQueue = new List<Action>();
         }
         
         public void Handle(string requestUri, StreamWriter response)
         {
-            try
+            // A request's actions go in whole, while Update is not taking them.
+            lock (_queueLock)
             {
-                _actionQueue.Add(() =>
+                try
                 {
-                    response.WriteLine("<!DOCTYPE html>");
-                    response.WriteLine(Pages.GetHeader());
-                    response.WriteLine(Pages.GetSideBar());
-                });
-                
-                if (requestUri.Contains("/"))
-                {
-                    string[] parts = requestUri.Split(new[] { "/" }, StringSplitOptions.None);
-                    string command = parts[1];
-                    switch (command)
+                    _actionQueue.Add(() =>
                     {
-                        case MainPageCmd:
-                            _actionQueue.Add(() =>
-                            {
-                                response.WriteLine(Pages.GetMainPage());
-                            });
-                            break;
-                        
-                        case SceneViewPageCmd:
-                            _actionQueue.Add(() =>
-                            {
-                                response.WriteLine(Pages.GetSceneViewPage());
-                        
-                            });
-                            break;
-                        
-                        case AnalyticsPageCmd:
-                            _actionQueue.Add(() =>
-                            {
-                                response.WriteLine(Pages.GetAnalyticsPage());
-                            });
-                            break;
-                        
-                        case ConsolePageCmd:
-                            _actionQueue.Add(() =>
-                            {
-                                response.WriteLine(Pages.GetConsolePage());
-                            });
-                            break;
-                        
-                        case GameDataPageCmd:
-                            _actionQueue.Add(() =>
-                            {
-                                response.WriteLine(Pages.GetGameDataPage());
-                            });
-                            break;
-                        
-                        case BugReportPageCmd:
-                            _actionQueue.Add(() =>
-                            {
-                                response.WriteLine(Pages.GetBugReportPage());
-                            });
-                            break;
-
-                        default:
-                            _actionQueue.Add(() =>
-                            {
-                                response.WriteLine(Pages.GetMainPage());
-                            });
-                            break;
-                    }
-                }
+                        response.WriteLine("<!DOCTYPE html>");
+                        response.WriteLine(Pages.GetHeader());
+                        response.WriteLine(Pages.GetSideBar());
+                    });
                 
-                _actionQueue.Add(() =>
+                    if (requestUri.Contains("/"))
+                    {
+                        string[] parts = requestUri.Split(new[] { "/" }, StringSplitOptions.None);
+                        string command = parts[1];
+                        switch (command)
+                        {
+                            case MainPageCmd:
+                                _actionQueue.Add(() =>
+                                {
+                                    response.WriteLine(Pages.GetMainPage());
+                                });
+                                break;
+                        
+                            case SceneViewPageCmd:
+                                _actionQueue.Add(() =>
+                                {
+                                    response.WriteLine(Pages.GetSceneViewPage());
+                        
+                                });
+                                break;
+                        
+                            case AnalyticsPageCmd:
+                                _actionQueue.Add(() =>
+                                {
+                                    response.WriteLine(Pages.GetAnalyticsPage());
+                                });
+                                break;
+                        
+                            case ConsolePageCmd:
+                                _actionQueue.Add(() =>
+                                {
+                                    response.WriteLine(Pages.GetConsolePage());
+                                });
+                                break;
+                        
+                            case GameDataPageCmd:
+                                _actionQueue.Add(() =>
+                                {
+                                    response.WriteLine(Pages.GetGameDataPage());
+                                });
+                                break;
+                        
+                            case BugReportPageCmd:
+                                _actionQueue.Add(() =>
+                                {
+                                    response.WriteLine(Pages.GetBugReportPage());
+                                });
+                                break;
+
+                            default:
+                                _actionQueue.Add(() =>
+                                {
+                                    response.WriteLine(Pages.GetMainPage());
+                                });
+                                break;
+                        }
+                    }
+                
+                    _actionQueue.Add(() =>
+                    {
+                        try
+                        {
+                            response.WriteLine("</html>");
+                        }
+                        finally
+                        {
+                            response.Close();
+                        }
+                    });
+                }
+                catch (Exception ex)
                 {
-                    response.WriteLine("</html>");
-                    response.Close();
-                });
-            }
-            catch (Exception ex)
-            {
-                LogMessage.LogCaughtException(ex.Message, ex.StackTrace);
+                    LogMessage.LogCaughtException(ex.Message, ex.StackTrace);
+                }
             }
         }
     }

@@ -271,6 +271,7 @@ namespace BRIRENEX.Common.Logger.Base
             logFile.CopyTo(filePath);
             // The next write recreates the primary file starting with "[".
             DeleteFile(LogFilePath);
+            _pendingfilePath = filePath;
             SendFileContentToServer(filePath);
         }
 

@@ -155,7 +155,7 @@ namespace Assets.Infrastructure.cyreno.Unity.Infrastructure.Purchasing.DataObjec
 
             if (!SpecialInAppProducts.IsNullOrEmpty())
             {
-                sb.AppendLine(SpecialInAppProducts.ToString());
+                sb.AppendLine(string.Concat(SpecialInAppProducts));
             }
 
             return sb.ToString();
