@@ -47,6 +47,20 @@ namespace Game.Tests
             RunUntil(() => cheat() != null);
         }
 
+        // The reels show the spin's stops: each reel's strip from its stop down.
+        private static void AssertReelsShow(JsonElement machine, JsonElement spin)
+        {
+            var stops = spin.GetProperty("ReelsPositions").EnumerateArray().Select(p => p.GetInt32()).ToArray();
+            for (int reel = 0; reel < stops.Length; reel++)
+            {
+                var strip = machine.GetProperty("ReelSymbols").GetProperty(reel.ToString()).EnumerateArray().Select(s => s.GetInt32()).ToArray();
+                for (int row = 0; row < 3; row++)
+                {
+                    Assert.Equal("Dreamland_" + strip[(stops[reel] + row) % strip.Length], GameManager.Instance.Slot.Reels[reel].GetImageAtIndex(row).sprite.name);
+                }
+            }
+        }
+
         [Fact]
         public void AWinningSpinShowsTheServersReelsAndLineWinsAndTheBoundLabelsItsBalanceAndXP()
         {
@@ -58,16 +72,8 @@ namespace Game.Tests
             RunUntil(() => reply() != null);
 
             var spin = reply().Value;
-            var stops = spin.GetProperty("ReelsPositions").EnumerateArray().Select(p => p.GetInt32()).ToArray();
             RunUntil(() => GameManager.Instance.Slot.Reels.All(r => !r.IsSpinning));
-            for (int reel = 0; reel < stops.Length; reel++)
-            {
-                var strip = machine.GetProperty("ReelSymbols").GetProperty(reel.ToString()).EnumerateArray().Select(s => s.GetInt32()).ToArray();
-                for (int row = 0; row < 3; row++)
-                {
-                    Assert.Equal("Dreamland_" + strip[(stops[reel] + row) % strip.Length], GameManager.Instance.Slot.Reels[reel].GetImageAtIndex(row).sprite.name);
-                }
-            }
+            AssertReelsShow(machine, spin);
             double won = spin.GetProperty("TotalWinAmount").GetDouble();
             Assert.True(won > 0);
             Assert.Equal(before - bet + won, spin.GetProperty("CurrentBalance").GetDouble());
@@ -82,6 +88,20 @@ namespace Game.Tests
             Assert.Equal(spin.GetProperty("CurrentXP").GetDouble() / spin.GetProperty("NewLevelNextLevelRequiredXP").GetDouble(),
                 GameObject.Find("LevelProgressPercentage").GetComponent<Slider>().value, 3);
             Assert.Equal("1", Shown("Level"));
+        }
+
+        // Stop pressed before the server answers (the space key's Stop while the button shows) stops the reels at once;
+        // that answer then leaves them alone, so the next spin's reels land on its own stops.
+        [Fact]
+        public void AStopBeforeTheAnswerLeavesTheNextSpinsReelsToItsOwnStops()
+        {
+            var machine = OpenDreamland();
+            Spin();
+            var stopped = Reply("SpinSlot");
+            Click("SpinButton");
+            GameManager.Instance.BottomBar.OnStopButtonPress();
+            RunUntil(() => stopped() != null);
+            AssertReelsShow(machine, Spin());
         }
 
         [Fact]

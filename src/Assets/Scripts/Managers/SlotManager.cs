@@ -288,6 +288,7 @@ namespace Assets.Scripts.Managers
             
             _currentSpinningReel = 0;
             _immediateStopAll = false;
+            _isStopPressed = false;
 
             GameManager.Instance.Sound.StopSound(_currentSpinSound);
 
@@ -372,7 +373,6 @@ namespace Assets.Scripts.Managers
 
         private void OnSpinResult(SpinResultInfoJson info)
         {
-            _isStopPressed = false;
             // The override that came with the previous result was applied to the reels at the
             // start of this spin. It moves to the "this spin" slot here so the generator reads it,
             // and any new override waits for the next spin. This runs before the result code is
