@@ -1,6 +1,8 @@
 using System.Linq;
 using System.Text.Json;
+using Assets.Scripts;
 using Assets.Scripts.Infra;
+using Assets.Scripts.JsonDataObjects;
 using Assets.Scripts.Managers;
 using UnityEngine;
 using UnityEngine.UI;
@@ -102,6 +104,24 @@ namespace Game.Tests
             GameManager.Instance.BottomBar.OnStopButtonPress();
             RunUntil(() => stopped() != null);
             AssertReelsShow(machine, Spin());
+        }
+
+        // A reel of the ReelManager kind (here one cell on the first of five reels of 20 symbols) starts anywhere on
+        // its strip, not only on its first five symbols.
+        [Fact]
+        public void AReelManagerStartsAnywhereOnItsStrip()
+        {
+            var strip = Enumerable.Range(0, 20).ToArray();
+            var machine = new MachineInfoJson { MachineName = "Strip", ReelSymbols = Enumerable.Range(0, 5).ToDictionary(i => i.ToString(), i => strip) };
+            MachinesManager.Instance.MachineVisualsFromJson["Strip"] = new MachineVisualDataFromJson { Symbols = strip.Select(i => new Sprite { name = "Strip_" + i }).ToList() };
+            var reel = new GameObject("Reel").AddComponent<ReelManager>();
+            reel.ReelAnimator = reel.gameObject.AddComponent<Animator>();
+            reel.Cells = new[] { new GameObject("Cell", typeof(RectTransform)).AddComponent<Image>() };
+            Assert.Contains(Enumerable.Range(0, 30), i =>
+            {
+                reel.Init(machine, 0);
+                return int.Parse(reel.Cells[0].sprite.name.Substring(6)) >= 5;
+            });
         }
 
         [Fact]

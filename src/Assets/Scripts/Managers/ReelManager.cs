@@ -122,7 +122,7 @@ namespace Assets.Scripts.Managers
         {
             _machineInfo = machineInfo;
             _reelIndex = reelIndex;
-            _currentSymbolIndex = UnityEngine.Random.Range(0, _machineInfo.ReelSymbols.Count);
+            _currentSymbolIndex = UnityEngine.Random.Range(0, _machineInfo.ReelSymbols[_reelIndex.ToString()].Length);
             ReelAnimator.Play(ReelDefaultAnimation);
             _isSpinning = false;
             for (int i = Cells.Length - 1; i >= 0; --i)
