@@ -225,7 +225,7 @@ namespace Assets.Scripts.Managers
         {
             if (_machineSoundsTransform != null)
             {
-                Destroy(_machineSoundsTransform.gameObject);
+                DestroyImmediate(_machineSoundsTransform.gameObject);
                 _machineSoundsTransform = null;
             }
         }
