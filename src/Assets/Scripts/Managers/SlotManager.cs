@@ -491,7 +491,7 @@ namespace Assets.Scripts.Managers
 	        {
 	            _isAutoSpinActive = false;
                 ImmediateStopAllReels();
-                while (ReelsSpinning()) { }
+                while (ReelsSpinning()) { ImmediateStop(); }
 	        }
 	    }
         
