@@ -25,6 +25,7 @@ public class ReelCell : MonoBehaviour {
   private SlotReel _reel;
   private Animator _anim;
   private Material _originalMaterial;
+  private Material _shinyMaterial;
 
   public ReelCellData Data {
     get; private set;
@@ -67,9 +68,9 @@ public class ReelCell : MonoBehaviour {
     // Clear the flag first so a reused cell never keeps the previous symbol's jackpot animation;
     // Stop sets it again.
     _anim.SetBool("IsJackpot", false);
-    // Jackpot cells get a fresh shiny material on every call; others go back to the one captured
-    // in Awake.
-    _img.material = !Data.IsJackpot ? _originalMaterial : new Material(Shader.Find("Sprites/ShinyDefault"));
+    // Jackpot cells get the cell's shiny material, made on first use; others go back to the one
+    // captured in Awake.
+    _img.material = !Data.IsJackpot ? _originalMaterial : _shinyMaterial ?? (_shinyMaterial = new Material(Shader.Find("Sprites/ShinyDefault")));
 
     // Width follows the symbol, height comes from the caller.
     Transform.sizeDelta = new Vector2(data.Size.x, height);

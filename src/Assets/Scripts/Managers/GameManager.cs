@@ -264,7 +264,7 @@ namespace Assets.Scripts.Managers
             // Each payline becomes "maxColumn x maxRow"; coordinates reaching column 4 and row 2
             // give "4x2".
             var bgList = payload.MachineData.PayLines.Select(l => string.Format("{0}x{1}", l.Coordinates.OrderByDescending(c => c.Column).FirstOrDefault().Column, l.Coordinates.OrderByDescending(c => c.Row).FirstOrDefault().Row));
-            Debug.Log(@"!~!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!~~~~~~~~~~~~ " + bgList);
+            Debug.Log(@"!~!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!~~~~~~~~~~~~ " + string.Join(", ", bgList.ToArray()));
 
             Debug.Log(string.Format("Trying to load machine at path: Machines/{0}", payload.MachineData.MachineName));
 

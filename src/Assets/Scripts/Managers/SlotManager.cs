@@ -185,7 +185,7 @@ namespace Assets.Scripts.Managers
                 // 100.
                 _freeSpinBet = _machineInfo.FreeSpinsRemainingBetLines * _machineInfo.FreeSpinsRemainingBetAmount;
                 // The total shown is played plus remaining, e.g. 3 played and 7 left gives 10.
-                GameManager.Instance.BottomBar.OnFreeSpinsStart(_freeSpinBet, _machineInfo.FreeSpinsPlayed + _machineInfo.FreeSpinsRemaining, _freeSpinCounter);
+                GameManager.Instance.BottomBar.OnFreeSpinsStart(_freeSpinBet, _machineInfo.FreeSpinsPlayed + _machineInfo.FreeSpinsRemaining, _machineInfo.FreeSpinsRemaining);
                 _freeSpiningActive = true;
                 _freeSpinCounter = _machineInfo.FreeSpinsRemaining;
                 _freeSpinTotalWon = _machineInfo.FreeSpinsRemainingTotalWinAmount;
