@@ -185,7 +185,7 @@ namespace Assets.Scripts.Managers
                 // 100.
                 _freeSpinBet = _machineInfo.FreeSpinsRemainingBetLines * _machineInfo.FreeSpinsRemainingBetAmount;
                 // The total shown is played plus remaining, e.g. 3 played and 7 left gives 10.
-                GameManager.Instance.BottomBar.OnFreeSpinsStart(_freeSpinBet, _machineInfo.FreeSpinsPlayed + _machineInfo.FreeSpinsRemaining, _freeSpinCounter);
+                GameManager.Instance.BottomBar.OnFreeSpinsStart(_freeSpinBet, _machineInfo.FreeSpinsPlayed + _machineInfo.FreeSpinsRemaining, _machineInfo.FreeSpinsRemaining);
                 _freeSpiningActive = true;
                 _freeSpinCounter = _machineInfo.FreeSpinsRemaining;
                 _freeSpinTotalWon = _machineInfo.FreeSpinsRemainingTotalWinAmount;
@@ -288,6 +288,7 @@ namespace Assets.Scripts.Managers
             
             _currentSpinningReel = 0;
             _immediateStopAll = false;
+            _isStopPressed = false;
 
             GameManager.Instance.Sound.StopSound(_currentSpinSound);
 
@@ -372,7 +373,6 @@ namespace Assets.Scripts.Managers
 
         private void OnSpinResult(SpinResultInfoJson info)
         {
-            _isStopPressed = false;
             // The override that came with the previous result was applied to the reels at the
             // start of this spin. It moves to the "this spin" slot here so the generator reads it,
             // and any new override waits for the next spin. This runs before the result code is
@@ -491,7 +491,7 @@ namespace Assets.Scripts.Managers
 	        {
 	            _isAutoSpinActive = false;
                 ImmediateStopAllReels();
-                while (ReelsSpinning()) { }
+                while (ReelsSpinning()) { ImmediateStop(); }
 	        }
 	    }
         
