@@ -10,7 +10,7 @@ namespace Game.Tests
 {
     public class ReconnectTests : SceneTests
     {
-        // J32: a failed login offers Retry alone; its Retry, with the server answering again, reloads scene 0 once: one login more, no
+        // J32: a failed login offers Retry alone; its Retry hides it and, with the server answering again, reloads scene 0 once: one login more, no
         // exception, and the lobby with the user's balance.
         [Fact]
         public void RetryReloadsSceneOnce()
@@ -32,6 +32,7 @@ namespace Game.Tests
             settings.Save();
             var probe = Reply("GetBrandUserInfo");
             Click("PositiveSingleButton");
+            Assert.Null(GameObject.Find("PositiveSingleButton"));
             RunUntil(() => probe() != null);
             var info = Reply("GetBrandUserInfo");
             RunUntil(() => info() != null);

@@ -93,6 +93,7 @@ namespace Assets.Dialogs.ErrorDialog.Scripts
             if (Error.Type == ErrorManager.ErrorType.NetworkError)
 		    {
 				PositiveButton.gameObject.SetActive(false);
+				PositiveSingleButton.gameObject.SetActive(false);
 				NegativeButton.gameObject.SetActive(false);
 				_title.SetActive(false);
 				Content.text = "Reconnecting...";
