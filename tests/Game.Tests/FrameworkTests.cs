@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Assets.Scripts.Bindings;
 using Assets.Scripts.Common.Tools;
 using Assets.Scripts.JsonDataObjects;
 using BRIRENEX.Common.Helpers;
@@ -95,6 +96,31 @@ namespace Game.Tests
 
                 UnityEngine.Object.DestroyImmediate(dancers);
                 UnityEngine.Object.DestroyImmediate(lights);
+            }
+
+            // A model that answers a bindable's announcement at once: each label shows the value sent back.
+            [Fact]
+            public void BindablesShowTheValueSentInAnswerToTheirAnnouncement()
+            {
+                Action<BindablePayload> reply = p =>
+                {
+                    Messenger.Default.Publish(new GUIUpdatePayload<double>("Balance", 1500));
+                    Messenger.Default.Publish(new GUIUpdatePayload<string>("Level", "7"));
+                    Messenger.Default.Publish(new GUIUpdatePayload<float>("Progress", 0.5f));
+                };
+                Messenger.Default.Subscribe(reply);
+                var balance = JackpotText().gameObject.AddComponent<BindableCurrency>();
+                balance.BindTo = "Balance";
+                var level = new GameObject("Level").AddComponent<BindableText>();
+                level.BindTo = "Level";
+                var progress = new GameObject("Progress").AddComponent<BindableSlider>();
+                progress.BindTo = "Progress";
+                for (int i = 0; i < 10; i++) Engine.Step();
+                Messenger.Default.Unsubscribe(reply);
+
+                Assert.Equal("1,500", balance.GetComponent<Text>().text);
+                Assert.Equal("7", level.GetComponent<Text>().text);
+                Assert.Equal(0.5f, progress.GetComponent<Slider>().value);
             }
 
             [Fact]

@@ -14,10 +14,10 @@ namespace Assets.Scripts.Bindings
 
         protected override void Start()
         {
-            base.Start();
-
             _text = GetComponent<Text>();
             _textAnim = GetComponent<TextAnimatorComp>();
+
+            base.Start();
         }
 
         /// <summary>

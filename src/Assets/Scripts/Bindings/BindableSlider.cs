@@ -11,9 +11,9 @@ namespace Assets.Scripts.Bindings
 
         protected override void Start()
         {
-            base.Start();
-
             _slider = GetComponent<Slider>();
+
+            base.Start();
         }
 
         public override void UpdateValue(float value)

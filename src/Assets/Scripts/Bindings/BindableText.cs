@@ -10,9 +10,9 @@ namespace Assets.Scripts.Bindings
 
         protected override void Start()
         {
-            base.Start();
-
             _text = GetComponent<Text>();
+
+            base.Start();
         }
 
         /// <summary>
