@@ -1,8 +1,10 @@
 using System;
 using System.IO;
+using Assets.Scripts;
 using Assets.Scripts.Bindings;
 using Assets.Scripts.Common.Tools;
 using Assets.Scripts.JsonDataObjects;
+using Assets.Scripts.Managers;
 using BRIRENEX.Common.Helpers;
 using BRIRENEX.Common.Logger;
 using BRIRENEX.Common.Logger.Messages;
@@ -121,6 +123,23 @@ namespace Game.Tests
                 Assert.Equal("1,500", balance.GetComponent<Text>().text);
                 Assert.Equal("7", level.GetComponent<Text>().text);
                 Assert.Equal(0.5f, progress.GetComponent<Slider>().value);
+            }
+
+            // A narrow, tall element with a little less free width (190) than free height (200): the height, far the
+            // tighter for the element's size, decides.
+            [Fact]
+            public void CanvasElementScalerFitsTheTighterAxis()
+            {
+                var canvas = new GameObject("MainCanvas", typeof(RectTransform));
+                ((RectTransform)canvas.transform).sizeDelta = new Vector2(1920, 1080);
+                new GameObject("GameManager").AddComponent<GameManager>().MainCanvas = canvas;
+                var element = new GameObject("Element", typeof(RectTransform));
+                ((RectTransform)element.transform).sizeDelta = new Vector2(100, 400);
+                ((RectTransform)element.transform).anchoredPosition = new Vector2(708, 40);
+                var scaler = element.AddComponent<CanvasElementScaler>();
+                scaler.TopBar = (RectTransform)new GameObject("TopBar", typeof(RectTransform)).transform;
+                scaler.ApplyScale();
+                Assert.Equal(1.5f, element.transform.localScale.y);
             }
 
             [Fact]

@@ -44,9 +44,9 @@ namespace Assets.Scripts
             // default scale: 1
             var scale = 1f;
 
-            // The tighter free axis decides, so one uniform scale fits both; e.g. 200 free on a
-            // 400-wide element gives 1.5.
-            if (contentCapacity.x < contentCapacity.y)
+            // The axis with less free space for the element's size on it decides, so one uniform
+            // scale fits both; e.g. 200 free on a 400-wide element gives 1.5.
+            if (contentCapacity.x/selfRect.sizeDelta.x < contentCapacity.y/selfRect.sizeDelta.y)
             {
                 scale = 1 + contentCapacity.x/selfRect.sizeDelta.x;
             }
