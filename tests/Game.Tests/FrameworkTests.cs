@@ -1,7 +1,9 @@
 using System;
 using System.IO;
+using Assets.Dialogs.Base.Scripts;
 using Assets.Scripts;
 using Assets.Scripts.Bindings;
+using Assets.Scripts.Common.Dialogs;
 using Assets.Scripts.Common.Tools;
 using Assets.Scripts.JsonDataObjects;
 using Assets.Scripts.Managers;
@@ -140,6 +142,17 @@ namespace Game.Tests
                 scaler.TopBar = (RectTransform)new GameObject("TopBar", typeof(RectTransform)).transform;
                 scaler.ApplyScale();
                 Assert.Equal(1.5f, element.transform.localScale.y);
+            }
+
+            // A dialog manager placed in the scene, with its canvas group: a dialog that blocks raycasts switches that group.
+            [Fact]
+            public void DialogManagerPlacedInTheSceneSwitchesItsCanvasGroup()
+            {
+                var placed = new GameObject("DialogManager", typeof(RectTransform));
+                var group = placed.AddComponent<CanvasGroup>();
+                group.blocksRaycasts = false;
+                placed.AddComponent<DialogManager>().ShowNewDialog(new GenericOpenDialogPayload(DialogPriority.Normal, "NoSuchDialog"));
+                Assert.True(group.blocksRaycasts);
             }
 
             [Fact]

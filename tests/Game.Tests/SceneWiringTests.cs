@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
+using Assets.Dialogs.Base.Scripts;
 using Assets.Scripts;
+using Assets.Scripts.Common.Dialogs;
 using Assets.Scripts.Managers;
 using UnityEngine;
 using UnityEngine.UI;
@@ -38,8 +40,8 @@ namespace Game.Tests
             Assert.InRange(Time.time - replied, 0.9f, 1.5f);
         }
 
-        // J31: the sliders set the sound and music volumes, within 0..1; rate-us opens the store page after its animation, support
-        // a mail to support.
+        // J31: the settings open after a dialog whose prefab can't be loaded; the sliders set the sound and music volumes, within
+        // 0..1; rate-us opens the store page after its animation, support a mail to support.
         [Fact]
         public void SettingsVolumesRateUsAndSupport()
         {
@@ -51,6 +53,7 @@ namespace Game.Tests
             Application.logMessageReceived += log;
             StartAsGuest();
             SpinTheDaysWheel();
+            DialogManager.Instance.ShowNewDialog(new GenericOpenDialogPayload(DialogPriority.Normal, "NoSuchDialog"));
             Click("SettingsButton");
             RunUntil(() => GameObject.Find("SoundVolume") != null && GameObject.Find("SoundVolume").GetComponent<Slider>().value == 1);
             GameObject.Find("SoundVolume").GetComponent<Slider>().value = 0.25f;

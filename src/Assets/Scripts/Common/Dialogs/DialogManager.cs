@@ -135,6 +135,13 @@ namespace Assets.Scripts.Common.Dialogs
                 Destroy(gameObject);
 
             _undestroyableDialogs = new Dictionary<string, GameObject>();
+            // The shared canvas group is the instance's own, also for a manager placed in the scene.
+            if (_instance == this)
+            {
+                _dialogCanvasGroup = GetComponent<CanvasGroup>();
+                if (_dialogCanvasGroup == null)
+                    _dialogCanvasGroup = gameObject.AddComponent<CanvasGroup>();
+            }
         }
 
         public void OnHardwareBackDismissDialog()
@@ -214,6 +221,14 @@ namespace Assets.Scripts.Common.Dialogs
                 if (resultObj == null)
                 {
                     LogMessage.Log("Could not load prefab: " + dialogName, LogMessage.LogType.Error);
+                    // Nothing is shown: the load ends, and with no dialog under it the backdrop goes and
+                    // the next queued dialog shows.
+                    InitalizingDialog = false;
+                    if (_currentDisplayedDialog == null)
+                    {
+                        BackgroundDarkener.SetActive(false);
+                        CallNextDialog();
+                    }
                     yield break;
                 }
                 resultObj = (GameObject)Instantiate(resultObj);
