@@ -301,7 +301,7 @@ namespace Assets.Scripts.Common.Dialogs
             if (_lowPriorityDialogQueue.Count > 0)
             {
                 var dialog = _lowPriorityDialogQueue.Dequeue();
-                ShowNewDialog(dialog);
+                ShowNewDialog(dialog, openMultiple);
             }
         }
 
