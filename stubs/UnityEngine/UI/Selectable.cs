@@ -55,6 +55,8 @@ namespace UnityEngine.UI
         public Color pressedColor { get; set; }
 
         public Color disabledColor { get; set; }
+
+        public float colorMultiplier { get; set; }
     }
 
     public struct SpriteState

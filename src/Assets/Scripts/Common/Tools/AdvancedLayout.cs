@@ -120,7 +120,8 @@ namespace Assets.Scripts.Common.Tools
                 normalColor = Color.grey,
                 highlightedColor = Color.grey,
                 disabledColor = Color.black,
-                pressedColor = Color.white
+                pressedColor = Color.white,
+                colorMultiplier = 1
             };
 
             // default(Color) is transparent black and works as "not given", so that exact colour
@@ -133,6 +134,7 @@ namespace Assets.Scripts.Common.Tools
             {
                 cb.highlightedColor = highlightedColor;
             }
+            button.colors = cb;
 
             // Keeps the button at least 50x50 inside layout groups.
             LayoutElement layoutElement = buttonObj.AddComponent<LayoutElement>();
