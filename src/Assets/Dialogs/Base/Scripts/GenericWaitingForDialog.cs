@@ -59,11 +59,12 @@ namespace Assets.Dialogs.Base.Scripts
 
         #region Unity events
         /// <summary>
-        /// The timer's object is destroyed with the dialog so TimerCallback cannot fire after the
-        /// dialog is gone.
+        /// The timer's object is destroyed and the close message unsubscribed with the dialog, so
+        /// neither TimerCallback nor CloseDialog can run after the dialog is gone.
         /// </summary>
         protected void OnDestroy()
         {
+            Singleton<IMessenger, Messenger>.Default.Unsubscribe<CloseGenericWaitingForPayload>(CloseDialog);
             if (_timer != null)
             {
                 _timer.gameObject.Destroy();
