@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Assets.Dialogs.Base.Scripts;
+using Assets.GUIElements;
 using Assets.Scripts;
 using Assets.Scripts.Bindings;
 using Assets.Scripts.Common.Dialogs;
@@ -153,6 +154,19 @@ namespace Game.Tests
                 group.blocksRaycasts = false;
                 placed.AddComponent<DialogManager>().ShowNewDialog(new GenericOpenDialogPayload(DialogPriority.Normal, "NoSuchDialog"));
                 Assert.True(group.blocksRaycasts);
+            }
+
+            // A switch set on while it is on keeps its knob where it is.
+            [Fact]
+            public void UISwitchSetToItsOwnStateKeepsTheKnob()
+            {
+                var toggle = new GameObject("Switch").AddComponent<UISwitch>();
+                toggle.Button = (RectTransform)new GameObject("Knob", typeof(RectTransform)).transform;
+                toggle.Button.localPosition = new Vector3(20, 0);
+                toggle.SetSwitchState(true);
+                float on = toggle.Button.localPosition.x;
+                toggle.SetSwitchState(true);
+                Assert.Equal(on, toggle.Button.localPosition.x);
             }
 
             [Fact]

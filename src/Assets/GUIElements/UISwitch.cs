@@ -50,9 +50,9 @@ namespace Assets.GUIElements
         /// <param name="isOn">true = ON false = OFF</param>
         public void SetSwitchState(bool isOn)
         {
+            // Only a change of state mirrors x, e.g. 20 becomes -20; the same state keeps x.
+            Button.localPosition = new Vector3((On == isOn ? Button.localPosition.x : -Button.localPosition.x),Button.localPosition.y);
             On = isOn;
-            // Only true mirrors x, e.g. 20 becomes -20; false keeps x.
-            Button.localPosition = new Vector3((On == false ? Button.localPosition.x : -Button.localPosition.x),Button.localPosition.y);
         }
 
         /// <summary>
