@@ -12,6 +12,7 @@ namespace UnityEngine
         public static float Floor(float f) { return (float)Math.Floor(f); }
         public static int FloorToInt(float f) { return (int)Math.Floor(f); }
         public static float Round(float f) { return (float)Math.Round(f); }
+        public static float Min(float a, float b) { return Math.Min(a, b); }
 
         public static float Clamp(float value, float min, float max)
         {

@@ -169,6 +169,19 @@ namespace Game.Tests
                 Assert.Equal(on, toggle.Button.localPosition.x);
             }
 
+            // Counting up over time ends on the target, with the default duration as with a fractional one.
+            [Fact]
+            public void OverTimeCountEndsOnTheTarget()
+            {
+                var count = JackpotText();
+                count.AnimationType = TextAnimationType.OverTime;
+                count.AnimateTo(100);
+                Assert.Equal("100", count.GetComponent<Text>().text);
+                count.AnimateTo(200, 1.5f);
+                for (int i = 0; i < 100; i++) Engine.Step();
+                Assert.Equal("200", count.GetComponent<Text>().text);
+            }
+
             [Fact]
             public void ErrorLoggerKeepsOnlyExceptionEntries()
             {

@@ -53,11 +53,14 @@ namespace Assets.Scripts.Common.Tools
             {
                 for (int j = 0; j < this.AnimationDelta; j++)
                 {
-                    current += step / this.AnimationDelta;
+                    current = Mathf.Min(current + step / this.AnimationDelta, targetNum);
                     _myText.text = StringFormatHelper.FormatComma(current);
                     yield return new WaitForSeconds(1f / this.AnimationDelta);
                 }
             }
+            // The count ends on the exact target, also when the loop never ran.
+            current = targetNum;
+            _myText.text = StringFormatHelper.FormatComma(current);
         }
 
         public void Update()
