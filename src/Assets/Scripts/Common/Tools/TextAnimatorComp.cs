@@ -70,7 +70,7 @@ namespace Assets.Scripts.Common.Tools
                 // StepSize 0.75 covers 75% of the remaining gap each frame: 0 to 100 goes 75,
                 // 93.75, 98.44, 99.61, then snaps.
                 current = Mathf.Lerp(current, target, StepSize);
-                if (current > target - 1.0f)
+                if (Mathf.Abs(current - target) < 1.0f)
                 {
                     current = target;
                     AnimateOn = false;
