@@ -1,7 +1,13 @@
 using System;
 using System.IO;
+using Assets.Dialogs.Base.Scripts;
+using Assets.GUIElements;
+using Assets.Scripts;
+using Assets.Scripts.Bindings;
+using Assets.Scripts.Common.Dialogs;
 using Assets.Scripts.Common.Tools;
 using Assets.Scripts.JsonDataObjects;
+using Assets.Scripts.Managers;
 using BRIRENEX.Common.Helpers;
 using BRIRENEX.Common.Logger;
 using BRIRENEX.Common.Logger.Messages;
@@ -95,6 +101,85 @@ namespace Game.Tests
 
                 UnityEngine.Object.DestroyImmediate(dancers);
                 UnityEngine.Object.DestroyImmediate(lights);
+            }
+
+            // A model that answers a bindable's announcement at once: each label shows the value sent back.
+            [Fact]
+            public void BindablesShowTheValueSentInAnswerToTheirAnnouncement()
+            {
+                Action<BindablePayload> reply = p =>
+                {
+                    Messenger.Default.Publish(new GUIUpdatePayload<double>("Balance", 1500));
+                    Messenger.Default.Publish(new GUIUpdatePayload<string>("Level", "7"));
+                    Messenger.Default.Publish(new GUIUpdatePayload<float>("Progress", 0.5f));
+                };
+                Messenger.Default.Subscribe(reply);
+                var balance = JackpotText().gameObject.AddComponent<BindableCurrency>();
+                balance.BindTo = "Balance";
+                var level = new GameObject("Level").AddComponent<BindableText>();
+                level.BindTo = "Level";
+                var progress = new GameObject("Progress").AddComponent<BindableSlider>();
+                progress.BindTo = "Progress";
+                for (int i = 0; i < 10; i++) Engine.Step();
+                Messenger.Default.Unsubscribe(reply);
+
+                Assert.Equal("1,500", balance.GetComponent<Text>().text);
+                Assert.Equal("7", level.GetComponent<Text>().text);
+                Assert.Equal(0.5f, progress.GetComponent<Slider>().value);
+            }
+
+            // A narrow, tall element with a little less free width (190) than free height (200): the height, far the
+            // tighter for the element's size, decides.
+            [Fact]
+            public void CanvasElementScalerFitsTheTighterAxis()
+            {
+                var canvas = new GameObject("MainCanvas", typeof(RectTransform));
+                ((RectTransform)canvas.transform).sizeDelta = new Vector2(1920, 1080);
+                new GameObject("GameManager").AddComponent<GameManager>().MainCanvas = canvas;
+                var element = new GameObject("Element", typeof(RectTransform));
+                ((RectTransform)element.transform).sizeDelta = new Vector2(100, 400);
+                ((RectTransform)element.transform).anchoredPosition = new Vector2(708, 40);
+                var scaler = element.AddComponent<CanvasElementScaler>();
+                scaler.TopBar = (RectTransform)new GameObject("TopBar", typeof(RectTransform)).transform;
+                scaler.ApplyScale();
+                Assert.Equal(1.5f, element.transform.localScale.y);
+            }
+
+            // A dialog manager placed in the scene, with its canvas group: a dialog that blocks raycasts switches that group.
+            [Fact]
+            public void DialogManagerPlacedInTheSceneSwitchesItsCanvasGroup()
+            {
+                var placed = new GameObject("DialogManager", typeof(RectTransform));
+                var group = placed.AddComponent<CanvasGroup>();
+                group.blocksRaycasts = false;
+                placed.AddComponent<DialogManager>().ShowNewDialog(new GenericOpenDialogPayload(DialogPriority.Normal, "NoSuchDialog"));
+                Assert.True(group.blocksRaycasts);
+            }
+
+            // A switch set on while it is on keeps its knob where it is.
+            [Fact]
+            public void UISwitchSetToItsOwnStateKeepsTheKnob()
+            {
+                var toggle = new GameObject("Switch").AddComponent<UISwitch>();
+                toggle.Button = (RectTransform)new GameObject("Knob", typeof(RectTransform)).transform;
+                toggle.Button.localPosition = new Vector3(20, 0);
+                toggle.SetSwitchState(true);
+                float on = toggle.Button.localPosition.x;
+                toggle.SetSwitchState(true);
+                Assert.Equal(on, toggle.Button.localPosition.x);
+            }
+
+            // Counting up over time ends on the target, with the default duration as with a fractional one.
+            [Fact]
+            public void OverTimeCountEndsOnTheTarget()
+            {
+                var count = JackpotText();
+                count.AnimationType = TextAnimationType.OverTime;
+                count.AnimateTo(100);
+                Assert.Equal("100", count.GetComponent<Text>().text);
+                count.AnimateTo(200, 1.5f);
+                for (int i = 0; i < 100; i++) Engine.Step();
+                Assert.Equal("200", count.GetComponent<Text>().text);
             }
 
             [Fact]

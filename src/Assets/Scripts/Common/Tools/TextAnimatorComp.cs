@@ -53,11 +53,14 @@ namespace Assets.Scripts.Common.Tools
             {
                 for (int j = 0; j < this.AnimationDelta; j++)
                 {
-                    current += step / this.AnimationDelta;
+                    current = Mathf.Min(current + step / this.AnimationDelta, targetNum);
                     _myText.text = StringFormatHelper.FormatComma(current);
                     yield return new WaitForSeconds(1f / this.AnimationDelta);
                 }
             }
+            // The count ends on the exact target, also when the loop never ran.
+            current = targetNum;
+            _myText.text = StringFormatHelper.FormatComma(current);
         }
 
         public void Update()
@@ -67,7 +70,7 @@ namespace Assets.Scripts.Common.Tools
                 // StepSize 0.75 covers 75% of the remaining gap each frame: 0 to 100 goes 75,
                 // 93.75, 98.44, 99.61, then snaps.
                 current = Mathf.Lerp(current, target, StepSize);
-                if (current > target - 1.0f)
+                if (Mathf.Abs(current - target) < 1.0f)
                 {
                     current = target;
                     AnimateOn = false;
