@@ -130,6 +130,12 @@ namespace Game.Tests
                 Assert.Equal(jackpot.GetProperty("CurrentAmount").GetDouble().ToString("N0"), Shown("JackpotsBar/" + jackpot.GetProperty("DisplayName").GetString()));
             }
             Assert.True(next().Value.GetProperty("Jackpots")[0].GetProperty("CurrentAmount").GetDouble() > first().Value.GetProperty("Jackpots")[0].GetProperty("CurrentAmount").GetDouble());
+
+            // Stopped and started again within a wait, the polling goes on.
+            JackpotManager.Instance.StopPooling();
+            JackpotManager.Instance.StartPolling();
+            var again = Reply("GetGlobalJackpotData");
+            RunUntil(() => again() != null, 600);
         }
     }
 }

@@ -54,14 +54,15 @@ namespace Assets.Scripts.Managers
 
         public void StartPolling()
         {
-            // poll sets _isPolling before its first yield, and StartCoroutine runs it up to that
-            // point at once, so a second call right after is still rejected.
+            // Cleared first, so a running loop that was asked to stop goes on. poll sets _isPolling
+            // before its first yield, and StartCoroutine runs it up to that point at once, so a
+            // second call right after is still rejected.
+            _isNeedToStop = false;
             if (_isPolling)
             {
                 return;
             }
 
-            _isNeedToStop = false;
             StartCoroutine(poll());
         }
 
