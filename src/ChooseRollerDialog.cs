@@ -206,8 +206,8 @@ public class ChooseRollerDialog : BaseDialog
         };
         // eventItemId is sent only when the current event item matches the chosen machine.
         if (MissionsManager.Instance.IsCurrentEventItemMatchingChosenMachine) { data.Add("eventItemId", MissionsManager.Instance.CurrentEventItemId); }
-        // The loader stays up and the lobby stays hidden until the server answers. The failure
-        // branch restores both.
+        // The loader stays up and the lobby stays hidden until the server answers. A failed
+        // answer or request restores both.
         GameManager.Instance.LoaderCanvas.SetActive(true);
         GameManager.Instance.LobbyCanvas.SetActive(false);
         // Polls every 0.5 seconds, with no limit, until the machine's assets are registered under
@@ -246,6 +246,8 @@ public class ChooseRollerDialog : BaseDialog
          })
         .Catch(ex =>
         {
+            GameManager.Instance.LobbyCanvas.SetActive(true);
+            GameManager.Instance.LoaderCanvas.SetActive(false);
             Debug.LogError(string.Format("An exception occured while getting machine info: {0}", ex.Message));
             DismissDialog();
         });

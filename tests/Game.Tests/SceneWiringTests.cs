@@ -12,7 +12,7 @@ namespace Game.Tests
     public class SceneWiringTests : SceneTests
     {
         // J21, J7, J10: a new player's lobby has no back button; the tier chooser keeps High and Best (levels 5 and 10)
-        // locked; in the machine the fast button lights and the reels stop within fast mode's 1 s of the spin's reply.
+        // locked, and a failed request for the machine gives the lobby back; in the machine the fast button lights and the reels stop within fast mode's 1 s of the spin's reply.
         [Fact]
         public void LobbyTiersAndFastMode()
         {
@@ -23,6 +23,15 @@ namespace Game.Tests
             RunUntil(() => GameObject.Find("HighButton") != null);
             Assert.False(GameObject.Find("HighButton").GetComponent<Button>().interactable);
             Assert.False(GameObject.Find("BestButton").GetComponent<Button>().interactable);
+            // The machine's request failing (the server gone), the loader gives way to the lobby, whose tile opens it again.
+            var settings = LocalSettingsManager.Instance;
+            settings.LocalData.RemoteServerAddress = "http://127.0.0.1:1"; // a closed port
+            settings.Save();
+            Click("ImageBeginners");
+            RunUntil(() => GameManager.Instance.LobbyCanvas.activeSelf && !GameManager.Instance.LoaderCanvas.activeSelf);
+            settings.LocalData.RemoteServerAddress = Server;
+            settings.Save();
+            Click("Dreamland");
             Click("ImageBeginners");
             RunUntil(() => GameManager.Instance.Slot != null);
 
