@@ -20,7 +20,8 @@ public class CoinShower : MonoBehaviour
     }
 
     /// <summary>
-    /// A show message runs the effect; any other message stops sound and particles and hides them.
+    /// A show message runs the effect unless it is already shown; a hide message stops sound and
+    /// particles and hides them.
     /// </summary>
     private void onCoinsEvent(CoinShowerPayload obj)
     {
@@ -40,9 +41,9 @@ public class CoinShower : MonoBehaviour
                 Particles.Play();
             }
         }
-        else
+        else if (!obj.Show)
         {
-            StopCoroutine("showParticles");
+            StopAllCoroutines();
             GameManager.Instance.Sound.StopSound(CoinsSound);
             Particles.Stop();
             Particles.gameObject.SetActive(false);

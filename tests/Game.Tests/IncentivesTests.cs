@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Assets.Scripts;
 using Assets.Scripts.Managers;
+using BRIRENEX.Common.Messaging;
 using Facebook.Unity;
 using UnityEngine;
 using UnityEngine.UI;
@@ -28,10 +29,17 @@ namespace Game.Tests
             Assert.False(GameObject.Find("DailySpinDialog(Clone)/SpinButton").GetComponent<Button>().enabled);
             RunUntil(() => GameObject.Find("JackpotGameWinDialog(Clone)") != null && Shown("coinsAmountText") == win.ToString("N0"));
             Assert.Equal("0 Tickets", Shown("NumberOfTicketsText"));
+            // The win's coin shower goes on through another win dialog's; once collected, it cuts off no later one.
+            var coins = UnityEngine.Object.FindObjectOfType<CoinShower>().Particles.gameObject;
+            Messenger.Default.Publish(new CoinShower.CoinShowerPayload(true, 0f));
+            Assert.True(coins.activeSelf);
             Click("CollectButton");
+            Messenger.Default.Publish(new CoinShower.CoinShowerPayload(true, 0f));
             Wait(3);
             Assert.Null(GameObject.Find("DailySpinDialog(Clone)"));
             Assert.Equal((balance + win).ToString("N0"), Shown("CurrentBalance"));
+            Wait(4);
+            Assert.True(coins.activeSelf);
 
             // The server paid the same: the daily bonus's reply gives its balance.
             var daily = Reply("ProcessDailyBonus");
