@@ -18,6 +18,7 @@ public class DiscoJackpotBackground : MonoBehaviour
     public Image DoubeWinnerImage;
     private Image _img;
     private DiscoJackpotWinPayload _payload;
+    private DiscoJackpotWinPayload _nextPayload;
 
     private enum ShowingTypes
     {
@@ -40,10 +41,10 @@ public class DiscoJackpotBackground : MonoBehaviour
 
     void onWin(DiscoJackpotWinPayload obj)
     {
-        _payload = obj;
+        // The win becomes the shown one when it is shown, now or after Collect if it waits.
+        _nextPayload = obj;
         // Holds the win back from the balance until Collect adds the same amount back.
-        GenericSingleton<UserDataManager>.Instance.User.CurrentBalance -= _payload.Amount;
-        AmountText.text = StringFormatHelper.FormatComma(obj.Amount);
+        GenericSingleton<UserDataManager>.Instance.User.CurrentBalance -= obj.Amount;
         if (obj.Type == DiscoJackpotWinPayload.DiscoJackpotType.Pink)
         {
             ShowPink();
@@ -60,6 +61,8 @@ public class DiscoJackpotBackground : MonoBehaviour
 
     public void ShowBoth()
     {
+        _payload = _nextPayload;
+        AmountText.text = StringFormatHelper.FormatComma(_payload.Amount);
         DoubeWinnerImage.gameObject.SetActive(true);
         _img.material.SetTexture("_MainTex", BigJackpotBG);
         gameObject.SetActive(true);
@@ -75,6 +78,8 @@ public class DiscoJackpotBackground : MonoBehaviour
             return;
         }
         currentShowing = ShowingTypes.Pink;
+        _payload = _nextPayload;
+        AmountText.text = StringFormatHelper.FormatComma(_payload.Amount);
         GameManager.Instance.Sound.PlaySound( SoundManager.SoundType.LeftJackpotPink);
         DoubeWinnerImage.gameObject.SetActive(false);
         _img.material.SetTexture("_MainTex", PinkJackpotBG);
@@ -89,6 +94,8 @@ public class DiscoJackpotBackground : MonoBehaviour
             return;
         }
         currentShowing = ShowingTypes.Yellow;
+        _payload = _nextPayload;
+        AmountText.text = StringFormatHelper.FormatComma(_payload.Amount);
         GameManager.Instance.Sound.PlaySound( SoundManager.SoundType.WinningQueen);
         DoubeWinnerImage.gameObject.SetActive(false);
         _img.material.SetTexture("_MainTex", YellowJackpotBG);

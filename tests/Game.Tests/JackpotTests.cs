@@ -59,6 +59,45 @@ namespace Game.Tests
                 && Shown("TopBarObject/CurrentBalance") == spin().Value.GetProperty("CurrentBalance").GetDouble().ToString("N0"));
         }
 
+        // Disco's jackpot bar: a spin that releases both of Disco's jackpots (three jackpot symbols a spin, three needed)
+        // shows the pink one's win, then once it is collected the yellow one's; each collect gives back its own amount.
+        [Fact]
+        public void DiscosTwoJackpotsReleasedInOneSpinAreShownAndCollectedInTurn()
+        {
+            UseServer(data =>
+            {
+                var disco = data["Machines"][1];
+                var reel = disco["ReelSymbols"][0].AsArray();
+                for (int i = 0; i < reel.Count; i++)
+                {
+                    reel[i] = 11;
+                }
+                foreach (var jackpot in disco["Jackpots"].AsArray())
+                {
+                    jackpot["Required"] = 3;
+                }
+            });
+            StartAsGuest();
+            SpinTheDaysWheel();
+            Click("Cheats/LevelUp");
+            OpenMachine("Dreamland");
+            Click("SpinButton");
+            Click("StrengthGameWinDialog(Clone)/CloseButton");
+            Click("BackButton");
+            OpenMachine("Disco");
+            var spin = Reply("SpinSlot");
+            Click("SpinButton");
+            RunUntil(() => GameObject.Find("JackpotBar") != null);
+
+            var won = spin().Value.GetProperty("JackpotsData").EnumerateArray().ToDictionary(j => j.GetProperty("JackpotName").GetString(), j => j.GetProperty("JackpotCurrentReward").GetDouble());
+            Assert.Equal(won["Mega"].ToString("N0"), Shown("JackpotBar/AmountText"));
+            Click("JackpotBar/CollectButton");
+            Assert.Equal(won["Mini"].ToString("N0"), Shown("JackpotBar/AmountText"));
+            Click("JackpotBar/CollectButton");
+            RunUntil(() => GameObject.Find("JackpotBar") == null
+                && Shown("TopBarObject/CurrentBalance") == (spin().Value.GetProperty("CurrentBalance").GetDouble() + won["Mega"] + won["Mini"]).ToString("N0"));
+        }
+
         // J26: the JackpotGame cheat plays the three wheels of its data file (two tickets, then 10,000 coins) to the win
         // dialog; its collect closes it, and the balance is credited by the client alone.
         [Fact]
