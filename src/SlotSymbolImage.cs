@@ -30,6 +30,7 @@ public class SlotSymbolImage : Image
             MovePoint(vertices, 0, new Vector2(offset * 0.5f, offset));
             MovePoint(vertices, 3, new Vector2(-offset * 0.5f, offset));
         }
+        toFill.vertices = vertices.ToArray();
     }
 
     private void Update()

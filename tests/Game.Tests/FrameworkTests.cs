@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using Assets.Scripts.Common.Tools;
 using Assets.Scripts.JsonDataObjects;
 using BRIRENEX.Common.Helpers;
@@ -95,6 +96,20 @@ namespace Game.Tests
 
                 UnityEngine.Object.DestroyImmediate(dancers);
                 UnityEngine.Object.DestroyImmediate(lights);
+            }
+
+            // A symbol 130 below the reel's centre has its bottom corners drawn in (by 2.5) and up (by 5) in its mesh.
+            [Fact]
+            public void ASlotSymbolAwayFromTheCentreIsDistortedInItsMesh()
+            {
+                var symbol = new GameObject("Symbol", typeof(RectTransform)).AddComponent<SlotSymbolImage>();
+                symbol.rectTransform.localPosition = new Vector3(0, -130, 0);
+                var mesh = new Mesh { vertices = new Vector3[4] };
+                typeof(SlotSymbolImage).GetMethod("OnPopulateMesh", BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(Mesh) }, null)
+                    .Invoke(symbol, new object[] { mesh });
+                Assert.Equal(new Vector3(2.5f, 5, 0), mesh.vertices[0]);
+                Assert.Equal(new Vector3(-2.5f, 5, 0), mesh.vertices[3]);
+                UnityEngine.Object.DestroyImmediate(symbol.gameObject);
             }
 
             [Fact]
