@@ -1,6 +1,9 @@
 using System;
 using System.IO;
 using System.Reflection;
+using Asset.Scripts;
+using Assets.Scripts.Events;
+using Assets.Scripts.Managers;
 using Assets.Scripts.Common.Tools;
 using Assets.Scripts.JsonDataObjects;
 using BRIRENEX.Common.Helpers;
@@ -110,6 +113,24 @@ namespace Game.Tests
                 Assert.Equal(new Vector3(2.5f, 5, 0), mesh.vertices[0]);
                 Assert.Equal(new Vector3(-2.5f, 5, 0), mesh.vertices[3]);
                 UnityEngine.Object.DestroyImmediate(symbol.gameObject);
+            }
+
+            // A tournament manager gone with its scene no longer shows or hides its tournaments on a bet change.
+            [Fact]
+            public void ADestroyedTournamentManagerNoLongerTakesBetChanges()
+            {
+                var holder = new GameObject("TournamentManager");
+                holder.SetActive(false);
+                var manager = holder.AddComponent<TournamentManager>();
+                var tournament = new GameObject("Tournament").AddComponent<BestVegasTournament>();
+                tournament.BetMax = 1000;
+                typeof(TournamentManager).GetField("_tournaments", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, new[] { tournament });
+                holder.SetActive(true);
+                UnityEngine.Object.DestroyImmediate(holder);
+
+                Events.DispatchBetChanged(100);
+                Assert.False(tournament.IsDisplayed);
+                UnityEngine.Object.DestroyImmediate(tournament.gameObject);
             }
 
             [Fact]

@@ -51,6 +51,14 @@ namespace Assets.Scripts.Managers
             UpdateTournaments();
         }
 
+        private void OnDestroy()
+        {
+            Game.Messenger.Unsubscribe<SpinStartPayload>(OnSpinStartPayload);
+            Game.Messenger.Unsubscribe<SpinEndPayload>(OnSpinEndPayload);
+            Game.Messenger.Unsubscribe<UserPictureUpdatedPayload>(OnUserPictureUpdated);
+            Events.Events.onBetChanged -= ShowTournamentByRank;
+        }
+
         private void CheckMembers()
         {
             if (_tournaments == null || _tournaments.Length == 0)
