@@ -79,6 +79,11 @@ public class LobbyMachine : MonoBehaviour
         _opensAt = roller.LevelForTier1;
     }
 
+    private void OnDestroy()
+    {
+        Messenger.Default.Unsubscribe<MachineUnlockPayload>(onMachineUnlocked);
+    }
+
     public void MachineSelected()
     {
         GameManager.Instance.Sound.PlaySound(SoundManager.SoundType.DefaultButtonPressed, 1);
