@@ -9,7 +9,10 @@ public class SoundInitiator : MonoBehaviour
     
     private void Start()
     {
-        StartCoroutine(playBackground());
+        if (PlayBgOnStart)
+        {
+            StartCoroutine(playBackground());
+        }
     }
 
     IEnumerator playBackground()

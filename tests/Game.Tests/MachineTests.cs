@@ -182,5 +182,21 @@ namespace Game.Tests
             Click("PaytableDialogDreamland(Clone)/CloseButton(Clone)");
             RunUntil(() => GameObject.Find("PaytableDialogDreamland(Clone)") == null);
         }
+
+        // A machine whose sounds are set not to play their music at start (PlayBgOnStart off) opens without it.
+        [Fact]
+        public void AMachineSetToPlayNoMusicAtStartOpensWithoutIt()
+        {
+            StartAsGuest();
+            SpinTheDaysWheel();
+            Prefabs.Load("DreamlandSounds").GetComponent<SoundInitiator>().PlayBgOnStart = false;
+            bool music = false;
+            Application.LogCallback log = (text, stack, type) => music |= text == "AudioSource.Play: background";
+            Application.logMessageReceived += log;
+            OpenMachine("Dreamland");
+            Wait(1);
+            Application.logMessageReceived -= log;
+            Assert.False(music);
+        }
     }
 }
