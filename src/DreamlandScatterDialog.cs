@@ -88,6 +88,7 @@ public class DreamlandScatterDialog : BaseDialog
         }
         var r = Wheel.eulerAngles;
         var rot2 = Quaternion.Euler(r.x, Wheel.eulerAngles.y, _payload.SelectedIndex*45);
+        Wheel.rotation = rot2;
         _audio.Stop();
         // A zero or negative total shows the free spins text and skips the coin shower.
         if (_payload.TotalWin > 0)

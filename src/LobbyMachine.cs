@@ -75,8 +75,12 @@ public class LobbyMachine : MonoBehaviour
     {
         var rollers = Resources.LoadAll<MachineRollerInfo>("RollerInfos");
         var roller = rollers.FirstOrDefault(m => m.Id == machineId);
-        // _opensAt is 0 until this runs, so an unlock message handled before Start passes 0.
-        _opensAt = roller.LevelForTier1;
+        // _opensAt is 0 until this runs, so an unlock message handled before Start passes 0. It
+        // stays 0 for a MachineId that no roller info has.
+        if (roller != null)
+        {
+            _opensAt = roller.LevelForTier1;
+        }
     }
 
     private void OnDestroy()

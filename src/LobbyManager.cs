@@ -92,13 +92,13 @@ public class LobbyManager : MonoBehaviour
             {
                 for (int i = 0; i < 20; i++)
                 {
-                    Timer.color = new Color(Timer.color.r, Timer.color.g, Timer.color.b, Timer.color.a - 0.05f);
+                    Timer.color = new Color(Timer.color.r, Timer.color.g, Timer.color.b, 1f - 0.05f * (i + 1));
                     yield return new WaitForSeconds(0.05f);
                 }
 
                 for (int i = 0; i < 20; i++)
                 {
-                    Timer.color = new Color(Timer.color.r, Timer.color.g, Timer.color.b, Timer.color.a + 0.05f);
+                    Timer.color = new Color(Timer.color.r, Timer.color.g, Timer.color.b, 0.05f * (i + 1));
                     yield return new WaitForSeconds(0.05f);
                 }
             }

@@ -129,7 +129,7 @@ public class StrengthGameDialog : BaseDialog
 
     private void Update()
     {
-        if (Input.GetKeyDown(KeyCode.A)) {
+        if (Debug.isDebugBuild && Input.GetKeyDown(KeyCode.A)) {
             ValuesTexts[0].material = TextEffectMaterial;
             ValuesTexts[0].text = "hello";
         }    
