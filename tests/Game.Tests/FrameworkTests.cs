@@ -1,11 +1,14 @@
 using System;
 using System.IO;
+using System.Reflection;
+using Asset.Scripts;
 using Assets.Dialogs.Base.Scripts;
 using Assets.GUIElements;
 using Assets.Scripts;
 using Assets.Scripts.Bindings;
 using Assets.Scripts.Common.Dialogs;
 using Assets.Scripts.Common.Tools;
+using Assets.Scripts.Events;
 using Assets.Scripts.JsonDataObjects;
 using Assets.Scripts.Managers;
 using BRIRENEX.Common.Helpers;
@@ -180,6 +183,38 @@ namespace Game.Tests
                 count.AnimateTo(200, 1.5f);
                 for (int i = 0; i < 100; i++) Engine.Step();
                 Assert.Equal("200", count.GetComponent<Text>().text);
+            }
+
+            // A symbol 130 below the reel's centre has its bottom corners drawn in (by 2.5) and up (by 5) in its mesh.
+            [Fact]
+            public void ASlotSymbolAwayFromTheCentreIsDistortedInItsMesh()
+            {
+                var symbol = new GameObject("Symbol", typeof(RectTransform)).AddComponent<SlotSymbolImage>();
+                symbol.rectTransform.localPosition = new Vector3(0, -130, 0);
+                var mesh = new Mesh { vertices = new Vector3[4] };
+                typeof(SlotSymbolImage).GetMethod("OnPopulateMesh", BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(Mesh) }, null)
+                    .Invoke(symbol, new object[] { mesh });
+                Assert.Equal(new Vector3(2.5f, 5, 0), mesh.vertices[0]);
+                Assert.Equal(new Vector3(-2.5f, 5, 0), mesh.vertices[3]);
+                UnityEngine.Object.DestroyImmediate(symbol.gameObject);
+            }
+
+            // A tournament manager gone with its scene no longer shows or hides its tournaments on a bet change.
+            [Fact]
+            public void ADestroyedTournamentManagerNoLongerTakesBetChanges()
+            {
+                var holder = new GameObject("TournamentManager");
+                holder.SetActive(false);
+                var manager = holder.AddComponent<TournamentManager>();
+                var tournament = new GameObject("Tournament").AddComponent<BestVegasTournament>();
+                tournament.BetMax = 1000;
+                typeof(TournamentManager).GetField("_tournaments", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, new[] { tournament });
+                holder.SetActive(true);
+                UnityEngine.Object.DestroyImmediate(holder);
+
+                Events.DispatchBetChanged(100);
+                Assert.False(tournament.IsDisplayed);
+                UnityEngine.Object.DestroyImmediate(tournament.gameObject);
             }
 
             [Fact]
