@@ -1,4 +1,6 @@
 using System.Linq;
+using Assets.Scripts.Infra;
+using Assets.Scripts.Managers;
 using Prime31;
 using UnityEngine;
 using Xunit;
@@ -24,6 +26,8 @@ namespace Game.Tests
                 Assert.Equal(listed[i].GetProperty("TotalCoins").GetDouble().ToString("N0"), Shown("Item" + (i + 1) + "/CoinsAmountText"));
             }
 
+            // The wheel's win has counted up on the balance.
+            RunUntil(() => Shown("CurrentBalance") == GenericSingleton<UserDataManager>.Instance.User.CurrentBalance.ToString("N0"));
             string balance = Shown("CurrentBalance");
             var report = Reply("ReportPurchase");
             Click("Item1/PurchaseButton");
