@@ -153,8 +153,7 @@ namespace BRIRENEX.Common.Logger.Base
 
         public string GetLogFileDataTest()
         {
-            string logFileData = ReadAllTextSynchronous(LogFilePath);
-            return logFileData;
+            return ReadAllTextSynchronous(LogFilePath);
         }
 
         /// <summary>

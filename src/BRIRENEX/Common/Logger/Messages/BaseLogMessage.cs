@@ -46,9 +46,8 @@ namespace BRIRENEX.Common.Logger.Messages
         {
             // Version and platform are arguments 3 and 4. Reordering the arguments shifts every
             // field.
-            string result = string.Format("ClientVersion: {3} ClientPlatform: {4} TimeStamp: {0}: OperationType: {1}\nMessage: {2}", TimeStamp,
-                                          OperationType, Message, ClientVersion, ClientPlatform);
-            return result;
+            return string.Format("ClientVersion: {3} ClientPlatform: {4} TimeStamp: {0}: OperationType: {1}\nMessage: {2}", TimeStamp,
+                                 OperationType, Message, ClientVersion, ClientPlatform);
         }
 
         #endregion

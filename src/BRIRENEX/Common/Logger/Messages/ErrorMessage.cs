@@ -37,8 +37,7 @@ namespace BRIRENEX.Common.Logger.Messages
         {
             string baseInfo = base.ToString();
             // Error type and stack trace come first, followed by the base fields.
-            string result = string.Format("ErrorType: {0} StackTrace:\n{1}\n{2}", ErrorType, StackTrace, baseInfo);
-            return result;
+            return string.Format("ErrorType: {0} StackTrace:\n{1}\n{2}", ErrorType, StackTrace, baseInfo);
         }
 
         #endregion
