@@ -14,7 +14,7 @@ namespace Assets.Scripts.Managers
         {
             // worldPositionStays false keeps the prefab's local transform relative to this
             // manager.
-            GameObject currentEffect = (GameObject)Instantiate(CoinsRainEffect);
+            GameObject currentEffect = Instantiate(CoinsRainEffect);
             currentEffect.SetActive(true);
             currentEffect.transform.SetParent(this.transform, false);
             StartCoroutine(DisableWhenFinished(currentEffect));
@@ -30,7 +30,7 @@ namespace Assets.Scripts.Managers
             sourcePos.z = 0;
             Vector3 targetPos = MoneyBar.transform.position;
             targetPos.z = 0;
-            GameObject currentEffect = (GameObject)Instantiate(CoinsToBarEffect, sourcePos, Quaternion.identity);
+            GameObject currentEffect = Instantiate(CoinsToBarEffect, sourcePos, Quaternion.identity);
             currentEffect.SetActive(true);
             currentEffect.transform.SetParent(this.transform, false);
             StartCoroutine(MoveParticles(currentEffect, sourcePos, targetPos, 0.7f));

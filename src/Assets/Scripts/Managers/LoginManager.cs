@@ -380,7 +380,7 @@ namespace Assets.Scripts.Managers
 
             var param = new ParamList
                            {
-                               { "brandid", (int) ApiHandler.Brand},
+                               { "brandid", ApiHandler.Brand},
                                { "loginPlatform", platform},
                                { "deviceid", deviceId},
                                { "devicename", string.Empty},
@@ -534,7 +534,7 @@ namespace Assets.Scripts.Managers
 
             var param = new ParamList
                            {
-                               { "brandid", (int) ApiHandler.Brand},
+                               { "brandid", ApiHandler.Brand},
                                { "loginPlatform", platform},
                                { "deviceid", SystemInfo.deviceUniqueIdentifier},
                                { "devicename", string.Empty},
