@@ -457,8 +457,7 @@ namespace Assets.Scripts.Managers
 
         private Sprite SetCellSpriteToSymbolName(string symbolName)
         {
-            var symbolVisual = MachinesManager.Instance.MachineVisualsFromJson[_machineInfo.MachineName].GetSymbolSprite(symbolName);
-            return symbolVisual;
+            return MachinesManager.Instance.MachineVisualsFromJson[_machineInfo.MachineName].GetSymbolSprite(symbolName);
         }
 
         /// <summary>

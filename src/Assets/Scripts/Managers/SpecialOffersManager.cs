@@ -229,8 +229,7 @@ namespace Assets.Scripts.Managers
                 return false;
             }
             // One incomplete offer invalidates the whole set, so every lookup then returns null.
-            var isValid = _data.All(offer => offer.HasOfferType && offer.HasCoins && offer.HasDuration && offer.HasId && offer.HasNewPrice && offer.HasOldPrice && offer.HasPackageID);
-            return isValid;
+            return _data.All(offer => offer.HasOfferType && offer.HasCoins && offer.HasDuration && offer.HasId && offer.HasNewPrice && offer.HasOldPrice && offer.HasPackageID);
         }
 
         public InAppProduct GetSpecialOfferInAppProduct(string packageId)

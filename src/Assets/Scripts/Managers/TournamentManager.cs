@@ -192,8 +192,7 @@ namespace Assets.Scripts.Managers
         private Sprite[] LoadBotAvatars(string pathToSprite)
         {
             // Unity returns an empty array when nothing is found at the path.
-            var sprites = Resources.LoadAll<Sprite>(pathToSprite);
-            return sprites;
+            return Resources.LoadAll<Sprite>(pathToSprite);
         }
 
         public void RestoreTournaments()

@@ -84,9 +84,7 @@ namespace Assets.Scripts.Network
             {
                  Debug.Log("URL: " + url + " Request result: " + x.text);
                 // Resolve promise
-                TResponse response = JsonMapper.Default.ToObject<TResponse>(x.text);
-
-                return response;
+                return JsonMapper.Default.ToObject<TResponse>(x.text);
             });
         }
 
@@ -107,9 +105,7 @@ namespace Assets.Scripts.Network
             {
                 Debug.Log("URL: " + uri + " Request result: " + x.text);
                 // Resolve promise
-                TResponse response = JsonMapper.Default.ToObject<TResponse>(x.text);
-
-                return response;
+                return JsonMapper.Default.ToObject<TResponse>(x.text);
             });
         }
 

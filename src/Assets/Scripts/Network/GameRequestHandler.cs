@@ -32,8 +32,7 @@ namespace Assets.Scripts.Network
             builder.SetType(commandType);
             builder.SetPlatform(Helpers.Helpers.GetPlatformForProto());
             builder.SetClientVersion(GenericSingleton<GameProperties>.Instance.Settings.GameVersion);
-            Command cmd = builder.Build();
-            return cmd;
+            return builder.Build();
         }
     }
 

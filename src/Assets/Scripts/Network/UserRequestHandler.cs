@@ -310,9 +310,7 @@ namespace Assets.Scripts.Network
             commandBuilder.SetSid(UserDataManager.Instance.UserProto.Sid);
 		    commandBuilder.SetPlatform(Helpers.Helpers.GetPlatformForProto());
 
-			Command command = commandBuilder.Build();
-
-			return command;
+			return commandBuilder.Build();
 		}
 	}
 }
