@@ -23,7 +23,7 @@ namespace Assets.Scripts.Common.Dialogs
         /// <summary>
         /// Payload this dialog was opened with, stored by Initialize.
         /// </summary>
-        protected BaseOpenDialogPayload amn;
+        protected BaseOpenDialogPayload dialogOpenPayload;
 
         /// <summary>
         /// IsDismissible is virtual, so an override decides here, before Initialize runs, whether a
@@ -37,7 +37,7 @@ namespace Assets.Scripts.Common.Dialogs
 
         public virtual void Initialize(BaseOpenDialogPayload payload)
         {
-            amn = payload;
+            dialogOpenPayload = payload;
         }
 
         public void ReinitModels()
