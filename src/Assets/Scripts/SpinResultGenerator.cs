@@ -30,11 +30,11 @@ namespace Assets.Scripts
         {
             var spinData = new Assets.Scripts.SpinData();
 
-            var jbg = data.GlobalJackpots.FirstOrDefault(gj => gj.WinData != null && gj.WinData.IsWinnerCurrentUser);
-            if (jbg != null)
+            var wonJackpot = data.GlobalJackpots.FirstOrDefault(gj => gj.WinData != null && gj.WinData.IsWinnerCurrentUser);
+            if (wonJackpot != null)
             {
-                spinData.JackpotWinAmount = jbg.CurrentAmount;
-                spinData.JackpotWinName = jbg.DisplayName;
+                spinData.JackpotWinAmount = wonJackpot.CurrentAmount;
+                spinData.JackpotWinName = wonJackpot.DisplayName;
             }
             
             for (int i = 0; i < data.ReelsPositions.Length; i++)
@@ -158,11 +158,11 @@ namespace Assets.Scripts
         private CellResult GetCellResultByName(VirtualSymbolData[] reelSymbols, string symbolName, out int index)
         {
             VirtualSymbolData symbolData = null;
-            foreach (VirtualSymbolData variable in reelSymbols)
+            foreach (VirtualSymbolData reelSymbol in reelSymbols)
             {
-                if (variable.Name == symbolName)
+                if (reelSymbol.Name == symbolName)
                 {
-                    symbolData = variable;
+                    symbolData = reelSymbol;
                     break;
                 }
             }
