@@ -53,7 +53,7 @@ namespace Assets.Scripts
 
         public void DetectSwipe()
         {
-            if (IsSwipeAreaInteractable())
+            if (IsSwipeAreaBlocked())
             {
                 _firstPressPos = new Vector2();
                 _secondPressPos = new Vector2();
@@ -293,7 +293,7 @@ namespace Assets.Scripts
             }
         }
 
-        private bool IsSwipeAreaInteractable()
+        private bool IsSwipeAreaBlocked()
         {
             try
             {
