@@ -25,7 +25,7 @@ namespace Assets.Scripts.Events
         /// <summary>
         /// Dispatched when the bet has been changed
         /// </summary>
-        public delegate void BetChanged(int betIndex);
+        public delegate void BetChanged(int currentBet);
 
         public static event BetChanged onBetChanged;
 
