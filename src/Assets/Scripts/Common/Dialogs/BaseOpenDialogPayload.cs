@@ -19,7 +19,7 @@ namespace Assets.Scripts.Common.Dialogs
             BlockRaycast = blockRaycast;
             // The resolve callback is stored in PromiseResolver; calling it completes
             // CompletionPromise. The reject callback is unused, so this promise only resolves.
-            CompletionPromise = new Promise<object>((action, action1) => { PromiseResolver = action; });
+            CompletionPromise = new Promise<object>((resolve, reject) => { PromiseResolver = resolve; });
 
             useCutomBundle = useCustomeBundle;
             this.assetBundleName = assetBundleName;
