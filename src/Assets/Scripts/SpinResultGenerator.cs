@@ -127,15 +127,13 @@ namespace Assets.Scripts
             int symbolIndex = dictionary[reel.ToString()][position];
             var symbol = String.Format("{0}_{1}", _machineDataJson.MachineName, symbolIndex);
 
-            var cellResult = new CellResult()
+            return new CellResult()
             {
                 SymbolName = symbol,
                 ResultInPhysical = position,
                 IsWild = _machineDataJson.WildOrdinal == symbolIndex,
                 IsScatter = _machineDataJson.ScatterOrdinal == symbolIndex
             };
-
-            return cellResult;
         }
 
         private CellResult GetRandomCellResult(VirtualSymbolData[] reelSymbols, out  int index)
@@ -144,15 +142,13 @@ namespace Assets.Scripts
 
             index = reelSymbols[randomSymbolPosition].NameIndexInPhysical;
 
-            var cellResult = new CellResult()
+            return new CellResult()
             {
                 SymbolName = reelSymbols[randomSymbolPosition].Name,
                 ResultInPhysical = index,
                 IsWild = reelSymbols[randomSymbolPosition].IsWild,
                 IsScatter = reelSymbols[randomSymbolPosition].IsScatter
             };
-
-            return cellResult;
         }
 
         private CellResult GetCellResultByName(VirtualSymbolData[] reelSymbols, string symbolName, out int index)
@@ -167,15 +163,13 @@ namespace Assets.Scripts
                 }
             }
             index = symbolData.NameIndexInPhysical;
-            var cellResult = new CellResult()
+            return new CellResult()
             {
                 SymbolName = symbolData.Name,
                 ResultInPhysical = index,
                 IsWild = symbolData.IsWild,
                 IsScatter = symbolData.IsScatter
             };
-
-            return cellResult;
         }
 
         private CellResult GetCellResultByName(SymbolData[] reelSymbols, string symbolName, out int index)
@@ -195,15 +189,13 @@ namespace Assets.Scripts
             {
                 return null;
             }
-            var cellResult = new CellResult()
+            return new CellResult()
             {
                 SymbolName = symbolData.Name,
                 ResultInPhysical = index,
                 IsWild = symbolData.IsWild,
                 IsScatter = symbolData.IsScatter
             };
-
-            return cellResult;
         }
     }
 }

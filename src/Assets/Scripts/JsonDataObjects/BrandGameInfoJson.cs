@@ -545,11 +545,10 @@ namespace Assets.Scripts.JsonDataObjects
         /// </summary>
         public static LiveTournamentSuspendSnapshot TakeWaitForNextSnapshot()
         {
-            LiveTournamentSuspendSnapshot suspendedState = new LiveTournamentSuspendSnapshot
+            return new LiveTournamentSuspendSnapshot
             {
                 IsWaitForNextSnapshot = true,
             };
-            return suspendedState;
         }
 
         /// <summary>
@@ -683,7 +682,7 @@ namespace Assets.Scripts.JsonDataObjects
         /// </summary>
         public static LiveTournamentUserSnapshot TakeSnapshot(LiveTournamentUser data)
         {
-            LiveTournamentUserSnapshot suspendedState = new LiveTournamentUserSnapshot
+            return new LiveTournamentUserSnapshot
             {
                 Id = data.Id,
                 Name = data.Name,
@@ -693,8 +692,6 @@ namespace Assets.Scripts.JsonDataObjects
                 Balance = data.Balance,
                 SpinInterval = data.SpinInterval
             };
-
-            return suspendedState;
         }
 
         #endregion

@@ -75,8 +75,7 @@ namespace Assets.Scripts.JsonDataObjects
                 builder.AddCreditMultipliers(item);
             }
 
-            var result = builder.Build();
-            return result;
+            return builder.Build();
         }
 
         public void FromProtoMachineData(global::ProtocolBuffers.Data.MachineData machineData)

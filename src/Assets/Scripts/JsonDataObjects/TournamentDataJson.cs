@@ -121,8 +121,7 @@ namespace Assets.Scripts.JsonDataObjects
                 tournamentDataProto.AddTournamentPrizepoolContribution(contribution);
             }
 
-            var tournamentData = tournamentDataProto.Build();
-            return tournamentData;
+            return tournamentDataProto.Build();
         }
 
         /// <summary>

@@ -82,9 +82,7 @@ namespace Assets.Scripts.Common.Dialogs
             dialogTransform.anchorMax = Vector2.one;
             dialogTransform.anchoredPosition = Vector2.zero;
             dialogTransform.localScale = Vector3.one;
-            var dialogManager = go.AddComponent<DialogManager>();
-
-            return dialogManager;
+            return go.AddComponent<DialogManager>();
         }
 
         private static CanvasGroup _dialogCanvasGroup;
