@@ -229,7 +229,7 @@ namespace Assets.Scripts.Common.Dialogs
                     }
                     yield break;
                 }
-                resultObj = (GameObject)Instantiate(resultObj);
+                resultObj = Instantiate(resultObj);
             }
 
             // Parented without keeping world position, so the prefab's local layout is kept.

@@ -203,7 +203,7 @@ namespace Assets.Scripts.Common.Tools
                 ScrollRect scroll = parentObj.AddComponent<ScrollRect>();
                 scroll.content = txtObj.GetComponent<RectTransform>();
                 // The given scrollbar is cloned; the original is left untouched.
-                GameObject scrollbarObj = (GameObject)GameObject.Instantiate(scrollbar);
+                GameObject scrollbarObj = GameObject.Instantiate(scrollbar);
                 // Kept out of the parent's layout group so the group doesn't position it.
                 scrollbarObj.AddComponent<LayoutElement>().ignoreLayout = true;
                 scrollbarObj.transform.SetParent(parentObj.transform, false);
