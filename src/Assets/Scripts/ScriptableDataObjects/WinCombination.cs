@@ -52,7 +52,7 @@ namespace Assets.Scripts.ScriptableDataObjects
             for (int i = 0; i < this.PayingSymbols.Length; i++)
             {
                 string symbolName = this.PayingSymbols[i];
-                if (symbolName == "*")
+                if (symbolName == UniqueSymbols.Any)
                 {
                     wildsInThisCount++;
                 }
@@ -62,7 +62,7 @@ namespace Assets.Scripts.ScriptableDataObjects
             for (int i = 0; i < other.PayingSymbols.Length; i++)
             {
                 string symbolName = other.PayingSymbols[i];
-                if (symbolName == "*")
+                if (symbolName == UniqueSymbols.Any)
                 {
                     wildsInOtherCount++;
                 }
