@@ -26,8 +26,6 @@ namespace Assets.Scripts.Bindings
         /// </summary>
         public override void UpdateValue(double value)
         {
-            var res = StringFormatHelper.FormatMoneyOverThreshold((long) value);
-
             _textAnim.AnimateTo(value, AnimationDuration);
         }
     }

@@ -151,7 +151,7 @@ namespace Assets.Scripts.Common.Dialogs
             var z = animation.transform.position.z;
             var newPos = new Vector3(pos.x, pos.y, z);
 
-            var go = Instantiate(animation, newPos, Quaternion.Euler(Vector3.zero));
+            Instantiate(animation, newPos, Quaternion.Euler(Vector3.zero));
         }
     }
 }
