@@ -10,8 +10,7 @@ namespace Assets.Scripts.Extensions
         public static Sprite CreateFromTexture(this Sprite sprite, Texture2D texture)
         {
             var rect = new Rect(0, 0, texture.width, texture.height);
-            sprite = Sprite.Create(texture, rect, Vector2.zero);
-            return sprite;
+            return Sprite.Create(texture, rect, Vector2.zero);
         }
     }
 }
