@@ -55,9 +55,9 @@ public class DailyBonusElement : MonoBehaviour
         imageBack.sprite = Assets.Dialogs.DailyBonusDialog.Scripts.DailyBonusDialog.GetBackSpriteInfo(info.BackColor).BackSprite;
         textDay.color = info.DailyTextColor;
         textDayNum.color = info.DailyNumTextColor;
-        foreach (Image iiB in imageInnerBacks)
+        foreach (Image innerBack in imageInnerBacks)
         {
-        	iiB.sprite = Assets.Dialogs.DailyBonusDialog.Scripts.DailyBonusDialog.GetBackSpriteInfo(info.InnerBackColor).InnerBackSprite;
+        	innerBack.sprite = Assets.Dialogs.DailyBonusDialog.Scripts.DailyBonusDialog.GetBackSpriteInfo(info.InnerBackColor).InnerBackSprite;
         }
         imageRewardIcon.gameObject.SetActive(info.HasNormalIcon);
         imageCheckIcon.gameObject.SetActive(info.HasCheckIcon);
