@@ -153,11 +153,11 @@ public class LobbyManager : MonoBehaviour
     public void OnJackpotGame()
     {
         // Loads a bundled JSON text resource holding the wheel data for the jackpot game.
-        string test = Resources.Load("JackpotGameJson new").ToString();
-        var stuff = JsonMapper.Default.ToObject<List<WheelData>>(test);
-        JackpotGameOpenPayload choosePayload = new JackpotGameOpenPayload(DialogPriority.Normal, stuff.ToArray());
+        string json = Resources.Load("JackpotGameJson new").ToString();
+        var wheelsData = JsonMapper.Default.ToObject<List<WheelData>>(json);
+        JackpotGameOpenPayload jackpotPayload = new JackpotGameOpenPayload(DialogPriority.Normal, wheelsData.ToArray());
 
-        DialogManager.Instance.ShowNewDialog(choosePayload);
+        DialogManager.Instance.ShowNewDialog(jackpotPayload);
     }   
     
 
