@@ -87,11 +87,11 @@ public class ChooseRollerDialog : BaseDialog
     #region Overrides
     public override void Initialize(BaseOpenDialogPayload payload)
     {
-        initiEnumerator(payload);
+        initialize(payload);
     }
     #endregion
 
-    void initiEnumerator(BaseOpenDialogPayload payload)
+    void initialize(BaseOpenDialogPayload payload)
     {
         base.Initialize(payload);
         this.payload = (ChooseRollerOpenPayload)payload;
