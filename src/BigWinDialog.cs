@@ -21,7 +21,7 @@ public class BigWinDialog : BaseDialog
         base.Initialize(payload);
         // The amount starts at 0 so animateText can count up to the won value.
         AmounText.text = "0";
-        value = (float)((BigWinOpenPayload)payload).amount;
+        value = ((BigWinOpenPayload)payload).amount;
         if (((BigWinOpenPayload)payload).callback != null)
             callback = ((BigWinOpenPayload)payload).callback;
         // The dialog closes itself after 5 seconds whether or not the count has finished. The

@@ -104,12 +104,12 @@ public class ChooseRollerDialog : BaseDialog
         // Each tier shows the first and last of its Steps as min and max, so Steps must be
         // non-empty and in ascending order. A tier missing from BetSteps makes FirstOrDefault
         // return null, and this line throws.
-        Tier1MinText.text = StringFormatHelper.FormatComma(  (long)rollerInfo.BetSteps.FirstOrDefault(bs => bs.Tier == (int)MachineTiers.Beginner).Steps.First());
-        Tier1MaxText.text = StringFormatHelper.FormatComma( (long)rollerInfo.BetSteps.FirstOrDefault(bs => bs.Tier == (int)MachineTiers.Beginner).Steps.Last());
-        Tier2MinText.text = StringFormatHelper.FormatComma((long)rollerInfo.BetSteps.FirstOrDefault(bs => bs.Tier == (int)MachineTiers.High).Steps.First());
-        Tier2MaxText.text = StringFormatHelper.FormatComma( (long)rollerInfo.BetSteps.FirstOrDefault(bs => bs.Tier == (int)MachineTiers.High).Steps.Last());
-        Tier3MinText.text = StringFormatHelper.FormatComma(  (long)rollerInfo.BetSteps.FirstOrDefault(bs => bs.Tier == (int)MachineTiers.Best).Steps.First());
-        Tier3MaxText.text = StringFormatHelper.FormatComma( (long)rollerInfo.BetSteps.FirstOrDefault(bs => bs.Tier == (int)MachineTiers.Best).Steps.Last());
+        Tier1MinText.text = StringFormatHelper.FormatComma(  rollerInfo.BetSteps.FirstOrDefault(bs => bs.Tier == (int)MachineTiers.Beginner).Steps.First());
+        Tier1MaxText.text = StringFormatHelper.FormatComma( rollerInfo.BetSteps.FirstOrDefault(bs => bs.Tier == (int)MachineTiers.Beginner).Steps.Last());
+        Tier2MinText.text = StringFormatHelper.FormatComma(rollerInfo.BetSteps.FirstOrDefault(bs => bs.Tier == (int)MachineTiers.High).Steps.First());
+        Tier2MaxText.text = StringFormatHelper.FormatComma( rollerInfo.BetSteps.FirstOrDefault(bs => bs.Tier == (int)MachineTiers.High).Steps.Last());
+        Tier3MinText.text = StringFormatHelper.FormatComma(  rollerInfo.BetSteps.FirstOrDefault(bs => bs.Tier == (int)MachineTiers.Best).Steps.First());
+        Tier3MaxText.text = StringFormatHelper.FormatComma( rollerInfo.BetSteps.FirstOrDefault(bs => bs.Tier == (int)MachineTiers.Best).Steps.Last());
 
 
         HighLevelReqText.text = rollerInfo.LevelForTier2.ToString();

@@ -46,7 +46,7 @@ public class DreamlandBehaviour : MonoBehaviour
         {
 			// Progress scales to the cup count, cut down to a whole number: 3 of 10 with 5 cups
 			// gives 1.5, so 1 cup.
-			var jackpotValue = (int)(((float)jackpot.JackpotCurrentCount / (float)jackpot.JackpotRequiredcollectables) *
+			var jackpotValue = (int)(((float)jackpot.JackpotCurrentCount / jackpot.JackpotRequiredcollectables) *
 									 Cups.Length);
 			
 			// A released jackpot shows the win dialog, refreshes the cups and returns, so later
@@ -78,7 +78,7 @@ public class DreamlandBehaviour : MonoBehaviour
 		// shows.
 		foreach (var jackpot in _payload.machineJackpotData)
 		{
-			var jackpotValue = (int)(((float)jackpot.JackpotCurrentCount / (float)jackpot.JackpotRequiredcollectables) *
+			var jackpotValue = (int)(((float)jackpot.JackpotCurrentCount / jackpot.JackpotRequiredcollectables) *
 									 Cups.Length);
 			foreach (var cup in Cups)
 			{
