@@ -121,9 +121,8 @@ public class ScatterWinDialog : BaseDialog {
             minValue = float.MaxValue;
             foreach (float item in ScatterData.AvailableValues)
             {
-                float callerItem = (float)item;
-                if (callerItem < minValue)
-                    minValue = callerItem;
+                if (item < minValue)
+                    minValue = item;
             }
 
             _TotalWon = ScatterData.WheelPrize;
