@@ -235,10 +235,10 @@ public class WheelBehavior : MonoBehaviour
         {
             // The 0.3 floor keeps the wheel turning at least 108°/s, so it can come round to the
             // target again. The loop runs at least 1 s because delta must reach 1.
-            float factorial = Math.Max(animationCurves[2].Evaluate(delta), 0.3f);
+            float speedFactor = Math.Max(animationCurves[2].Evaluate(delta), 0.3f);
 
             delta += (Time.deltaTime / 1f);
-            float angle = transform.eulerAngles.z + Time.deltaTime * targetSpeed * factorial;
+            float angle = transform.eulerAngles.z + Time.deltaTime * targetSpeed * speedFactor;
 
             transform.eulerAngles = new Vector3(0, 0, angle);
 
@@ -321,11 +321,11 @@ public class WheelBehavior : MonoBehaviour
 
         while (delta < 1f || Vector3.Distance(transform.eulerAngles, new Vector3(0, 0, resultAngle)) > 5f)
         {
-            float factorial = Math.Max(animationCurves[2].Evaluate(delta), 0.3f);
+            float speedFactor = Math.Max(animationCurves[2].Evaluate(delta), 0.3f);
 
             delta += (Time.deltaTime / 1f);
 
-            float angle = transform.eulerAngles.z - Time.deltaTime * targetSpeed * factorial;
+            float angle = transform.eulerAngles.z - Time.deltaTime * targetSpeed * speedFactor;
 
             transform.eulerAngles = new Vector3(0, 0, angle);
 
