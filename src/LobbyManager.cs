@@ -200,7 +200,7 @@ public class LobbyManager : MonoBehaviour
         var param = new ParamList()
         {
             {"sessionid", GenericSingleton<UserDataManager>.Instance.SessionId},
-            {"brandId", 12},
+            {"brandId", ApiHandler.Brand},
             {"userPlatform", (int)LoginManager.UserPlatform}, 
             {"machineTier", machineTier},
         };
