@@ -1,5 +1,4 @@
 using Assets.Scripts.Common.Tools;
-using Assets.Scripts.Helpers;
 using UnityEngine;
 using UnityEngine.UI;
 
